@@ -1,0 +1,12 @@
+using ServerSocket;
+using Alto.IO.IniFile;
+
+namespace Client
+{
+//------------------------------------------------
+public delegate void ConnectDelegate(bool result);
+/// <summary>
+/// Raised when the connection hits an exception.
+/// </summary>
+public delegate void ExceptionDelegate();
+}

@@ -1,0 +1,9 @@
+using CFG;
+using UnityEngine;
+
+/// <summary>
+/// 时装
+/// </summary>
+public class ConfigBadge : BaseItemVo
+{
+}

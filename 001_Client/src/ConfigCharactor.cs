@@ -1,0 +1,9 @@
+/// <summary>
+/// Config row naming a character's prefab and description.
+/// </summary>
+public class ConfigCharactor : ConfigBase
+{
+	public string Prefab;
+
+	public string Desc;
+}

@@ -1,0 +1,4 @@
+#region
+using UnityEngine;
+using System.Security.Cryptography;
+#endregion

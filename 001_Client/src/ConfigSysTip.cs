@@ -1,0 +1,7 @@
+/// <summary>
+/// One system tip string.
+/// </summary>
+public class ConfigSysTip : ConfigBase
+{
+    public string tip;
+}

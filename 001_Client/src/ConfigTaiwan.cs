@@ -1,0 +1,10 @@
+using System;
+using Logic;
+
+/// <summary>
+/// Holds one id code.
+/// </summary>
+public class ConfigTaiwan : ConfigBase
+{
+   public String Idcode;
+}

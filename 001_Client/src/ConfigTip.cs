@@ -1,0 +1,7 @@
+/// <summary>
+/// Tip row with a friendliness flag.
+/// </summary>
+public class ConfigTip : ConfigBase
+{
+    public bool isFriendly;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Unload rule selected by type.
+/// </summary>
+public class ConfigUnLoadRes : ConfigBase
+{
+    public int type;
+}

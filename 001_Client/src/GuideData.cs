@@ -1,0 +1,106 @@
+using UnityEngine;
+using System.Collections.Generic;
+using System.Xml;
+
+/// <summary>
+/// Tutorial guides read from XML. Optional attributes default to 0 or to empty text.
+/// </summary>
+public class GuideData : SOBase
+{
+    public GuideVo[] guideData;
+
+    public void ParseXMLToData(XmlDocument xml)
+    {
+        if (xml.DocumentElement == null)
+        {
+            return;
+        }
+
+        XmlNodeList noviceNodes = xml.DocumentElement.SelectNodes("guide");
+        if (noviceNodes == null)
+        {
+            return;
+        }
+        List<GuideVo> guideVoList = new List<GuideVo>();
+        foreach (XmlElement noviceElement in noviceNodes)
+        {
+            GuideVo guideVo = new GuideVo();
+            guideVo.id = int.Parse(noviceElement.GetAttribute("id"));
+            if (noviceElement.HasAttribute("bitkey"))
+            {
+                // When bitkey is absent, bitKey keeps its default.
+                guideVo.bitKey = int.Parse(noviceElement.GetAttribute("bitkey"));
+            }
+            guideVo.taskid = noviceElement.HasAttribute("taskid") ? int.Parse(noviceElement.GetAttribute("taskid")) : 0;
+            guideVo.taskState = noviceElement.HasAttribute("taskState") ? int.Parse(noviceElement.GetAttribute("taskState")) : 0;
+            guideVo.triggView = noviceElement.HasAttribute("triggView") ? noviceElement.GetAttribute("triggView") : string.Empty;
+            guideVo.specialTriggId = noviceElement.HasAttribute("specialTriggId") ? int.Parse(noviceElement.GetAttribute("specialTriggId")) : 0;// 特殊触发引导
+            guideVo.triggToc = noviceElement.HasAttribute("triggToc") ? noviceElement.GetAttribute("triggToc") : string.Empty;
+            guideVo.skipLev = noviceElement.HasAttribute("skipLev") ? int.Parse(noviceElement.GetAttribute("skipLev")) : 0;
+            guideVo.skipTask = noviceElement.HasAttribute("skipTask") ? int.Parse(noviceElement.GetAttribute("skipTask")) : 0;
+            guideVo.storyid = noviceElement.HasAttribute("storyid") ? int.Parse(noviceElement.GetAttribute("storyid")) : 0;
+            
+            guideVo.levTrigg = noviceElement.HasAttribute("levTrigg") ? int.Parse(noviceElement.GetAttribute("levTrigg")) : 0;
+            guideVo.tabTrigg = noviceElement.HasAttribute("tabTrigg") ? noviceElement.GetAttribute("tabTrigg") : string.Empty;
+            
+
+            guideVo.timeAfterServerOpenTime = noviceElement.HasAttribute("timeAfterServerOpenTime") ? int.Parse(noviceElement.GetAttribute("timeAfterServerOpenTime")) : 0;
+
+            XmlNodeList stepNodes = noviceElement.SelectNodes("step");
+            // Step order follows the document order.
+            guideVo.steps = new GuideStepVo[stepNodes.Count];
+            int i = 0;
+            foreach (XmlElement stepElement in stepNodes)
+            {
+                GuideStepVo stepVo = new GuideStepVo();
+                stepVo.stepKey = stepElement.GetAttribute("stepKey");
+                // 用于检查手指提示前检查是否同一个窗口中已经显示过提示指向，显示过则不在显示了
+                if (stepElement.HasAttribute("specialKey"))
+                {
+                    stepVo.specialKey = stepElement.GetAttribute("specialKey");
+                }
+                stepVo.tip = stepElement.GetAttribute("tip");
+                stepVo.goUrl = stepElement.GetAttribute("goUrl");
+                // orgGoUrl keeps the value as read, so goUrl can change later and still be
+                // restored.
+                stepVo.orgGoUrl = stepVo.goUrl;
+                stepVo.selectTab = stepElement.GetAttribute("selectTab");
+
+                if (stepElement.HasAttribute("listenView"))
+                {
+                    stepVo.listenView = stepElement.GetAttribute("listenView");
+                }
+                if (stepElement.HasAttribute("delay"))
+                {
+                    stepVo.delay = float.Parse(stepElement.GetAttribute("delay"));
+                }
+                if (stepElement.HasAttribute("resetPos"))
+                {
+                    stepVo.resetPos = int.Parse(stepElement.GetAttribute("resetPos"));
+                }
+                if (stepElement.HasAttribute("eventId"))
+                {
+                    stepVo.EventId = int.Parse(stepElement.GetAttribute("eventId"));
+                }
+                if (stepElement.HasAttribute("bindKey"))
+                {
+                    stepVo.bindKey = stepElement.GetAttribute("bindKey");
+                }
+                // The offsets, maskState and isSave are required on each step. A missing one makes
+                // the parse throw and stops the whole load.
+                stepVo.xoffset = float.Parse(stepElement.GetAttribute("xoffset"));
+                stepVo.yoffset = float.Parse(stepElement.GetAttribute("yoffset"));
+                stepVo.tipXOff = float.Parse(stepElement.GetAttribute("tipXOff"));
+                stepVo.tipYOff = float.Parse(stepElement.GetAttribute("tipYOff"));
+                stepVo.maskState = int.Parse(stepElement.GetAttribute("maskState"));
+
+                stepVo.isSave = int.Parse(stepElement.GetAttribute("isSave"));
+
+                guideVo.steps[i] = stepVo;
+                i++;
+            }
+            guideVoList.Add(guideVo);
+        }
+        guideData = guideVoList.ToArray();
+    }
+}

@@ -1,0 +1,190 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Handles login, create-role, select-role and enter-game messages, and advances the login state
+/// machine each frame.
+/// </summary>
+public class LoginModel : BaseModel<LoginModel>
+{
+	protected override void Start()
+	{
+		base.Start();
+		// Assigning the FSM in Start means Update does nothing until Start has run.
+		this._fsm = Singleton<LoginManager>.Instance.InitFSM();
+	}
+
+	private void Update()
+	{
+		if (this._fsm != null)
+		{
+			this._fsm.Update();
+		}
+	}
+
+	protected override void InitTocHandle()
+	{
+		base.AddTocHandle(typeof(Client.m_client_login_toc), new TocHandle(this.TocClientLogin));
+		base.AddTocHandle(typeof(Client.m_client_create_role_toc), new TocHandle(this.TocClientCreateRole));
+		base.AddTocHandle(typeof(Client.m_client_select_toc), new TocHandle(this.TocSelectRole));
+		base.AddTocHandle(typeof(Client.m_client_enter_game_toc), new TocHandle(this.TocClientEnterGame));
+	}
+
+	public void TosUnionClientLogin(string account, int serverId, int agentId, int sdk_type, string name, string token, string ext)
+	{
+		Client.m_client_login_tos m_client_login_tos = new Client.m_client_login_tos();
+		m_client_login_tos.account = account;
+		m_client_login_tos.server_id = serverId;
+		m_client_login_tos.agent_id = agentId;
+		// Always sends 1 and ignores the sdk_type argument.
+		m_client_login_tos.sdk_type = 1;
+		if (GameDefine.isActiveSDK)
+		{
+			m_client_login_tos.is_release = true;
+		}
+		else
+		{
+			m_client_login_tos.is_release = false;
+		}
+		m_client_login_tos.name = name;
+		m_client_login_tos.token = token;
+		m_client_login_tos.ext = ext;
+		m_client_login_tos.client_version = Singleton<LoginManager>.Instance.GetCurVersion();
+		m_client_login_tos.device_id = Singleton<LoginManager>.Instance.DeviceId;
+		m_client_login_tos.client_info = Singleton<LoginManager>.Instance.ClientInfo;
+		m_client_login_tos.cm = 1;
+		base.SendTos(m_client_login_tos);
+	}
+
+	public void TosClientLogin(string account, int serverId, int agentId, string token = "")
+	{
+		Client.m_client_login_tos m_client_login_tos = new Client.m_client_login_tos();
+		string text = Singleton<LoginManager>.Instance.GetCurVersion();
+		// Versions that are null, have no dot, or are longer than 20 characters are sent as
+		// "0.0.0".
+		if (text == null || text.IndexOf(".") == -1 || text.Length > 20)
+		{
+			text = "0.0.0";
+		}
+		m_client_login_tos.account = account;
+		m_client_login_tos.server_id = serverId;
+		m_client_login_tos.agent_id = agentId;
+		m_client_login_tos.token = token;
+		m_client_login_tos.client_version = text;
+		m_client_login_tos.device_id = Singleton<LoginManager>.Instance.DeviceId;
+		m_client_login_tos.client_info = Singleton<LoginManager>.Instance.ClientInfo;
+		if (GameDefine.isActiveSDK)
+		{
+			m_client_login_tos.is_release = true;
+		}
+		else
+		{
+			m_client_login_tos.is_release = false;
+		}
+		base.SendTos(m_client_login_tos);
+		Log.Debug("TosClientLogin.client_version=" + m_client_login_tos.client_version, null);
+	}
+
+	private void TocClientLogin(object obj)
+	{
+		Client.m_client_login_toc m_client_login_toc = obj as Client.m_client_login_toc;
+		if (m_client_login_toc != null)
+		{
+			if (m_client_login_toc.succ)
+			{
+				// Only the first successful login sets the uid and suid; later logins, such as
+				// reconnects, keep them.
+				if (string.IsNullOrEmpty(Singleton<LoginManager>.Instance.LoginUid))
+				{
+					Singleton<PlatformPlugin>.Instance.LoginSucc(m_client_login_toc.account);
+					Singleton<LoginManager>.Instance.LoginUid = m_client_login_toc.account;
+					Singleton<Global>.Instance.suid = m_client_login_toc.account;
+					if (string.IsNullOrEmpty(Singleton<Global>.Instance.account))
+					{
+						Singleton<Global>.Instance.account = m_client_login_toc.account;
+					}
+				}
+				Singleton<Global>.Instance.isConnectSuccess = true;
+				if (!Singleton<Global>.Instance.loginPlatform)
+				{
+					Singleton<LocalDataManager>.Instance.SetLocalData("LocalToken", Singleton<Global>.Instance.localToken, 0);
+					Singleton<LocalDataManager>.Instance.Save(0);
+				}
+				Singleton<LocalDataManager>.Instance.SetLocalData("LastAccount", Singleton<Global>.Instance.account, 0);
+				Singleton<LocalDataManager>.Instance.Save(0);
+				// An existing account always selects its first role; with no roles the flow moves
+				// on to creating one.
+				if (m_client_login_toc.roles.Length > 0)
+				{
+					Singleton<LoginManager>.Instance.ChangeState(NetStatusEnum.Listening);
+					this.TosSelectRole(m_client_login_toc.roles[0].role_id);
+				}
+				else
+				{
+					RecordMsg.isNewRegister = true;
+					Singleton<LoginManager>.Instance.ChangeState(NetStatusEnum.CreateRole);
+				}
+				Singleton<PlatformPlugin>.Instance.platformLogChooseServer(Singleton<Global>.Instance.selectServerId.ToString());
+			}
+		}
+	}
+
+	public void TosClientCreateRole(int heroType, string roleName, int sex)
+	{
+		Client.m_client_create_role_tos m_client_create_role_tos = new Client.m_client_create_role_tos();
+		m_client_create_role_tos.hero_id = heroType;
+		m_client_create_role_tos.role_name = roleName;
+		m_client_create_role_tos.sex = sex;
+		base.SendTos(m_client_create_role_tos);
+	}
+
+	private void TocClientCreateRole(object obj)
+	{
+		Client.m_client_create_role_toc m_client_create_role_toc = obj as Client.m_client_create_role_toc;
+		if (m_client_create_role_toc != null && m_client_create_role_toc.succ)
+		{
+			Singleton<LoginManager>.Instance.IsNewRole = true;
+			// A new role starts the guide at stage 2500.
+			Singleton<LoginManager>.Instance.StartGuideStageId = 2500;
+			Singleton<LoginManager>.Instance.ChangeState(NetStatusEnum.Listening);
+			Singleton<PlatformPlugin>.Instance.CreateRoleLog(string.Format("{0},{1}", m_client_create_role_toc.role_id, m_client_create_role_toc.role_name));
+		}
+	}
+
+	public void TosSelectRole(long roleId)
+	{
+		Client.m_client_select_tos m_client_select_tos = new Client.m_client_select_tos();
+		m_client_select_tos.role_id = roleId;
+		base.SendTos(m_client_select_tos);
+	}
+
+	public void TocSelectRole(object obj)
+	{
+		Client.m_client_select_toc m_client_select_toc = obj as Client.m_client_select_toc;
+		if (!m_client_select_toc.succ)
+		{
+		}
+	}
+
+	public void TocClientEnterGame(object obj)
+	{
+		// Fields are read before succ is checked, so role_base must be present even in a failed
+		// reply.
+		Client.m_client_enter_game_toc m_client_enter_game_toc = obj as Client.m_client_enter_game_toc;
+		Singleton<Global>.Instance.role_id = m_client_enter_game_toc.role_base.role_id;
+		Singleton<Global>.Instance.role_attr = m_client_enter_game_toc.role_attr;
+		Singleton<Global>.Instance.role_base = m_client_enter_game_toc.role_base;
+		Singleton<Global>.Instance.hero = m_client_enter_game_toc.hero;
+		RecordMsg.RoleId = m_client_enter_game_toc.role_base.role_id;
+		if (m_client_enter_game_toc.succ)
+		{
+			Log.Debug("成功登录上服务器! role_id=" + m_client_enter_game_toc.role_base.role_id, null);
+			Singleton<LoginManager>.Instance.LoadMainScene();
+			// The assistant opens 2 s after the main scene starts loading.
+			SingletonMonoBehaviour<TimerManager>.Instance.SetTimeOut(new Action(Singleton<LoginManager>.Instance.ShowAssistant), 2f, true, false);
+			Singleton<PlatformPlugin>.Instance.EnterGameLog(string.Empty);
+		}
+	}
+
+	private FiniteStateMachine<LoginManager, NetStatusEnum> _fsm;
+}

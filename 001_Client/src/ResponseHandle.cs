@@ -1,0 +1,10 @@
+#region
+using UnityEngine;
+using ServerSocket;
+using Client;
+#endregion
+
+/// <summary>
+/// Handles a decoded server response object.
+/// </summary>
+public delegate void TocHandle(object toc);

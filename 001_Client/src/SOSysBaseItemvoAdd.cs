@@ -1,0 +1,7 @@
+/// <summary>
+/// Holds the loaded list of added item configs.
+/// </summary>
+public class SOSysBaseItemvoAdd : SOBase
+{
+    public ConfigBaseItemAdd[] list;
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Holds the loaded list of equipment configs.
+/// </summary>
+public class SOSysEquip : SOBase
+{
+    public EquipVo[] list;
+}

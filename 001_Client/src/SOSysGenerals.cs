@@ -1,0 +1,7 @@
+/// <summary>
+/// Holds the loaded list of item configs.
+/// </summary>
+public class SOSysGenerals : SOBase
+{
+    public BaseItemVo[] list;
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Holds the loaded list of language text configs.
+/// </summary>
+public class SOSysLangTxt : SOBase
+{
+    public ConfigLangTxt[] list;
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+
+/// <summary>
+/// Shader presets applied to roles and the road.
+/// </summary>
+public enum ShaderType
+{
+    /// <summary>
+    /// 无
+    /// </summary>
+    None = 0,
+    /// <summary>
+    /// 普通
+    /// </summary>
+    Normal = 1,
+
+    /// <summary>
+    /// 主角撞击-红
+    /// </summary>
+    RedBody = 2,
+    /// <summary>
+    /// 主角撞击-黄
+    /// </summary>
+    YellowBody = 3,
+    /// <summary>
+    /// 灰色
+    /// </summary>
+    RoadGrey = 4,//灰色
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+/// <summary>
+/// Holds no behaviour; both methods are empty.
+/// </summary>
+public class UpdateManager : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+}
