@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
-using Model;
 using Client;
-using DarkRockOnline;
 
 /// <summary>
 /// Polls internet reachability about once a second and runs a one-shot callback when the connection

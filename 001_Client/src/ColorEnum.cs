@@ -6,11 +6,15 @@ using Client;
 
 /// <summary>
 /// Colour keys. The numbers are not in declaration order and some are set explicitly, so a new
-/// entry needs a value that is not yet taken.
+/// entry needs a value that is not yet taken, unless it names the same key (Transparent is None).
 /// </summary>
 public enum ColorEnum
 {
     None = 0,
+    /// <summary>
+    /// No colour: what RoleControl.CheckColor gives when its ray hits no coloured track.
+    /// </summary>
+    Transparent = None,
     White = 1,
     Blue = 2,
     Purple = 3,

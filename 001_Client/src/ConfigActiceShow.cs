@@ -1,4 +1,3 @@
-using CFG;
     /// <summary>
     /// Record holding Title, Messgae text and a BtnLink code.
     /// </summary>

@@ -1,4 +1,3 @@
-using CFG;
 
 /// <summary>
 /// 折扣表

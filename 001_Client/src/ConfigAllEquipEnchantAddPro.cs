@@ -1,4 +1,3 @@
-using CFG;
 using System.Collections.Generic;
 using System.Reflection;
 

@@ -1,4 +1,3 @@
-using CFG;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using CFG;
 
 /// <summary>
 /// BUFF表

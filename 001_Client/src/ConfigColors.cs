@@ -1,4 +1,3 @@
-using CFG;
 
 /// <summary>
 /// 通用颜色码

@@ -1,4 +1,3 @@
-using CFG;
 
 /// <summary>
 /// 物品来源界面跳转

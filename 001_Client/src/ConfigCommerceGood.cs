@@ -1,4 +1,3 @@
-using CFG;
 
 /// <summary>
 /// 商城物品

@@ -44,7 +44,7 @@ public class ConfigControl : SingletonMonoBehaviour<ConfigControl>
         loadConfigFromAssetbundle = true;
         if (loadConfigFromAssetbundle)
         {
-            SingletonSpawningMonoBehaviour<ResourceManager>.Instance.LoadAsset("AssetBundles/Config");
+            SingletonSpawningMonoBehaviour<ResourceManager>.Instance.LoadAsset("AssetBundles/Config", null, true);
         }
         else
         {

@@ -1,5 +1,4 @@
 using System;
-using Logic;
 
 /// <summary>
 /// Maps an id code to a server code and a money amount.

@@ -5,4 +5,15 @@ using UnityEngine;
 /// </summary>
 public class ConfigStageParam : ConfigBase {
 	public string Value;
+
+	/// <summary>
+	/// Row ids of the named parameters.
+	/// </summary>
+	public enum Type {
+		SpeedTwoPerfectComTime = 3,
+		SpeedTipPosX = 4,
+		SpeedTipPosY = 5,
+		ChangeColorTipPosX = 6,
+		ChangeColorTipPosY = 7,
+	}
 }

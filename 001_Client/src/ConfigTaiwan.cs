@@ -1,5 +1,4 @@
 using System;
-using Logic;
 
 /// <summary>
 /// Holds one id code.

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using LANSAVIK;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -7,6 +7,15 @@ using System.Collections;
 /// </summary>
 public class GuideManager : SingletonMonoBehaviour<GuideManager>
 {
+    /// <summary>
+    /// Stage guide trigger ids for OnStageTrigger: StartGuide is config id 0, which ends any guide
+    /// in progress and hides its panel, as at the start of a stage.
+    /// </summary>
+    public enum StageGuideTrigger
+    {
+        StartGuide = 0,
+    }
+
     private PanelStageGuide _panelStageGuide;
     private bool _isGuiding = false;
 

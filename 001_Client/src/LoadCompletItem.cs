@@ -3,8 +3,9 @@ using UnityEngine;
 
 /// <summary>
 /// 资源加载完毕的item
+/// An engine object, so that list loads can hand it to a LoadAssetFinish callback.
 /// </summary>
-public class LoadCompletItem
+public class LoadCompletItem : UnityEngine.Object
 {
     /// <summary>
     /// 为空时，为背景图片

@@ -4,7 +4,6 @@ using UnityEditor;
 #endif
 using UnityEngine;
 using System.Collections.Generic;
-using Game.Gui;
 
 [Serializable]
 public class NetConnecting : FSMState<LoginManager, NetStatusEnum>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Game.Gui;
 
 [System.Serializable]
 public class NetCreateRole : FSMState<LoginManager, NetStatusEnum>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Game.Gui;
 
 [System.Serializable]
 public class NetListening : FSMState<LoginManager, NetStatusEnum>

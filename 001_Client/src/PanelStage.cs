@@ -760,7 +760,7 @@ public class PanelStage : SingletonMonoBehaviour<PanelStage>
 		StartCount((int)CountType.COUNT_RESET);
 		this.DisShowRedBlood();
 
-		SingletonMonoBehaviour<GuideManager>.Instance.OnStageTrigger((int)GuideManager.PanelStageGuide.StartGuide);
+		SingletonMonoBehaviour<GuideManager>.Instance.OnStageTrigger((int)GuideManager.StageGuideTrigger.StartGuide);
 		if(SingletonMonoBehaviour<StageSceneManager>.Instance.StageType == 0){
 			ResetRankShowData();
 		}

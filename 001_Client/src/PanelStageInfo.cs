@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Client;
-using Common;
 using UnityEngine.UI;
 using DG;
 using DG.Tweening;
@@ -383,7 +382,7 @@ public class PanelStageInfo : SingletonMonoBehaviour<PanelStageInfo>
                 }
                 else
                 {
-                    _imgList[j].SetEffect(_returnStageId, _returnStar, _returnBestTime);
+                    _imgList[j].SetEffect(_returnStageId, _returnStar, _returnBestTime, true);
                 }
             }
         }

@@ -26,4 +26,11 @@ public enum ShaderType
     /// 灰色
     /// </summary>
     RoadGrey = 4,//灰色
+
+    /// <summary>
+    /// Road textures for RoadShaderControl.InitSetShader, read by StageSceneManager.GetGrayTexture:
+    /// 1 is shitouluGray1, any other value shitouluGray2.
+    /// </summary>
+    RoadTransfrom = 1,
+    RoadTransfrom2 = 2,
 }

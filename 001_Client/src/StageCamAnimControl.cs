@@ -24,6 +24,14 @@ public class StageCamAnimControl : MonoBehaviour
     private Vector3 _initRolePos;
     private Quaternion _initRoleRot;
 
+    /// <summary>
+    /// Camera animation types from EndToInit up are end animations (2 finished, 3 not finished).
+    /// </summary>
+    public enum StatusType
+    {
+        EndToInit = 2,
+    }
+
     public static StageCamAnimControl Instance = null;
     void Awake()
     {

@@ -1,7 +1,5 @@
-using Assets.Scripts.Common;
 using Client;
 using System;
-using TaskGoal = Client.TaskGoal;
 
 /// <summary>
 /// Award entry; the field meanings come from the task data it is deserialized from.

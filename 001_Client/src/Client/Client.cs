@@ -1,5 +1,4 @@
 using ServerSocket;
-using Alto.IO.IniFile;
 
 namespace Client
 {

@@ -619,4 +619,512 @@ namespace Client
         }
     }
 
+    public class m_guide_finish_tos : BaseToSC
+    {
+        public m_guide_finish_tos()
+        {
+        }
+
+        public override int __ID()
+        {
+            return 1302;
+        }
+    }
+
+    public class m_guide_new_id_toc : BaseToSC
+    {
+        public int guide_id;
+
+        public m_guide_new_id_toc()
+        {
+        }
+
+        public override int __ID()
+        {
+            return 1304;
+        }
+    }
+
+    public class m_guide_store_toc : BaseToSC
+    {
+        public bool succ;
+        public p_msg reason;
+        public int key;
+        public int value;
+
+        public m_guide_store_toc()
+        {
+        }
+
+        public override int __ID()
+        {
+            return 1303;
+        }
+    }
+
+    public class m_guide_store_tos : BaseToSC
+    {
+        public int key;
+        public int value;
+
+        public m_guide_store_tos()
+        {
+        }
+
+        public override int __ID()
+        {
+            return 1303;
+        }
+    }
+
+    public class m_hero_add_score_toc : BaseToSC
+    {
+        public int now_score;
+
+        public m_hero_add_score_toc()
+        {
+        }
+
+        public override int __ID()
+        {
+            return 502;
+        }
+    }
+
+    public class m_rank_today_toc : BaseToSC
+    {
+        public bool succ;
+        public p_msg reason;
+        public p_rank_role_info[] role_list;
+
+        public m_rank_today_toc()
+        {
+        }
+
+        public override int __ID()
+        {
+            return 1002;
+        }
+    }
+
+    public class m_rank_today_tos : BaseToSC
+    {
+        public int map_id;
+
+        public m_rank_today_tos()
+        {
+        }
+
+        public override int __ID()
+        {
+            return 1002;
+        }
+    }
+
+    public class m_room_competition_result_toc : BaseToSC
+    {
+        public int map_id;
+        public p_rank_role_info[] other_role;
+        public p_rank_role_info today_best_role;
+
+        public m_room_competition_result_toc()
+        {
+        }
+
+        public override int __ID()
+        {
+            return 709;
+        }
+    }
+
+    public class m_room_emoji_toc : BaseToSC
+    {
+        public bool succ;
+        public p_msg reason;
+
+        public m_room_emoji_toc()
+        {
+        }
+
+        public override int __ID()
+        {
+            return 705;
+        }
+    }
+
+    public class m_room_emoji_tos : BaseToSC
+    {
+        public m_room_emoji_tos()
+        {
+        }
+
+        public override int __ID()
+        {
+            return 705;
+        }
+    }
+
+    public class m_room_join_toc : BaseToSC
+    {
+        public bool succ;
+        public p_msg reason;
+
+        public m_room_join_toc()
+        {
+        }
+
+        public override int __ID()
+        {
+            return 702;
+        }
+    }
+
+    public class m_room_join_tos : BaseToSC
+    {
+        public m_room_join_tos()
+        {
+        }
+
+        public override int __ID()
+        {
+            return 702;
+        }
+    }
+
+    public class m_room_leave_toc : BaseToSC
+    {
+        public bool succ;
+        public p_msg reason;
+
+        public m_room_leave_toc()
+        {
+        }
+
+        public override int __ID()
+        {
+            return 703;
+        }
+    }
+
+    public class m_room_leave_tos : BaseToSC
+    {
+        public m_room_leave_tos()
+        {
+        }
+
+        public override int __ID()
+        {
+            return 703;
+        }
+    }
+
+    public class m_room_match_result_toc : BaseToSC
+    {
+        public p_room_role_info[] role_list;
+
+        public m_room_match_result_toc()
+        {
+        }
+
+        public override int __ID()
+        {
+            return 706;
+        }
+    }
+
+    public class m_room_ready_toc : BaseToSC
+    {
+        public bool succ;
+        public p_msg reason;
+        public long role_id;
+
+        public m_room_ready_toc()
+        {
+        }
+
+        public override int __ID()
+        {
+            return 704;
+        }
+    }
+
+    public class m_room_ready_tos : BaseToSC
+    {
+        public m_room_ready_tos()
+        {
+        }
+
+        public override int __ID()
+        {
+            return 704;
+        }
+    }
+
+    public class m_room_update_role_in_toc : BaseToSC
+    {
+        public p_room_role_info role;
+
+        public m_room_update_role_in_toc()
+        {
+        }
+
+        public override int __ID()
+        {
+            return 707;
+        }
+    }
+
+    public class m_room_update_role_out_toc : BaseToSC
+    {
+        public long role_id;
+
+        public m_room_update_role_out_toc()
+        {
+        }
+
+        public override int __ID()
+        {
+            return 708;
+        }
+    }
+
+    public class m_stage_guide_fight_toc : BaseToSC
+    {
+        public int map_id;
+        public p_player[] players;
+
+        public m_stage_guide_fight_toc()
+        {
+        }
+
+        public override int __ID()
+        {
+            return 906;
+        }
+    }
+
+    public class m_stage_info_toc : BaseToSC
+    {
+        public int star;
+        public p_stage[] finish_list;
+
+        public m_stage_info_toc()
+        {
+        }
+
+        public override int __ID()
+        {
+            return 902;
+        }
+    }
+
+    public class m_stage_info_tos : BaseToSC
+    {
+        public m_stage_info_tos()
+        {
+        }
+
+        public override int __ID()
+        {
+            return 902;
+        }
+    }
+
+    public class m_stage_single_fight_toc : BaseToSC
+    {
+        public bool succ;
+        public p_msg reason;
+
+        public m_stage_single_fight_toc()
+        {
+        }
+
+        public override int __ID()
+        {
+            return 903;
+        }
+    }
+
+    public class m_stage_single_fight_tos : BaseToSC
+    {
+        public int map_id;
+
+        public m_stage_single_fight_tos()
+        {
+        }
+
+        public override int __ID()
+        {
+            return 903;
+        }
+    }
+
+    public class m_stage_star_fight_result_toc : BaseToSC
+    {
+        public int stage_id;
+        public int star;
+        public int star_add;
+        public p_rank_role_info role_self;
+        public p_rank_role_info today_best_role;
+
+        public m_stage_star_fight_result_toc()
+        {
+        }
+
+        public override int __ID()
+        {
+            return 905;
+        }
+    }
+
+    public class m_stage_star_fight_toc : BaseToSC
+    {
+        public bool succ;
+        public p_msg reason;
+
+        public m_stage_star_fight_toc()
+        {
+        }
+
+        public override int __ID()
+        {
+            return 904;
+        }
+    }
+
+    public class m_stage_star_fight_tos : BaseToSC
+    {
+        public int map_id;
+
+        public m_stage_star_fight_tos()
+        {
+        }
+
+        public override int __ID()
+        {
+            return 904;
+        }
+    }
+
+    public class p_goods
+    {
+        public int id;
+        public int type_id;
+        public int current_num;
+        public bool bind;
+
+        public p_goods()
+        {
+        }
+    }
+
+    public class p_hero
+    {
+        public int hero_type;
+        public int sex;
+        public int level;
+        public int score;
+
+        public p_hero()
+        {
+        }
+    }
+
+    public class p_kvi
+    {
+        public int key;
+        public int value;
+
+        public p_kvi()
+        {
+        }
+    }
+
+    public class p_msg
+    {
+        public int id;
+        public string msg = string.Empty;
+
+        public p_msg()
+        {
+        }
+    }
+
+    public class p_player
+    {
+        public long role_id;
+        public string role_name = string.Empty;
+        public int level;
+        public int hero_type;
+
+        public p_player()
+        {
+        }
+    }
+
+    public class p_rank_role_info
+    {
+        public long role_id;
+        public string role_name = string.Empty;
+        public int rank;
+        public int today_time;
+        public int best_time;
+        public int now_score;
+        public int add_score;
+
+        public p_rank_role_info()
+        {
+        }
+    }
+
+    public class p_role_attr
+    {
+        public p_role_attr()
+        {
+        }
+    }
+
+    public class p_role_base
+    {
+        public long role_id;
+        public string role_name = string.Empty;
+        public int level;
+
+        public p_role_base()
+        {
+        }
+    }
+
+    public class p_room_role_info
+    {
+        public long role_id;
+        public string role_name = string.Empty;
+        public int hero_id;
+        public int level;
+        public int match_count;
+        public int score;
+
+        public p_room_role_info()
+        {
+        }
+    }
+
+    public class p_stage
+    {
+        public int stage_id;
+        public int star;
+        public int time;
+
+        public p_stage()
+        {
+        }
+    }
+
+    public class p_user_chat_info
+    {
+        public p_user_chat_info()
+        {
+        }
+    }
+
 }

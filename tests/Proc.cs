@@ -1,0 +1,113 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+
+/// <summary>
+/// Starts the player and the game server stand-in as processes, as a user does, and collects what they print.
+/// </summary>
+public sealed class Proc : IDisposable
+{
+	public static readonly string Root = FindRoot();
+	public static string DataDir { get { return Path.Combine(Root, "out", "data"); } }
+	public const int ServerPort = 17800;
+
+	readonly Process _process;
+	readonly StringBuilder _output = new StringBuilder();
+
+	Proc(string dll, string args)
+	{
+		var info = new ProcessStartInfo("dotnet", "\"" + dll + "\" " + args)
+		{
+			RedirectStandardInput = true,
+			RedirectStandardOutput = true,
+			RedirectStandardError = true,
+			UseShellExecute = false,
+			StandardOutputEncoding = Encoding.UTF8,
+		};
+		_process = Process.Start(info);
+		_process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (_output) _output.AppendLine(e.Data); };
+		_process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (_output) _output.AppendLine(e.Data); };
+		_process.BeginOutputReadLine();
+		_process.BeginErrorReadLine();
+	}
+
+	/// <summary>The player on the built data folder with a fresh persistent folder unless one is given.</summary>
+	public static Proc Player(string persist = null, string options = "")
+	{
+		persist = persist ?? NewFolder();
+		return new Proc(Built("stubs/Player", "Player"), "\"" + DataDir + "\" \"" + persist + "\" " + options);
+	}
+
+	public static Proc Server()
+	{
+		var server = new Proc(Built("stubs/GameServer", "GameServer"), ServerPort.ToString());
+		server.WaitFor("listening", 20);
+		return server;
+	}
+
+	public static string NewFolder()
+	{
+		string path = Path.Combine(Path.GetTempPath(), "runner-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(path);
+		return path;
+	}
+
+	public string Output { get { lock (_output) return _output.ToString(); } }
+
+	/// <summary>Sends player commands, one a line.</summary>
+	public Proc Send(params string[] commands)
+	{
+		foreach (string c in commands) _process.StandardInput.WriteLine(c);
+		_process.StandardInput.Flush();
+		return this;
+	}
+
+	/// <summary>Waits until the output holds the text; returns the output.</summary>
+	public string WaitFor(string text, int seconds = 30)
+	{
+		var until = DateTime.UtcNow.AddSeconds(seconds);
+		while (DateTime.UtcNow < until && !_process.HasExited)
+		{
+			if (Output.Contains(text)) return Output;
+			Thread.Sleep(50);
+		}
+		if (Output.Contains(text)) return Output;
+		throw new TimeoutException("no \"" + text + "\" in:\n" + Output);
+	}
+
+	/// <summary>Ends the input and waits for the process to exit; returns the output.</summary>
+	public string Quit(int seconds = 60)
+	{
+		if (!_process.HasExited)
+		{
+			_process.StandardInput.WriteLine("quit");
+			_process.StandardInput.Close();
+			_process.WaitForExit(seconds * 1000);
+		}
+		_process.WaitForExit();
+		return Output;
+	}
+
+	public void Dispose()
+	{
+		if (!_process.HasExited) _process.Kill(true);
+		_process.Dispose();
+	}
+
+	static string Built(string project, string name)
+	{
+		var dlls = Directory.GetFiles(Path.Combine(Root, project, "bin"), name + ".dll", SearchOption.AllDirectories);
+		return dlls.OrderByDescending(File.GetLastWriteTimeUtc).First();
+	}
+
+	static string FindRoot()
+	{
+		var dir = new DirectoryInfo(AppContext.BaseDirectory);
+		while (!File.Exists(Path.Combine(dir.FullName, "Runner.slnx"))) dir = dir.Parent;
+		return dir.FullName;
+	}
+}
