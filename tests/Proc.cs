@@ -11,9 +11,10 @@ using System.Threading;
 /// </summary>
 public sealed class Proc : IDisposable
 {
+	// RUNNER_DATA, RUNNER_PORT and RUNNER_BIN point a developer's run at its own build (dotnet build --artifacts-path).
 	public static readonly string Root = FindRoot();
-	public static string DataDir { get { return Path.Combine(Root, "out", "data"); } }
-	public const int ServerPort = 17800;
+	public static string DataDir { get { return Environment.GetEnvironmentVariable("RUNNER_DATA") ?? Path.Combine(Root, "out", "data"); } }
+	public static readonly int ServerPort = int.Parse(Environment.GetEnvironmentVariable("RUNNER_PORT") ?? "17800");
 
 	readonly Process _process;
 	readonly StringBuilder _output = new StringBuilder();
@@ -100,14 +101,15 @@ public sealed class Proc : IDisposable
 
 	static string Built(string project, string name)
 	{
-		var dlls = Directory.GetFiles(Path.Combine(Root, project, "bin"), name + ".dll", SearchOption.AllDirectories);
+		string bin = Environment.GetEnvironmentVariable("RUNNER_BIN") ?? Path.Combine(Root, project, "bin");
+		var dlls = Directory.GetFiles(bin, name + ".dll", SearchOption.AllDirectories);
 		return dlls.OrderByDescending(File.GetLastWriteTimeUtc).First();
 	}
 
 	static string FindRoot()
 	{
 		var dir = new DirectoryInfo(AppContext.BaseDirectory);
-		while (!File.Exists(Path.Combine(dir.FullName, "Runner.slnx"))) dir = dir.Parent;
-		return dir.FullName;
+		while (dir != null && !File.Exists(Path.Combine(dir.FullName, "Runner.slnx"))) dir = dir.Parent;
+		return dir != null ? dir.FullName : Directory.GetCurrentDirectory();
 	}
 }

@@ -37,11 +37,10 @@ static class Program {
 		}
 
 		Engine.Init(folders[0], folders[1]);
-		// The boot scene. Its UI root stays across scene loads: the game finds UICanvas/UILayer
-		// again after loginScene is loaded.
+		// The boot scene. Loading loginScene destroys it; the login scene's UICanvas/UILayer, which
+		// the game finds again, is made on demand as missing scene content.
 		GameObject canvas = new GameObject("UICanvas");
 		canvas.AddComponent<Canvas>();
-		UnityEngine.Object.DontDestroyOnLoad(canvas);
 		new GameObject("UILayer").transform.SetParent(canvas.transform, false);
 		new GameObject("StartControl").AddComponent<StartControl>();
 
@@ -71,6 +70,7 @@ static class Program {
 		switch (cmd) {
 		case "show":
 			Show();
+			Engine.Frame();
 			return;
 		case "wait":
 			Wait(Number(Next(rest, out rest)));
