@@ -14,6 +14,8 @@ public sealed class Proc : IDisposable
 	// RUNNER_DATA, RUNNER_PORT and RUNNER_BIN point a developer's run at its own build (dotnet build --artifacts-path).
 	public static readonly string Root = FindRoot();
 	public static string DataDir { get { return Environment.GetEnvironmentVariable("RUNNER_DATA") ?? Path.Combine(Root, "out", "data"); } }
+	// The data folder the build lays out beside it with the platform's SDK on (gameDefine.sdk.txt).
+	public static string SdkDataDir { get { return Path.TrimEndingDirectorySeparator(DataDir) + "-sdk"; } }
 	public static readonly int ServerPort = int.Parse(Environment.GetEnvironmentVariable("RUNNER_PORT") ?? "17800");
 
 	readonly Process _process;
@@ -36,11 +38,11 @@ public sealed class Proc : IDisposable
 		_process.BeginErrorReadLine();
 	}
 
-	/// <summary>The player on the built data folder with a fresh persistent folder unless one is given.</summary>
-	public static Proc Player(string persist = null, string options = "")
+	/// <summary>The player on the built data folder (or the one given) with a fresh persistent folder unless one is given.</summary>
+	public static Proc Player(string persist = null, string options = "", string data = null)
 	{
 		persist = persist ?? NewFolder();
-		return new Proc(Built("stubs/Player", "Player"), "\"" + DataDir + "\" \"" + persist + "\" " + options);
+		return new Proc(Built("stubs/Player", "Player"), "\"" + (data ?? DataDir) + "\" \"" + persist + "\" " + options);
 	}
 
 	public static Proc Server()

@@ -146,7 +146,7 @@ public class LoginManager : Singleton<LoginManager>
 			}
 			this._connectCount++;
 			int num = NetReconnectManager.CONNECT_SOCKET_COUNT;
-			if (Application.loadedLevelName == "Login")
+			if (Application.loadedLevelName == "loginScene")
 			{
 				num = NetReconnectManager.LOGIN_CONNECT_COUNT;
 			}

@@ -214,6 +214,7 @@ public class PanelLogin : SingletonMonoBehaviour<PanelLogin>
         {
             Global.Instance.role_base = new Client.p_role_base();
             Global.Instance.role_base.role_name = "Debuger";
+            Global.Instance.hero = new Client.p_hero();
         }
         StartCoroutine(LoadMainScenes());
     }
@@ -266,6 +267,8 @@ public class PanelLogin : SingletonMonoBehaviour<PanelLogin>
     {
         // If the button name does not parse, TryParse sets _lastServerId to 0.
         int.TryParse(go.name, out _lastServerId);
+        Global.Instance.selectServerId = _lastServerId;
+        _lblServerInfo.text = go.transform.Find("Text").GetComponent<Text>().text;
         _serverListView.gameObject.SetActive(false);
         string account = string.Empty;
         // With no account yet, the account box opens filled with the last used account; otherwise

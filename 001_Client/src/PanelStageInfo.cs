@@ -5,7 +5,6 @@ using System.Linq;
 using UnityEngine;
 using Client;
 using UnityEngine.UI;
-using DG;
 using DG.Tweening;
 
 /// <summary>

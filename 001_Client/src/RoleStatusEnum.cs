@@ -30,10 +30,4 @@ public enum RoleStatusEnum
     Dead = 106,
     Dizziness = 107,
     StageOver = 108,
-
-    // Inputs of StageSceneManager's touch and key handlers (with Jump): Down changes colour,
-    // JumpEnd releases the jump, DragDown is the drag down.
-    Down = 109,
-    JumpEnd = 110,
-    DragDown = 111,
 }

@@ -101,6 +101,7 @@ public class StageSceneManager : SingletonMonoBehaviour<StageSceneManager>
                 }
                 break;
         }
+           OnPcInput();
            OnInputTouch();
     }
 
@@ -132,27 +133,27 @@ public class StageSceneManager : SingletonMonoBehaviour<StageSceneManager>
 
                 if (Input.GetKeyDown(KeyCode.F) && _myRoleControl != null)
                 {
-                    _myRoleControl.OnInputHandle((int)RoleStatusEnum.Down);
+                    _myRoleControl.OnInputHandle(LogicActionType.ChangeColor);
                 }
                 if (Input.GetKeyDown(KeyCode.J) && _myRoleControl != null)
                 {
-                    _myRoleControl.OnInputHandle((int)RoleStatusEnum.Jump);
+                    _myRoleControl.OnInputHandle(LogicActionType.Jump);
                 }
                 if (Input.GetKeyDown(KeyCode.Space) && _myRoleControl != null)
                 {
-                    _myRoleControl.OnInputHandle((int)RoleStatusEnum.Jump);
+                    _myRoleControl.OnInputHandle(LogicActionType.Jump);
                 }
                 if (Input.GetKeyUp(KeyCode.J) && _myRoleControl != null)
                 {
-                    _myRoleControl.OnInputHandle((int)RoleStatusEnum.JumpEnd);
+                    _myRoleControl.OnInputHandle(LogicActionType.StopJump);
                 }
                 if (Input.GetKeyUp(KeyCode.Space) && _myRoleControl != null)
                 {
-                    _myRoleControl.OnInputHandle((int)RoleStatusEnum.JumpEnd);
+                    _myRoleControl.OnInputHandle(LogicActionType.StopJump);
                 }
                 if (Input.GetKeyUp(KeyCode.RightArrow) && _myRoleControl != null)
                 {
-                    _myRoleControl.OnInputHandle((int)RoleStatusEnum.DragDown);
+                    _myRoleControl.OnInputHandle(LogicActionType.SweepHit);
                 }
             }
         }
@@ -160,9 +161,9 @@ public class StageSceneManager : SingletonMonoBehaviour<StageSceneManager>
     bool _touchKeepJump = false;
     bool _touchJump = false;
     /// <summary>
-    /// Touch split: a touch that begins on the left half of the screen sends Down once. A
+    /// Touch split: a touch that begins on the left half of the screen sends ChangeColor once. A
     /// right-half touch in any phase counts as holding jump, and only its Began phase sends Jump.
-    /// JumpEnd is sent once, on the first frame with no right-half touch. At a width of 1080, a
+    /// StopJump is sent once, on the first frame with no right-half touch. At a width of 1080, a
     /// touch at exactly x = 540 does neither.
     /// </summary>
     private void OnInputTouch()
@@ -182,7 +183,7 @@ public class StageSceneManager : SingletonMonoBehaviour<StageSceneManager>
                 {
                     if (_myRoleControl != null)
                     {
-                        _myRoleControl.OnInputHandle((int)RoleStatusEnum.Down);
+                        _myRoleControl.OnInputHandle(LogicActionType.ChangeColor);
                     }
                 }
             }
@@ -194,7 +195,7 @@ public class StageSceneManager : SingletonMonoBehaviour<StageSceneManager>
                     _touchKeepJump = true;
                     if (_myRoleControl != null)
                     {
-                        _myRoleControl.OnInputHandle((int)RoleStatusEnum.Jump);
+                        _myRoleControl.OnInputHandle(LogicActionType.Jump);
                     }
                 }
             }
@@ -204,7 +205,7 @@ public class StageSceneManager : SingletonMonoBehaviour<StageSceneManager>
             _touchKeepJump = false;
             if (_myRoleControl != null)
             {
-                _myRoleControl.OnInputHandle((int)RoleStatusEnum.JumpEnd);
+                _myRoleControl.OnInputHandle(LogicActionType.StopJump);
             }
         }
     }
@@ -524,7 +525,7 @@ public class StageSceneManager : SingletonMonoBehaviour<StageSceneManager>
                 {
                     Vector3 s = CurConfigStageData.StartPos;
                     s.z = s.z + i * ZDistance;
-                    this._roleList[0].transform.localPosition = s;
+                    _myRoleGo.transform.localPosition = s;
                 }
             }
             else

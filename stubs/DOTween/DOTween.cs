@@ -305,7 +305,8 @@ namespace DG.Tweening {
 
 		// Puts the values back at the start and pauses.
 		public static void Rewind(this Tween t, bool includeDelay = true) {
-			if (t.killed) return;
+			// A null tween is let pass, as DOTween does.
+			if (t == null || t.killed) return;
 			t.version++;
 			t.Reset();
 			t.playing = false;
@@ -314,7 +315,8 @@ namespace DG.Tweening {
 
 		// The game only kills without completing, so 'complete' is not acted on.
 		public static void Kill(this Tween t, bool complete = false) {
-			if (!t.killed) t.DoKill();
+			// A null tween is let pass, as DOTween does.
+			if (t != null && !t.killed) t.DoKill();
 		}
 	}
 

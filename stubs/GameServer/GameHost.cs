@@ -242,6 +242,8 @@ namespace GameServer
             m_chat_sys_msg_toc broadcast = new m_chat_sys_msg_toc();
             broadcast.msg_type = 7;
             broadcast.msg = Reason("欢迎 " + role.Name + " 进入跑酷世界！");
+            // LangTxt 30001: its langFilterList tells ChatModel which agencies drop it.
+            broadcast.msg.id = 30001;
             foreach (Session other in _sessions)
             {
                 if (other.Role != null)

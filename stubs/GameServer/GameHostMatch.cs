@@ -15,6 +15,7 @@ namespace GameServer
         /// </summary>
         private const int MatchMapId = 3001;
         private const int RoomSize = 2;
+        private const int TutorialRunners = 6;
         /// <summary>
         /// Start countdown (ms) sent with m_fight_ready_toc, and the seconds the others get after
         /// the first finish.
@@ -118,7 +119,9 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The role and three stand-in opponents on the match track; the client races it alone.
+        /// The role and stand-in opponents filling the six runners of the client's match panel (the
+        /// client pads a shorter list with empty players, who would share role id 0); the client
+        /// races it alone.
         /// </summary>
         private m_stage_guide_fight_toc TutorialMatch(Role role)
         {
@@ -126,7 +129,7 @@ namespace GameServer
             toc.map_id = MatchMapId;
             List<p_player> players = new List<p_player>();
             players.Add(role.Player());
-            for (int i = 1; i <= 3; i++)
+            for (int i = 1; i < TutorialRunners; i++)
             {
                 p_player bot = new p_player();
                 bot.role_id = -i;

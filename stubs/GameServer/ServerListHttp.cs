@@ -27,13 +27,14 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The listed servers: id, name, isActive (0 = under maintenance) and its message. All of
-        /// them are served by the one game port.
+        /// The listed servers: id, name, isActive (0 = under maintenance), its message and the agents
+        /// it is closed to. Agents 1 and 2 are listed. All of them are served by the one game port.
         /// </summary>
         public static readonly ServerInfo[] Servers = new ServerInfo[]
         {
             new ServerInfo(1, "本地一服", 1, ""),
             new ServerInfo(2, "本地二服", 0, "服务器维护中"),
+            new ServerInfo(3, "本地三服", 1, "本服暂未对该渠道开放", "2"),
         };
 
         public string ServerListXml()
@@ -43,8 +44,8 @@ namespace GameServer
             xml.Append("  <serverlist version=\"1.0.0\" selectlist=\"1\">\n");
             foreach (ServerInfo server in Servers)
             {
-                xml.AppendFormat("    <server server_ID=\"{0}\" server_name=\"{1}\" game=\"127.0.0.1:{2}\" error_url=\"http://127.0.0.1:{3}\" new=\"{4}\" hot=\"0\" isActive=\"{5}\" isOpenCharge=\"0\" agentList=\"1\" unOpenAgentList=\"\" msg=\"{6}\" />\n",
-                    server.Id, server.Name, _port + 1, _port, server.Id == Servers.Length ? 1 : 0, server.IsActive, server.Msg);
+                xml.AppendFormat("    <server server_ID=\"{0}\" server_name=\"{1}\" game=\"127.0.0.1:{2}\" error_url=\"http://127.0.0.1:{3}\" new=\"{4}\" hot=\"0\" isActive=\"{5}\" isOpenCharge=\"0\" agentList=\"1,2\" unOpenAgentList=\"{7}\" msg=\"{6}\" />\n",
+                    server.Id, server.Name, _port + 1, _port, server.Id == Servers.Length ? 1 : 0, server.IsActive, server.Msg, server.UnOpenAgents);
             }
             xml.Append("  </serverlist>\n</root>\n");
             return xml.ToString();

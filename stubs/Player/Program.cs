@@ -14,12 +14,15 @@ using UnityEngine.UI;
 static class Program {
 	const string Usage =
 		"usage: Player <dataFolder> <persistentFolder> [--platform <RuntimePlatform>] [--screen <width>x<height>]\n" +
-		"commands: show | click <path> | type <path> <text> | key <KeyCode> | touch <x> <y> <seconds>\n" +
+		"       [--account <name>] [--agent <id>] (the platform's sign-in, used when gameDefine's isActiveSDK is on)\n" +
+		"commands: show [<path>] | click <path> | type <path> <text> | key <KeyCode> | touch <x> <y> <seconds>\n" +
 		"          drag <path> <dx> <dy> | trigger <path> <name> | wait <seconds> | quit\n" +
 		"a path with spaces goes in double quotes";
 
 	static int Main(string[] args) {
 		List<string> folders = new List<string>();
+		string account = null;
+		int agent = 1;
 		for (int i = 0; i < args.Length; i++) {
 			if (args[i] == "--platform" && i + 1 < args.Length) {
 				Application.platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), args[++i], true);
@@ -27,6 +30,10 @@ static class Program {
 				string[] wh = args[++i].Split('x');
 				Screen.width = int.Parse(wh[0]);
 				Screen.height = int.Parse(wh[1]);
+			} else if (args[i] == "--account" && i + 1 < args.Length) {
+				account = args[++i];
+			} else if (args[i] == "--agent" && i + 1 < args.Length) {
+				agent = int.Parse(args[++i]);
 			} else {
 				folders.Add(args[i]);
 			}
@@ -37,12 +44,18 @@ static class Program {
 		}
 
 		Engine.Init(folders[0], folders[1]);
+		PlatformJavaSide.Install(account, agent);
 		// The boot scene. Loading loginScene destroys it; the login scene's UICanvas/UILayer, which
 		// the game finds again, is made on demand as missing scene content.
 		GameObject canvas = new GameObject("UICanvas");
 		canvas.AddComponent<Canvas>();
 		new GameObject("UILayer").transform.SetParent(canvas.transform, false);
 		new GameObject("StartControl").AddComponent<StartControl>();
+		// The login scene's root that the boot looks up by name once it has loaded the scene.
+		Engine.SceneLoaded += scene => {
+			if (scene == "loginScene")
+				new GameObject("MainController");
+		};
 
 		string line;
 		while (!Application.quitRequested && (line = Console.In.ReadLine()) != null) {
@@ -69,7 +82,12 @@ static class Program {
 		string cmd = Next(line, out rest);
 		switch (cmd) {
 		case "show":
-			Show();
+			if (rest.Length == 0)
+				Show();
+			else if (Engine.Lookup(Unquote(rest)) == null)
+				Say("error: no object at " + rest);
+			else
+				Show(Engine.Lookup(Unquote(rest)), true);
 			Engine.Frame();
 			return;
 		case "wait":
@@ -140,8 +158,12 @@ static class Program {
 				Show(root);
 	}
 
-	static void Show(GameObject go) {
+	// With where (show <path>: any object, a scene object too), each line gives its local position
+	// and rotation, since no renderer shows them.
+	static void Show(GameObject go, bool where = false) {
 		string line = Engine.PathOf(go);
+		if (where)
+			line += " pos " + go.transform.localPosition + " rot " + go.transform.localRotation.eulerAngles;
 		Text text = Engine.Has<Text>(go);
 		InputField input = Engine.Has<InputField>(go);
 		if (text != null)
@@ -153,7 +175,7 @@ static class Program {
 		Say(line);
 		for (int i = 0; i < go.transform.childCount; i++)
 			if (go.transform.GetChild(i).gameObject.activeSelf)
-				Show(go.transform.GetChild(i).gameObject);
+				Show(go.transform.GetChild(i).gameObject, where);
 	}
 
 	// A Button, or a game script that takes pointer clicks, on the object itself.

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine: asset bundles, Resources and TextAsset. A bundle is a zip archive;
 // each entry is an asset named by its file name without extension; text entries load as TextAsset.
 // A prefab that is not there is a blank GameObject named after the asset.
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
@@ -83,8 +82,17 @@ namespace UnityEngine {
 
 		public static Object Load(string path) {
 			Object o;
-			if (!loaded.TryGetValue(path, out o) || o == null)
-				loaded[path] = o = new GameObject(Path.GetFileName(path), true);
+			if (!loaded.TryGetValue(path, out o) || o == null) {
+				GameObject go = new GameObject(Path.GetFileName(path), true);
+				// A view shipped as <dataPath>/Resources/<path>.prefab: one object path a line, made as
+				// blank objects; a leading '-' makes the object start hidden.
+				string view = Path.Combine(Application.dataPath, "Resources", path + ".prefab");
+				if (File.Exists(view))
+					foreach (string line in File.ReadAllLines(view))
+						if (line.Trim().Length > 0)
+							go.transform.Find(line.Trim().TrimStart('-')).gameObject.SetActive(!line.Trim().StartsWith("-"));
+				loaded[path] = o = go;
+			}
 			return o;
 		}
 	}

@@ -1,6 +1,5 @@
-// Stand-in for the Unity engine: Component, Behaviour and MonoBehaviour (the lifecycle is run by
-// UnityEngine.StandIn.Engine; coroutines and invokes live there too).
-using System;
+// Stand-in for the Unity engine: Component, Behaviour and MonoBehaviour (the lifecycle and invokes are
+// run by UnityEngine.StandIn.Engine, coroutines by Coroutines.cs).
 using System.Collections;
 using UnityEngine.StandIn;
 
@@ -63,6 +62,5 @@ namespace UnityEngine {
 		}
 
 		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-
 	}
 }

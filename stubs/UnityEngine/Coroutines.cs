@@ -20,10 +20,9 @@ namespace UnityEngine {
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
+	// Loads here end at once: the operation is done when it is made.
 	public class AsyncOperation : YieldInstruction {
-		internal Func<bool> doneCheck;
-
-		public bool isDone { get { return doneCheck == null || doneCheck(); } }
+		public bool isDone { get { return true; } }
 	}
 
 	static class Coroutines {

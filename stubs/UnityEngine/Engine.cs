@@ -27,7 +27,16 @@ namespace UnityEngine.StandIn {
 		// Runs after the behaviours' Update each frame (the tween stand-in hooks in here).
 		public static event Action Updated;
 
+		// Runs when LoadScene has swapped the scenes, with the scene's name: the player makes there the
+		// loaded scene's root objects that the game looks up by name.
+		public static event Action<string> SceneLoaded;
+
+		// Starts a run; the objects of an earlier run in the same process (tests) are destroyed.
 		public static void Init(string dataPath, string persistentDataPath) {
+			foreach (GameObject g in Roots)
+				DestroyNow(g);
+			destroys.Clear();
+			pendingScene = null;
 			Application.dataPath = Path.GetFullPath(dataPath).TrimEnd('/', '\\');
 			Application.persistentDataPath = Path.GetFullPath(persistentDataPath).TrimEnd('/', '\\');
 			Directory.CreateDirectory(Application.persistentDataPath);
@@ -84,6 +93,11 @@ namespace UnityEngine.StandIn {
 					if (!g.dontDestroy)
 						DestroyNow(g);
 				SceneManager.active = new Scene(scene);
+				try {
+					SceneLoaded?.Invoke(scene);
+				} catch (Exception e) {
+					Debug.LogException(e);
+				}
 			}
 		}
 
@@ -115,20 +129,19 @@ namespace UnityEngine.StandIn {
 			return go.FindComponent(typeof(T)) as T;
 		}
 
-		// GameObject.Find: an active object by name or path; a path that names nothing is made of blank objects.
+		// GameObject.Find: an active object by name or path. A missing name is null, as the game also
+		// looks up objects it spawns itself; a path that names nothing is the missing scene's content,
+		// made of blank objects.
 		internal static GameObject FindOrMake(string path) {
 			string[] parts = path.Trim('/').Split('/');
 			GameObject first = null;
 			bool exists = false;
 			foreach (GameObject root in Roots)
 				Search(root.transform, parts[0], ref first, ref exists);
-			if (first == null) {
-				if (exists)
-					return null;
-				first = new GameObject(parts[0]);
-			}
-			if (parts.Length == 1)
+			if (parts.Length == 1 || (first == null && exists))
 				return first;
+			if (first == null)
+				first = new GameObject(parts[0]);
 			Transform t = first.transform.Find(string.Join("/", parts, 1, parts.Length - 1));
 			return t.gameObject.activeInHierarchy ? t.gameObject : null;
 		}

@@ -14,7 +14,6 @@ namespace UnityEngine {
 		RectTransform _transform;
 
 		public int layer;
-		internal string tag = "Untagged";
 
 		public GameObject() : this("New Game Object") {}
 
@@ -55,7 +54,8 @@ namespace UnityEngine {
 				Engine.ActiveChanged(this, now);
 		}
 
-		public bool CompareTag(string t) { return tag == t; }
+		// The missing scenes set no tags.
+		public bool CompareTag(string t) { return t == "Untagged"; }
 
 		public static GameObject Find(string name) {
 			return Engine.FindOrMake(name);
@@ -126,21 +126,24 @@ namespace UnityEngine {
 				child.gameObject.Collect(type, includeInactive, found);
 		}
 
-		public void SendMessage(string methodName) {
+		public void SendMessage(string methodName) { Send(methodName, null, false); }
+
+		public void SendMessage(string methodName, object value) { Send(methodName, value, true); }
+
+		void Send(string methodName, object value, bool withArg) {
 			bool received = false;
 			foreach (Component c in components.ToArray())
 				if (c is MonoBehaviour mb && !mb.destroyed)
-					received |= Engine.Message(mb, methodName, null, false);
+					received |= Engine.Message(mb, methodName, value, withArg);
 			if (!received)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
-		// Copies this object, its children and their engine components; the copy is in the scene.
-		internal GameObject CloneInto(Transform parent) {
+		// Copies this object, its children and their engine components; the copy is a root of the scene.
+		internal GameObject Clone() {
 			GameObject copy = CopyTree(name + "(Clone)");
-			if (parent != null)
-				copy.transform.SetParent(parent, false);
-			copy.StartTree();
+			copy.isAsset = false;
+			Engine.AddRoot(copy);
 			return copy;
 		}
 
@@ -148,7 +151,6 @@ namespace UnityEngine {
 			GameObject copy = new GameObject(copyName, true);
 			copy.activeSelfFlag = activeSelfFlag;
 			copy.layer = layer;
-			copy.tag = tag;
 			_transform.CopyTo(copy._transform);
 			foreach (Component c in components) {
 				if (c == _transform || c.destroyed || !Engine.MadeOnDemand(c.GetType()))
@@ -162,12 +164,6 @@ namespace UnityEngine {
 				copy._transform.children.Add(cc._transform);
 			}
 			return copy;
-		}
-
-		void StartTree() {
-			isAsset = false;
-			if (_transform.parentT == null)
-				Engine.AddRoot(this);
 		}
 	}
 }

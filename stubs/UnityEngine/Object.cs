@@ -46,21 +46,15 @@ namespace UnityEngine {
 		}
 
 		public static T Instantiate<T>(T original) where T : Object {
-			return (T)Clone(original, null);
-		}
-
-		static Object Clone(Object original, Transform parent) {
 			if (IsNull(original))
 				throw new ArgumentException("The Object you want to instantiate is null.");
 			if (original is GameObject go)
-				return go.CloneInto(parent);
-			if (original is Component c) {
-				GameObject copy = c.gameObject.CloneInto(parent);
-				return copy.GetComponent(c.GetType());
-			}
+				return (T)(Object)go.Clone();
+			if (original is Component c)
+				return (T)(Object)c.gameObject.Clone().GetComponent(c.GetType());
 			Object o = (Object)original.MemberwiseClone();
 			o.name = original.name + "(Clone)";
-			return o;
+			return (T)o;
 		}
 
 		public static Object[] FindObjectsOfType(Type type) {

@@ -21,6 +21,8 @@ namespace UnityEngine {
 		public void SetParent(Transform p) { SetParent(p, true); }
 
 		public void SetParent(Transform p, bool worldPositionStays) {
+			if (p == (object)parentT)
+				return;
 			Vector3 pos = position, scale = lossyScale;
 			Quaternion rot = rotation;
 			bool was = go.activeInHierarchy;
@@ -48,7 +50,7 @@ namespace UnityEngine {
 
 		static float Div(float a, float b) { return b == 0f ? a : a / b; }
 
-		public Transform root {
+		internal Transform root {
 			get {
 				Transform t = this;
 				while (t.parentT != null)
@@ -80,8 +82,6 @@ namespace UnityEngine {
 					made.layer = t.go.layer;
 					made.transform.parentT = t;
 					t.children.Add(made.transform);
-					if (t.go.activeInHierarchy)
-						Engine.ActiveChanged(made, true);
 					next = made.transform;
 				}
 				t = next;

@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine {
 	public sealed class WWW : IDisposable {
-		static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
+		static readonly HttpClient http = new HttpClient(new SocketsHttpHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(20) };
 		static readonly List<Task> pending = new List<Task>();
 
 		readonly string _url;

@@ -1,0 +1,217 @@
+using System;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Threading.Tasks;
+using Xunit;
+
+/// <summary>
+/// The server and two roles that have opened the match the game's way (the guide stage left by its
+/// select button, star stage 1-1 finished: m_guide_store_tos(6666, 1), the walkthrough's match
+/// button, the tutorial match played through); both wait on the main screen.
+/// </summary>
+public sealed class MatchPlayers : IDisposable
+{
+	public const string Layer = "MainUIRoot_Canvas/UILayer/PanelLayer/";
+	public const string Main = Layer + "Panel_MainUI(Clone)/";
+	public const string Room = Layer + "Panel_SingleMatch(Clone)/";
+	public const string Over = Layer + "Panel_StageOver(Clone)/";
+	const string Login = "UICanvas/UILayer/PanelLogin(Clone)/";
+	const string Create = "UICanvas/UILayer/PanelCreateRole(Clone)/";
+
+	public readonly Proc Server = Proc.Server();
+	public readonly Proc A = Proc.Player();
+	public readonly Proc B = Proc.Player();
+	public string RefusedA;
+
+	public MatchPlayers()
+	{
+		Parallel.Invoke(() => RefusedA = Open(A, "matchA", "阿"), () => Open(B, "matchB", "波"));
+	}
+
+	/// <summary>Runs the player until the text shows after this call; returns the output from there.</summary>
+	public static string Until(Proc p, string text, int seconds = 40)
+	{
+		int from = p.Output.Length;
+		var until = DateTime.UtcNow.AddSeconds(seconds);
+		while (DateTime.UtcNow < until)
+		{
+			p.Send("wait 0.5", "show");
+			Thread.Sleep(550);
+			if (p.Output.IndexOf(text, from, StringComparison.Ordinal) >= 0) return p.Output.Substring(from);
+		}
+		throw new TimeoutException("no \"" + text + "\" in:\n" + p.Output.Substring(from));
+	}
+
+	/// <summary>Returns what the main screen showed on BtnSingleMatch before the match was open.</summary>
+	static string Open(Proc p, string account, string name)
+	{
+		Until(p, Login + "BtnAccount");
+		p.Send("click " + Login + "BtnAccount", "type " + Login + "AccountView/UserName/InputAccountField " + account,
+			"click " + Login + "AccountView/Btn_AccountEnter");
+		Until(p, Create + "RightInfo/BtnEnter");
+		p.Send("type " + Create + "BottomCenter/NameInput/InputField " + name, "click " + Create + "RightInfo/BtnEnter");
+		Until(p, "SinglePlaySohw/BtnSelect [button]");
+		p.Send("click " + Layer + "Panel_Stage(Clone)/RightTop/SinglePlaySohw/BtnSelect");
+		Until(p, "Panel_StageInfo(Clone)/BtnReturn [button]");
+		p.Send("click " + Layer + "Panel_StageInfo(Clone)/BtnReturn");
+		Until(p, Main + "RightBottom/BtnSingleMatch [button]");
+		p.Send("click " + Main + "RightBottom/BtnSingleMatch");
+		string refused = Until(p, "通关星级关卡1-1后开启匹配", 5);
+		p.Send("click " + Main + "RightBottom/BtnSelectStage");
+		Until(p, "Panel/1001 [button]");
+		p.Send("click " + Layer + "Panel_StageInfo(Clone)/StageBg/ScrollView/Panel/1001");
+		Until(p, "Enter StatesRun");
+		p.Send("trigger Hero_" + name + " FinishLine");
+		Until(p, "RankView/BtnConfirm [button]");
+		p.Send("wait 1", "click " + Layer + "Panel_StarStageOver(Clone)/Center/RankView/BtnConfirm");
+		Until(p, "GuideTip(Clone)/Center/BtnSingleMatch [button]");
+		p.Send("click MainUIRoot_Canvas/TipLayer/GuideTip(Clone)/Center/BtnSingleMatch");
+		Until(p, Room + "BtnStart [button]");
+		p.Send("click " + Room + "BtnStart");
+		Until(p, "Enter StatesIdle");
+		p.Send("trigger Hero_" + name + " FinishLine");
+		Until(p, Over + "TopCenter/Title/BtnBack [button]");
+		p.Send("click " + Over + "TopCenter/Title/BtnBack");
+		Until(p, Main + "RightBottom/BtnSingleMatch [button]");
+		return refused;
+	}
+
+	public void Dispose()
+	{
+		A.Dispose();
+		B.Dispose();
+		Server.Dispose();
+	}
+}
+
+/// <summary>
+/// Each test starts and ends with both roles on the main screen.
+/// </summary>
+public class MatchTests : IClassFixture<MatchPlayers>
+{
+	const string Main = MatchPlayers.Main;
+	const string Room = MatchPlayers.Room;
+	const string Over = MatchPlayers.Over;
+	readonly MatchPlayers _m;
+
+	readonly int _mark;
+
+	public MatchTests(MatchPlayers m)
+	{
+		_m = m;
+		_mark = m.Server.Output.Length;
+	}
+
+	static string Until(Proc p, string text, int seconds = 20)
+	{
+		return MatchPlayers.Until(p, text, seconds);
+	}
+
+	/// <summary>Waits for a server log line of this test (role ids depend on which role was made first).</summary>
+	string Saw(string pattern, int seconds = 10)
+	{
+		var until = DateTime.UtcNow.AddSeconds(seconds);
+		while (!Regex.IsMatch(_m.Server.Output.Substring(_mark), pattern))
+		{
+			if (DateTime.UtcNow > until) throw new TimeoutException("no " + pattern + " in:\n" + _m.Server.Output.Substring(_mark));
+			Thread.Sleep(50);
+		}
+		return _m.Server.Output.Substring(_mark);
+	}
+
+	[Fact]
+	public void MatchOpensWithGuideRecordThenJoinShowsTheBarAndCancelStopsMatching()
+	{
+		Assert.Matches("TipContainer/[^\n]*通关星级关卡1-1后开启匹配", _m.RefusedA);
+		string log = _m.Server.Output;
+		Assert.True(log.IndexOf("m_guide_store_tos 阿(") < log.IndexOf("m_room_join_tos 阿("));
+		Assert.Matches(@"m_guide_store_tos 阿\(\d+\) key=6666 value=1", log);
+
+		_m.A.Send("click " + Main + "RightBottom/BtnSingleMatch");
+		string bar = Until(_m.A, Main + "CenterTop/MatchingUI/TimeText \"00:2");
+		Assert.Contains(Main + "CenterTop/MatchingUI/BtnCancel [button]", bar);
+		_m.A.Send("click " + Main + "CenterTop/MatchingUI/BtnCancel", "show");
+		Saw(@"m_room_leave_tos 阿\(\d+\) -> left");
+		string hidden = Until(_m.A, Main + "RightBottom/BtnSingleMatch [button]");
+		Assert.DoesNotContain("MatchingUI/BtnCancel", hidden);
+
+		_m.B.Send("click " + Main + "RightBottom/BtnSingleMatch");
+		Until(_m.B, Main + "CenterTop/MatchingUI/TimeText");
+		Saw(@"m_room_join_tos 波\(\d+\) -> waiting");
+		_m.B.Send("click " + Main + "CenterTop/MatchingUI/BtnCancel");
+		Saw(@"m_room_leave_tos 波\(\d+\) -> left");
+	}
+
+	[Fact]
+	public void MatchedRolesSeeEachOtherComeLeaveAndGetReady()
+	{
+		_m.A.Send("click " + Main + "RightBottom/BtnSingleMatch", "wait 0.5");
+		Saw(@"m_room_join_tos 阿\(\d+\) -> waiting");
+		_m.B.Send("click " + Main + "RightBottom/BtnSingleMatch");
+		Assert.Contains(Room + "Roles/RoleSelf/LabRoleName \"阿\"", Until(_m.A, Room + "Roles/Role1/LabRoleName \"波\""));
+		Until(_m.B, Room + "Roles/Role1/LabRoleName \"阿\"");
+
+		_m.B.Send("click " + Room + "BtnReturn");
+		Until(_m.B, Main + "RightBottom/BtnSingleMatch [button]");
+		Until(_m.A, Room + "Roles/Role1/UnknowIcon");
+		_m.B.Send("click " + Main + "RightBottom/BtnSingleMatch");
+		Saw(@"m_room_join_tos 波\(\d+\) -> joined a room of 2");
+		Until(_m.A, Room + "Roles/Role1/LabRoleName \"波\"");
+
+		_m.A.Send("click " + Room + "BtnStart");
+		Saw(@"m_room_ready_tos 阿\(\d+\) -> 1/2 ready");
+		string a = Until(_m.A, Room + "Roles/Role1/GrayImage");
+		string b = Until(_m.B, Room + "Roles/RoleSelf/GrayImage");
+		Assert.DoesNotContain(Room + "Roles/RoleSelf/GrayImage", a);
+		Assert.DoesNotContain(Room + "Roles/Role1/GrayImage", b);
+
+		_m.A.Send("click " + Room + "BtnReturn");
+		_m.B.Send("click " + Room + "BtnReturn");
+		Until(_m.A, Main + "RightBottom/BtnSingleMatch [button]");
+		Until(_m.B, Main + "RightBottom/BtnSingleMatch [button]");
+		Assert.DoesNotContain("fight start", Saw(@"m_room_leave_tos 波\(\d+\) -> left"));
+	}
+
+	[Fact]
+	public void TheFasterRacerWinsOnBothScreensAndBothCupsChange()
+	{
+		_m.A.Send("click " + Main + "RightBottom/BtnSingleMatch", "wait 0.5");
+		Saw(@"m_room_join_tos 阿\(\d+\) -> waiting");
+		_m.B.Send("click " + Main + "RightBottom/BtnSingleMatch");
+		Until(_m.A, Room + "Roles/Role1/LabRoleName \"波\"");
+		Until(_m.B, Room + "Roles/Role1/LabRoleName \"阿\"");
+		_m.A.Send("click " + Room + "BtnStart");
+		_m.B.Send("click " + Room + "BtnStart");
+		string a = null, b = null;
+		Parallel.Invoke(() => a = Until(_m.A, "Enter StatesRun"), () => b = Until(_m.B, "Enter StatesRun"));
+		Assert.Contains("Panel_Stage(Clone)/RightTop/MultyPlaySohw/PlayerNameShow2", a);
+		Assert.Contains("Panel_Stage(Clone)/Center/fx_daojishi(Clone)", b);
+		string log = Saw("fight go map=3001");
+		Assert.Matches(@"fight start map=3001 players: 阿\(\d+\), 波\(\d+\)", log);
+		Assert.Matches(@"m_fight_load_tos 波\(\d+\) -> \d/2 loaded", log);
+
+		_m.A.Send("trigger Hero_阿 FinishLine");
+		Until(_m.B, "Panel_Stage(Clone)/Center/fx_daoshu10(Clone)");
+		_m.B.Send("trigger Hero_波 FinishLine");
+		log = Saw(@"competition result map=3001: 阿 \d+ms \+20, 波 \d+ms -10");
+		Assert.Matches(@"m_fight_op_tos 阿\(\d+\) -> relayed from slot 0", log);
+		Assert.Matches(@"m_fight_op_tos 波\(\d+\) -> relayed from slot 1", log);
+
+		foreach (Proc p in new[] { _m.A, _m.B })
+		{
+			string over = Until(p, Over + "TopCenter/Title/BtnBack [button]");
+			var times = Regex.Matches(over, @"SingleMatchFinishItem\(Clone\)/TextTime ""(\d\d:\d\d\.\d\d\d)""");
+			Assert.Matches("TextIndex \"1\"\\s+\\S+TextName \"阿\"", over);
+			Assert.Matches("TextIndex \"2\"\\s+\\S+TextName \"波\"", over);
+			Assert.True(string.CompareOrdinal(times[0].Groups[1].Value, times[1].Groups[1].Value) < 0);
+			Assert.Contains("AddTextCups \"+20\"", over);
+			Assert.Contains("AddTextCups \"-10\"", over);
+		}
+		_m.A.Send("click " + Over + "TopCenter/Title/TodyBest/BtnDetail");
+		Until(_m.A, "RankView/TitleText \"竞速赛道-今日排行版\"");
+		_m.A.Send("click " + Over + "TopCenter/Title/BtnBack");
+		_m.B.Send("click " + Over + "TopCenter/Title/BtnBack");
+		Until(_m.A, Main + "LeftTop/HeadInfo/Lab_Lev \"1520\"");
+		Until(_m.B, Main + "LeftTop/HeadInfo/Lab_Lev \"1490\"");
+	}
+}
