@@ -20,6 +20,13 @@ public sealed class Proc : IDisposable
 
 	readonly Process _process;
 	readonly StringBuilder _output = new StringBuilder();
+	// A fixture that throws is never disposed: what it started ends with the test run.
+	static readonly List<Process> Started = new List<Process>();
+
+	static Proc()
+	{
+		AppDomain.CurrentDomain.ProcessExit += (s, e) => { lock (Started) foreach (Process p in Started) try { p.Kill(true); } catch (Exception) { } };
+	}
 
 	Proc(string dll, string args)
 	{
@@ -32,6 +39,7 @@ public sealed class Proc : IDisposable
 			StandardOutputEncoding = Encoding.UTF8,
 		};
 		_process = Process.Start(info);
+		lock (Started) Started.Add(_process);
 		_process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (_output) _output.AppendLine(e.Data); };
 		_process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (_output) _output.AppendLine(e.Data); };
 		_process.BeginOutputReadLine();
