@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.Text.RegularExpressions;
-using System.Threading;
 using Xunit;
 
 /// <summary>
@@ -26,21 +25,21 @@ public class GuideTests
 		using (Proc player = Proc.Player())
 		{
 			NewRole(player, "guide1", "引导甲");
-			string shown = Screen(player, "wait 5", "trigger Hero_引导甲 GuideTrigger1");
+			string shown = player.Screen("wait 5", "trigger Hero_引导甲 GuideTrigger1");
 			Assert.Contains(StageGuide + "/CenterBottom/GuideText \"点击屏幕右侧跳跃，越过前方的障碍！\"", shown);
 			Assert.Contains(StageGuide + "/CenterRight/fx_button(Clone)", shown);
 			// SlowRate 0.1: a second of play is a tenth of a second of race time.
-			Assert.InRange(RaceTime(Screen(player, "wait 1")) - RaceTime(shown), 0.05, 0.2);
+			Assert.InRange(RaceTime(player.Screen("wait 1")) - RaceTime(shown), 0.05, 0.2);
 			// The left half asks for a colour change, not the jump this step wants.
-			Assert.Contains(StageGuide + "/CenterBottom/GuideText", Screen(player, "touch 200 360 0.1"));
-			shown = Screen(player, "touch 1000 360 0.1");
+			Assert.Contains(StageGuide + "/CenterBottom/GuideText", player.Screen("touch 200 360 0.1"));
+			shown = player.Screen("touch 1000 360 0.1");
 			Assert.DoesNotContain(StageGuide + "/CenterBottom/GuideText", shown);
-			Assert.InRange(RaceTime(Screen(player, "wait 1")) - RaceTime(shown), 0.8, 1.2);
+			Assert.InRange(RaceTime(player.Screen("wait 1")) - RaceTime(shown), 0.8, 1.2);
 
-			shown = Screen(player, "trigger Hero_引导甲 FinishLine", "wait 1");
+			shown = player.Screen("trigger Hero_引导甲 FinishLine", "wait 1");
 			Assert.Contains(Box + "/Center/Message \"恭喜你完成了新手指引！\"", shown);
 			server.WaitFor("m_guide_finish_tos 引导甲(", 5);
-			Assert.Contains(Main + "/RightBottom/BtnSelectStage [button]", Screen(player, "click " + Box + "/Buttons/BtnCenterCmd", "wait 2"));
+			Assert.Contains(Main + "/RightBottom/BtnSelectStage [button]", player.Screen("click " + Box + "/Buttons/BtnCenterCmd", "wait 2"));
 		}
 	}
 
@@ -52,15 +51,15 @@ public class GuideTests
 			using (Proc first = Proc.Player())
 			{
 				NewRole(first, "guide2", "引导乙");
-				Screen(first, "wait 5", "trigger Hero_引导乙 FinishLine", "wait 1");
+				first.Screen("wait 5", "trigger Hero_引导乙 FinishLine", "wait 1");
 				// m_guide_finish_tos is answered with the offer of guide 2, which the next main screen alerts.
-				Assert.Contains(StartGuideTip, Screen(first, "click " + Box + "/Buttons/BtnCenterCmd", "wait 2"));
+				Assert.Contains(StartGuideTip, first.Screen("click " + Box + "/Buttons/BtnCenterCmd", "wait 2"));
 			}
 			using (Proc again = Proc.Player())
 			{
-				again.Send(LogIn("guide2"));
-				Assert.Contains(StartGuideTip, Screen(again, "wait 4"));
-				Assert.Contains("/StageNameText \"地图名称:新手指引2\"", Screen(again, "click " + Box + "/Buttons/BtnCenterCmd", "wait 2"));
+				again.Send(Proc.LogIn("guide2"));
+				Assert.Contains(StartGuideTip, again.Screen("wait 4"));
+				Assert.Contains("/StageNameText \"地图名称:新手指引2\"", again.Screen("click " + Box + "/Buttons/BtnCenterCmd", "wait 2"));
 			}
 		}
 	}
@@ -77,7 +76,7 @@ public class GuideTests
 			Assert.Contains(Tip + "/Center/BtnSingleMatch [button]", shown);
 			Assert.DoesNotContain(Main + "/RightBottom/BtnSingleMatch", shown);
 
-			shown = Screen(player, "click " + Tip + "/Center/BtnSingleMatch", "wait 0.5");
+			shown = player.Screen("click " + Tip + "/Center/BtnSingleMatch", "wait 0.5");
 			Assert.DoesNotContain(Tip, shown);
 			// The match is open: the button joins a room instead of showing MatchNotOpenTip.
 			Assert.Contains(Layer + "Panel_SingleMatch(Clone)/BtnStart [button]", shown);
@@ -92,10 +91,10 @@ public class GuideTests
 		using (Proc player = Proc.Player())
 		{
 			OpenMatch(player, "guide4", "引导丁");
-			string shown = Screen(player, "click " + Tip + "/Center/BtnSingleMatch", "wait 0.5");
+			string shown = player.Screen("click " + Tip + "/Center/BtnSingleMatch", "wait 0.5");
 			Assert.Contains(Layer + "Panel_SingleMatch(Clone)/Roles/Role5/LabRoleName \"陪练5\"", shown);
 			Until(player, "Enter StatesRun", 30);
-			Screen(player, "trigger Hero_引导丁 FinishLine");
+			player.Screen("trigger Hero_引导丁 FinishLine");
 			shown = Until(player, Layer + "Panel_StageOver(Clone)/TopCenter/Title/BtnBack [button]", 20);
 			// OnFirstMatchOver: the role first with its race time, each stand-in 500 ms a place behind.
 			string row = Layer + "Panel_StageOver(Clone)/Center/RankView/ItemListGo/SingleMatchFinishItem(Clone)/";
@@ -112,23 +111,17 @@ public class GuideTests
 	static string OpenMatch(Proc player, string account, string name)
 	{
 		NewRole(player, account, name);
-		Screen(player, "wait 4", "click " + Layer + "Panel_Stage(Clone)/RightTop/SinglePlaySohw/BtnSelect", "wait 1",
+		player.Screen("wait 4", "click " + Layer + "Panel_Stage(Clone)/RightTop/SinglePlaySohw/BtnSelect", "wait 1",
 			"click " + Layer + "Panel_StageInfo(Clone)/StageBg/ScrollView/Panel/1001");
 		Until(player, "Enter StatesRun", 10);
-		Screen(player, "trigger Hero_" + name + " FinishLine", "wait 2");
-		return Screen(player, "click " + Layer + "Panel_StarStageOver(Clone)/Center/RankView/BtnConfirm", "wait 2");
+		player.Screen("trigger Hero_" + name + " FinishLine", "wait 2");
+		return player.Screen("click " + Layer + "Panel_StarStageOver(Clone)/Center/RankView/BtnConfirm", "wait 2");
 	}
 
 	static void NewRole(Proc player, string account, string name)
 	{
-		player.Send(LogIn(account)).Send("wait 2", "type " + Create + "/BottomCenter/NameInput/InputField " + name,
+		player.Send(Proc.LogIn(account)).Send("wait 2", "type " + Create + "/BottomCenter/NameInput/InputField " + name,
 			"click " + Create + "/RightInfo/BtnEnter");
-	}
-
-	static string[] LogIn(string account)
-	{
-		return new[] { "wait 4", "click " + Login + "/BtnAccount", "type " + Login + "/AccountView/UserName/InputAccountField " + account,
-			"click " + Login + "/AccountView/Btn_AccountEnter" };
 	}
 
 	static double RaceTime(string shown)
@@ -143,24 +136,13 @@ public class GuideTests
 		return double.Parse(text, CultureInfo.InvariantCulture);
 	}
 
-	static int _marks;
-
-	// Runs the commands, then shows the screen; returns what that show printed (and any lines the commands printed).
-	static string Screen(Proc player, params string[] commands)
-	{
-		string mark = "~" + Interlocked.Increment(ref _marks);
-		int from = player.Output.Length;
-		player.Send(commands).Send("show", "show " + mark);
-		return player.WaitFor("no object at " + mark, 60).Substring(from);
-	}
-
 	// Runs half seconds until the text is printed; returns the output from the call on.
 	static string Until(Proc player, string text, int seconds)
 	{
 		int from = player.Output.Length;
 		for (int i = 0; i < seconds * 2; i++)
 		{
-			Screen(player, "wait 0.5");
+			player.Screen("wait 0.5");
 			if (player.Output.IndexOf(text, from, StringComparison.Ordinal) >= 0) return player.Output.Substring(from);
 		}
 		throw new TimeoutException("no \"" + text + "\" in:\n" + player.Output.Substring(from));

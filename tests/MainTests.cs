@@ -1,6 +1,5 @@
 using System;
 using System.Text.RegularExpressions;
-using System.Threading;
 using Xunit;
 
 /// <summary>
@@ -20,10 +19,10 @@ public class MainTests
 		using (Proc server = Proc.Server())
 		using (Proc a = MainScreen("m1", "阿红"))
 		{
-			Assert.Contains(Ticker + "欢迎 阿红 进入跑酷世界！\"", Screen(a, "wait 3.5"));
+			Assert.Contains(Ticker + "欢迎 阿红 进入跑酷世界！\"", a.Screen("wait 3.5"));
 			// Back on the main screen from the guide stage: nothing is queued, so a config row scrolls.
-			Screen(a, "click " + Box + "/Buttons/BtnCenterCmd", "wait 2");
-			string shown = Screen(a, "click MainUIRoot_Canvas/UILayer/PanelLayer/Panel_Stage(Clone)/RightTop/SinglePlaySohw/BtnSelect", "wait 3.5");
+			a.Screen("click " + Box + "/Buttons/BtnCenterCmd", "wait 2");
+			string shown = a.Screen("click MainUIRoot_Canvas/UILayer/PanelLayer/Panel_Stage(Clone)/RightTop/SinglePlaySohw/BtnSelect", "wait 3.5");
 			Assert.Matches(Regex.Escape(Ticker) + "(欢迎来到跑酷世界，祝你比赛顺利！|完成星级关卡可以获得星星，星星越多解锁的关卡越多！)\"", shown);
 
 			using (Proc b = Proc.Player())
@@ -32,7 +31,7 @@ public class MainTests
 				b.Send("wait 2").WaitFor("成功登录上服务器");
 			}
 			// Queued while the config row scrolls, then shown.
-			Assert.Contains(Ticker + "欢迎 小蓝 进入跑酷世界！\"", Screen(a, "wait 10"));
+			Assert.Contains(Ticker + "欢迎 小蓝 进入跑酷世界！\"", a.Screen("wait 10"));
 		}
 	}
 
@@ -42,13 +41,13 @@ public class MainTests
 		using (Proc server = Proc.Server())
 		using (Proc player = MainScreen("m3", "阿蓝", "ButtonBoy"))
 		{
-			string shown = Screen(player, "wait 1", "show RoleCamera(Clone)");
+			string shown = player.Screen("wait 1", "show RoleCamera(Clone)");
 			Assert.Contains(Main + "/LeftTop/HeadInfo/RoleHead\n", shown);
 			Assert.DoesNotContain("RoleHead2", shown);
 			Assert.Contains(Main + "/Center/RoleBody\n", shown);
 			Assert.Matches(@"RoleCamera\(Clone\)/Hero10002\(Clone\) pos .* rot \(0.0, 150.0, 0.0\)", shown);
 			// SpinWithMouse: half a degree per pixel, dragging right turns it back.
-			shown = Screen(player, "drag " + Main + "/Center/RoleBody 40 0", "show RoleCamera(Clone)");
+			shown = player.Screen("drag " + Main + "/Center/RoleBody 40 0", "show RoleCamera(Clone)");
 			Assert.Matches(@"RoleCamera\(Clone\)/Hero10002\(Clone\) pos .* rot \(0.0, 130.0, 0.0\)", shown);
 		}
 	}
@@ -59,7 +58,7 @@ public class MainTests
 		// No server: the list fails before the alert layer exists, so Alert shows nothing.
 		using (Proc alone = Proc.Player())
 		{
-			string shown = Screen(alone, "wait 4");
+			string shown = alone.Screen("wait 4");
 			Assert.Contains("/LabDesc \"加载服务器列表\"", shown);
 			Assert.DoesNotContain("AlertBox", shown);
 		}
@@ -68,22 +67,22 @@ public class MainTests
 		{
 			using (Proc player = MainScreen("m4", "阿绿"))
 			{
-				string shown = Screen(player, "wait 0.5");
+				string shown = player.Screen("wait 0.5");
 				Assert.Contains(Box + "/Center/Message \"新的指引关卡已经开启，点击确定进入指引。\"", shown);
 				Assert.Contains(Box + "/Buttons/BtnCenterCmd/Text \"确定\"", shown);
 				Assert.DoesNotContain(Box + "/Buttons/BtnOK", shown);
 				// A queued tip: TipManager makes it, Tips fades it and hands it back.
-				shown = Screen(player, "click " + Main + "/RightBottom/BtnSingleMatch", "wait 0.5");
+				shown = player.Screen("click " + Main + "/RightBottom/BtnSingleMatch", "wait 0.5");
 				Assert.Contains("TipContainer/LabTipPrefab(Clone) \"<color=#FFFFFF>通关星级关卡1-1后开启匹配</color>\"", shown);
-				Assert.DoesNotContain("LabTipPrefab", Screen(player, "wait 2.5"));
+				Assert.DoesNotContain("LabTipPrefab", player.Screen("wait 2.5"));
 
 				server.Dispose();
 				server = null;
-				shown = Screen(player, "wait 1");
+				shown = player.Screen("wait 1");
 				Assert.Contains(Box + "/Center/Message \"与服务器的连接已断开\"", shown);
 				Assert.Contains(Box + "/Buttons/BtnOK/Text \"重新连接\"", shown);
 				Assert.Contains(Box + "/Buttons/BtnCancel/Text \"取消\"", shown);
-				Assert.DoesNotContain("AlertBox", Screen(player, "click " + Box + "/Buttons/BtnCancel"));
+				Assert.DoesNotContain("AlertBox", player.Screen("click " + Box + "/Buttons/BtnCancel"));
 			}
 		}
 		finally
@@ -100,13 +99,13 @@ public class MainTests
 		using (Proc player = Proc.Player())
 		{
 			// The platform is off: ExitDialog does nothing and the login panel stays.
-			string shown = Screen(player, "wait 4", "key Escape");
+			string shown = player.Screen("wait 4", "key Escape");
 			Assert.Contains(Login + "/Btn_Enter [button]", shown);
 			Assert.DoesNotContain("ExitDialog", player.Output);
-			player.Send(LogIn("m5"));
-			Assert.Contains(Create + "/RightInfo/BtnEnter [button]", Screen(player, "wait 2"));
+			player.Send(Proc.LogIn("m5"));
+			Assert.Contains(Create + "/RightInfo/BtnEnter [button]", player.Screen("wait 2"));
 			// Any other login panel goes back to the one before.
-			shown = Screen(player, "key Escape");
+			shown = player.Screen("key Escape");
 			Assert.Contains(Login + "/Btn_Enter [button]", shown);
 			Assert.DoesNotContain(Create, shown);
 		}
@@ -115,7 +114,7 @@ public class MainTests
 		{
 			// A new role's guide stage, in the main scene: StageSceneManager quits on Escape (a Windows player).
 			NewRole(player, "m6", "阿紫", "ButtonGirl");
-			Assert.Contains("Panel_Stage(Clone)", Screen(player, "wait 3"));
+			Assert.Contains("Panel_Stage(Clone)", player.Screen("wait 3"));
 			string output = player.Send("key Escape", "show ~escape").Quit();
 			Assert.DoesNotContain("no object at ~escape", output);
 		}
@@ -131,32 +130,13 @@ public class MainTests
 			first.Send("wait 2").WaitFor("成功登录上服务器");
 		}
 		Proc player = Proc.Player();
-		player.Send(LogIn(account)).Send("wait 3").WaitFor("SwitchToMainScence");
+		player.Send(Proc.LogIn(account)).Send("wait 3").WaitFor("SwitchToMainScence");
 		return player;
 	}
 
 	static void NewRole(Proc player, string account, string name, string sex)
 	{
-		player.Send(LogIn(account)).Send("wait 2", "click " + Create + "/RightInfo/Sex/" + sex,
+		player.Send(Proc.LogIn(account)).Send("wait 2", "click " + Create + "/RightInfo/Sex/" + sex,
 			"type " + Create + "/BottomCenter/NameInput/InputField " + name, "click " + Create + "/RightInfo/BtnEnter");
-	}
-
-	static string[] LogIn(string account)
-	{
-		return new[] { "wait 4", "click " + Login + "/BtnAccount", "type " + Login + "/AccountView/UserName/InputAccountField " + account,
-			"click " + Login + "/AccountView/Btn_AccountEnter" };
-	}
-
-	static int _marks;
-
-	// Runs the commands, then shows the screen; returns what that show printed (and any lines the
-	// commands printed).
-	static string Screen(Proc player, params string[] commands)
-	{
-		string mark = "~" + Interlocked.Increment(ref _marks);
-		int from = player.Output.Length;
-		player.Send(commands).Send("show", "show " + mark);
-		string output = player.WaitFor("no object at " + mark, 60);
-		return output.Substring(from);
 	}
 }

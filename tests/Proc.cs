@@ -90,6 +90,25 @@ public sealed class Proc : IDisposable
 		throw new TimeoutException("no \"" + text + "\" in:\n" + Output);
 	}
 
+	/// <summary>The login panel's account view entered with the account (LocalEnter), once the panel is up.</summary>
+	public static string[] LogIn(string account)
+	{
+		const string login = "UICanvas/UILayer/PanelLogin(Clone)";
+		return new[] { "wait 4", "click " + login + "/BtnAccount", "type " + login + "/AccountView/UserName/InputAccountField " + account,
+			"click " + login + "/AccountView/Btn_AccountEnter" };
+	}
+
+	static int _marks;
+
+	/// <summary>Runs the commands, then shows the screen; returns what that show printed (and any lines the commands printed).</summary>
+	public string Screen(params string[] commands)
+	{
+		string mark = "~" + Interlocked.Increment(ref _marks);
+		int from = Output.Length;
+		Send(commands).Send("show", "show " + mark);
+		return WaitFor("no object at " + mark, 60).Substring(from);
+	}
+
 	/// <summary>Ends the input and waits for the process to exit; returns the output.</summary>
 	public string Quit(int seconds = 60)
 	{
