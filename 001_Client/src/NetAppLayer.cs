@@ -214,26 +214,18 @@ public class NetAppLayer : SingletonMonoBehaviour<NetAppLayer>
                 _connectBack(true);
             }
         });
-        PacketReader reader = new PacketReader(true);
-        byte[] buffer = new byte[8192];
         try
         {
-            int count;
-            while ((count = stream.Read(buffer, 0, buffer.Length)) > 0)
+            new PacketReader(true).ReadAll(stream, toc =>
             {
-                reader.Append(buffer, count);
-                BaseToSC toc;
-                while ((toc = reader.Next()) != null)
+                lock (_lock)
                 {
-                    lock (_lock)
+                    if (client == _client)
                     {
-                        if (client == _client)
-                        {
-                            _tocs.Add(toc);
-                        }
+                        _tocs.Add(toc);
                     }
                 }
-            }
+            });
         }
         catch (System.IO.InvalidDataException e)
         {

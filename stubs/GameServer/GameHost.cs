@@ -63,32 +63,23 @@ namespace GameServer
             {
                 _sessions.Add(session);
             }
-            PacketReader reader = new PacketReader(false);
-            byte[] buffer = new byte[8192];
             try
             {
-                NetworkStream stream = client.GetStream();
-                int count;
-                while ((count = stream.Read(buffer, 0, buffer.Length)) > 0)
+                new PacketReader(false).ReadAll(client.GetStream(), tos =>
                 {
-                    reader.Append(buffer, count);
-                    BaseToSC tos;
-                    while ((tos = reader.Next()) != null)
+                    lock (_lock)
                     {
-                        lock (_lock)
+                        Action<Session, BaseToSC> handler;
+                        if (_handlers.TryGetValue(tos.GetType(), out handler))
                         {
-                            Action<Session, BaseToSC> handler;
-                            if (_handlers.TryGetValue(tos.GetType(), out handler))
-                            {
-                                handler(session, tos);
-                            }
-                            else
-                            {
-                                Program.Log(session + " " + tos.GetType().Name + ": no handler");
-                            }
+                            handler(session, tos);
+                        }
+                        else
+                        {
+                            Program.Log(session + " " + tos.GetType().Name + ": no handler");
                         }
                     }
-                }
+                });
             }
             catch (Exception e)
             {

@@ -196,7 +196,6 @@ namespace GameServer
             Program.Log("m_room_ready_tos " + session + " -> " + room.Ready.Count + "/" + room.Members.Count + " ready");
             if (room.Members.Count == RoomSize && room.Ready.Count == room.Members.Count)
             {
-                room.Started = true;
                 room.MapId = MatchMapId;
                 room.Racers = new List<Session>(room.Members);
                 m_fight_start_toc start = new m_fight_start_toc();
@@ -332,7 +331,7 @@ namespace GameServer
             {
                 int ta = room.Finished.ContainsKey(a.Role.Id) ? room.Finished[a.Role.Id] : int.MaxValue;
                 int tb = room.Finished.ContainsKey(b.Role.Id) ? room.Finished[b.Role.Id] : int.MaxValue;
-                return ta != tb ? ta.CompareTo(tb) : room.Racers.IndexOf(a).CompareTo(room.Racers.IndexOf(b));
+                return ta != tb ? ta.CompareTo(tb) : room.Slot(a).CompareTo(room.Slot(b));
             });
             m_room_competition_result_toc result = new m_room_competition_result_toc();
             result.map_id = room.MapId;

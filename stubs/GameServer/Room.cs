@@ -15,7 +15,7 @@ namespace GameServer
         public Dictionary<long, int> Finished = new Dictionary<long, int>();
         public List<Session> Racers;
         public int MapId;
-        public bool Started;
+        public bool Started { get { return Racers != null; } }
         public bool Over;
         public Timer Timer;
 

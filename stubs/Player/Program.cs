@@ -82,12 +82,13 @@ static class Program {
 		string cmd = Next(line, out rest);
 		switch (cmd) {
 		case "show":
+			GameObject shown = rest.Length == 0 ? null : Engine.Lookup(Unquote(rest));
 			if (rest.Length == 0)
 				Show();
-			else if (Engine.Lookup(Unquote(rest)) == null)
+			else if (shown == null)
 				Say("error: no object at " + rest);
 			else
-				Show(Engine.Lookup(Unquote(rest)), true);
+				Show(shown, true);
 			Engine.Frame();
 			return;
 		case "wait":
@@ -170,20 +171,13 @@ static class Program {
 			line += " \"" + Escape(text.text) + "\"";
 		if (input != null)
 			line += " [input \"" + Escape(input.text) + "\"]";
-		if (Clickable(go))
+		// A Button, or a game script that takes pointer clicks, on the object itself.
+		if (Engine.Has<IPointerClickHandler>(go) != null)
 			line += " [button]";
 		Say(line);
 		for (int i = 0; i < go.transform.childCount; i++)
 			if (go.transform.GetChild(i).gameObject.activeSelf)
 				Show(go.transform.GetChild(i).gameObject, where);
-	}
-
-	// A Button, or a game script that takes pointer clicks, on the object itself.
-	static bool Clickable(GameObject go) {
-		foreach (IPointerClickHandler c in go.GetComponentsInChildren<IPointerClickHandler>(true))
-			if (((Component)c).gameObject == go)
-				return true;
-		return false;
 	}
 
 	static string Escape(string s) {

@@ -26,14 +26,15 @@ namespace UnityEngine {
 				foreach (ZipArchiveEntry e in archive.Entries) {
 					if (e.Name.Length == 0)
 						continue;
-					MemoryStream data = new MemoryStream();
-					using (Stream s = e.Open())
-						s.CopyTo(data);
 					string assetName = Path.GetFileNameWithoutExtension(e.Name);
-					if (e.Name.EndsWith(".prefab"))
+					if (e.Name.EndsWith(".prefab")) {
 						assets.Add(new GameObject(assetName, true));
-					else
+					} else {
+						MemoryStream data = new MemoryStream();
+						using (Stream s = e.Open())
+							s.CopyTo(data);
 						assets.Add(new TextAsset { name = assetName, bytes = data.ToArray() });
+					}
 				}
 			}
 		}

@@ -78,7 +78,7 @@ namespace UnityEngine {
 
 		internal static void Step() {
 			foreach (Coroutine c in running.ToArray()) {
-				if (c.done || !running.Contains(c))
+				if (c.done)
 					continue;
 				bool ready;
 				try {

@@ -333,13 +333,9 @@ namespace UnityEngine.StandIn {
 
 		// ---- acting on objects for the player ----
 
-		// Clicks an object: pointer down, up and click handlers of its active components (Button.onClick too).
+		// Clicks an object: the click handlers of its active components (Button.onClick too).
 		public static void Click(GameObject go) {
 			PointerEventData data = new PointerEventData(EventSystem.current) { position = Input.mousePosition };
-			foreach (IPointerDownHandler h in Handlers<IPointerDownHandler>(go))
-				Safe(() => h.OnPointerDown(data));
-			foreach (IPointerUpHandler h in Handlers<IPointerUpHandler>(go))
-				Safe(() => h.OnPointerUp(data));
 			foreach (IPointerClickHandler h in Handlers<IPointerClickHandler>(go))
 				Safe(() => h.OnPointerClick(data));
 		}
@@ -352,7 +348,7 @@ namespace UnityEngine.StandIn {
 			return found;
 		}
 
-		// Drags an object by delta: begin-drag, drag and end-drag handlers of its components.
+		// Drags an object by delta: begin-drag and drag handlers of its components.
 		public static void Drag(GameObject go, Vector2 delta) {
 			PointerEventData data = new PointerEventData(EventSystem.current) { position = Input.mousePosition };
 			foreach (IBeginDragHandler h in Handlers<IBeginDragHandler>(go))
@@ -362,8 +358,6 @@ namespace UnityEngine.StandIn {
 			Input.SetMouse(data.position);
 			foreach (IDragHandler h in Handlers<IDragHandler>(go))
 				Safe(() => h.OnDrag(data));
-			foreach (IEndDragHandler h in Handlers<IEndDragHandler>(go))
-				Safe(() => h.OnEndDrag(data));
 		}
 
 		// The object entered a trigger collider of that name: OnTriggerEnter on its behaviours.

@@ -13,9 +13,8 @@ namespace UnityEngine {
 	}
 
 	public static class Input {
-		static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), held = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
 		static readonly List<Touch> touches = new List<Touch>();
-		static bool mouseHeld;
 
 		public static Vector3 mousePosition { get; private set; }
 
@@ -23,7 +22,7 @@ namespace UnityEngine {
 
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 
-		public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
+		public static bool GetMouseButton(int button) { return button == 0 && touches.Count > 0 && touches[0].phase != TouchPhase.Ended; }
 
 		public static int touchCount { get { return touches.Count; } }
 
@@ -32,7 +31,6 @@ namespace UnityEngine {
 		// The key goes down for the coming frame and comes up in the frame after.
 		public static void StandInKey(KeyCode key) {
 			down.Add(key);
-			held.Add(key);
 		}
 
 		// Touch (finger 0) and mouse button 0 at a screen point: down=true presses or holds it, down=false releases it.
@@ -42,10 +40,8 @@ namespace UnityEngine {
 				bool began = touches.Count == 0;
 				touches.Clear();
 				touches.Add(new Touch { fingerId = 0, position = position, phase = began ? TouchPhase.Began : TouchPhase.Stationary });
-				mouseHeld = true;
 			} else if (touches.Count > 0) {
 				touches[0] = new Touch { fingerId = 0, position = position, phase = TouchPhase.Ended };
-				mouseHeld = false;
 			}
 		}
 
@@ -54,9 +50,7 @@ namespace UnityEngine {
 		// Called by the engine at the end of each frame.
 		internal static void EndFrame() {
 			up.Clear();
-			foreach (KeyCode k in down)
-				if (held.Remove(k))
-					up.Add(k);
+			up.UnionWith(down);
 			down.Clear();
 			for (int i = touches.Count - 1; i >= 0; i--) {
 				Touch t = touches[i];

@@ -18,6 +18,24 @@ namespace ServerSocket
             _toc = toc;
         }
 
+        /// <summary>
+        /// Reads the stream until it ends, handing each whole message on as it arrives.
+        /// </summary>
+        public void ReadAll(System.IO.Stream stream, Action<BaseToSC> onMessage)
+        {
+            byte[] buffer = new byte[8192];
+            int count;
+            while ((count = stream.Read(buffer, 0, buffer.Length)) > 0)
+            {
+                Append(buffer, count);
+                BaseToSC msg;
+                while ((msg = Next()) != null)
+                {
+                    onMessage(msg);
+                }
+            }
+        }
+
         public void Append(byte[] data, int count)
         {
             if (_length + count > _buffer.Length)
