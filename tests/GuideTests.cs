@@ -9,7 +9,6 @@ using Xunit;
 /// </summary>
 public class GuideTests
 {
-	const string Login = "UICanvas/UILayer/PanelLogin(Clone)";
 	const string Create = "UICanvas/UILayer/PanelCreateRole(Clone)";
 	const string Layer = "MainUIRoot_Canvas/UILayer/PanelLayer/";
 	const string Main = Layer + "Panel_MainUI(Clone)";
@@ -93,9 +92,9 @@ public class GuideTests
 			OpenMatch(player, "guide4", "引导丁");
 			string shown = player.Screen("click " + Tip + "/Center/BtnSingleMatch", "wait 0.5");
 			Assert.Contains(Layer + "Panel_SingleMatch(Clone)/Roles/Role5/LabRoleName \"陪练5\"", shown);
-			Until(player, "Enter StatesRun", 30);
+			player.Until("Enter StatesRun", 30);
 			player.Screen("trigger Hero_引导丁 FinishLine");
-			shown = Until(player, Layer + "Panel_StageOver(Clone)/TopCenter/Title/BtnBack [button]", 20);
+			shown = player.Until(Layer + "Panel_StageOver(Clone)/TopCenter/Title/BtnBack [button]", 20);
 			// OnFirstMatchOver: the role first with its race time, each stand-in 500 ms a place behind.
 			string row = Layer + "Panel_StageOver(Clone)/Center/RankView/ItemListGo/SingleMatchFinishItem(Clone)/";
 			Match self = Regex.Match(shown, Regex.Escape(row) + "TextIndex \"1\"\n.*TextName \"引导丁\"\n.*TextTime \"00:(\\d\\d\\.\\d{3})\"");
@@ -113,7 +112,7 @@ public class GuideTests
 		NewRole(player, account, name);
 		player.Screen("wait 4", "click " + Layer + "Panel_Stage(Clone)/RightTop/SinglePlaySohw/BtnSelect", "wait 1",
 			"click " + Layer + "Panel_StageInfo(Clone)/StageBg/ScrollView/Panel/1001");
-		Until(player, "Enter StatesRun", 10);
+		player.Until("Enter StatesRun", 10);
 		player.Screen("trigger Hero_" + name + " FinishLine", "wait 2");
 		return player.Screen("click " + Layer + "Panel_StarStageOver(Clone)/Center/RankView/BtnConfirm", "wait 2");
 	}
@@ -134,17 +133,5 @@ public class GuideTests
 	static double Seconds(string text)
 	{
 		return double.Parse(text, CultureInfo.InvariantCulture);
-	}
-
-	// Runs half seconds until the text is printed; returns the output from the call on.
-	static string Until(Proc player, string text, int seconds)
-	{
-		int from = player.Output.Length;
-		for (int i = 0; i < seconds * 2; i++)
-		{
-			player.Screen("wait 0.5");
-			if (player.Output.IndexOf(text, from, StringComparison.Ordinal) >= 0) return player.Output.Substring(from);
-		}
-		throw new TimeoutException("no \"" + text + "\" in:\n" + player.Output.Substring(from));
 	}
 }

@@ -15,12 +15,6 @@ public class LoginTests
 	const string Create = "UICanvas/UILayer/PanelCreateRole(Clone)";
 	const string Name = Create + "/BottomCenter/NameInput/InputField";
 
-	// The account view's enter: LocalEnter with the typed account.
-	static string[] EnterAccount(string account)
-	{
-		return new[] { "click " + Login + "/BtnAccount", "type " + Login + "/AccountView/UserName/InputAccountField " + account, "click " + Login + "/AccountView/Btn_AccountEnter" };
-	}
-
 	// Runs the player's frames (and shows the screen) until the server's reply has done its work.
 	static string Until(Proc player, Func<bool> done)
 	{
@@ -75,7 +69,7 @@ public class LoginTests
 			{
 				player.Send("wait 3", "click " + Login + "/BtnAccount", "click " + Login + "/AccountView/Btn_AccountEnter", "show",
 					"click " + Login + "/BtnCurServer", "click " + Login + "/ServerListView/ServerList/3");
-				player.Send(EnterAccount("alice").Skip(1).ToArray());
+				player.Send(Proc.EnterAccount("alice").Skip(1).ToArray());
 				string output = Until(player, player, "Enter State CreateRole");
 				Assert.Contains("account=alice server=3 -> 0 role(s)", server.Output);
 				Assert.Contains(Login + "/AccountView/LabTip\n", output);
@@ -101,14 +95,14 @@ public class LoginTests
 		{
 			using (var first = Proc.Player())
 			{
-				first.Send("wait 3").Send(EnterAccount("acc1"));
+				first.Send("wait 3").Send(Proc.EnterAccount("acc1"));
 				Until(first, first, "Enter State CreateRole");
 				first.Send("click " + Create + "/RightInfo/Sex/ButtonBoy", "type " + Name + " 阿强", "click " + Create + "/RightInfo/BtnEnter");
 				Until(first, server, "name=阿强 hero=10002 sex=2 -> role");
 			}
 			using (var player = Proc.Player())
 			{
-				player.Send("wait 3").Send(EnterAccount("acc2"));
+				player.Send("wait 3").Send(Proc.EnterAccount("acc2"));
 				Until(player, player, "Enter State CreateRole");
 				int start = player.Output.Length;
 				player.Send("click " + Create + "/BottomCenter/NameInput/BtnRadom", "show",
@@ -140,7 +134,7 @@ public class LoginTests
 		{
 			using (var player = Proc.Player(persist))
 			{
-				player.Send("wait 3").Send(EnterAccount("dave"));
+				player.Send("wait 3").Send(Proc.EnterAccount("dave"));
 				Until(player, player, "Enter State CreateRole");
 				player.Send("type " + Name + " 大卫", "click " + Create + "/RightInfo/BtnEnter");
 				Assert.Contains("成功登录上服务器!", Until(player, player, "StageNameText \"地图名称:新手指引1\""));
@@ -162,7 +156,7 @@ public class LoginTests
 		{
 			using (var server = Proc.Server())
 			{
-				player.Send("wait 3").Send(EnterAccount("eve"));
+				player.Send("wait 3").Send(Proc.EnterAccount("eve"));
 				Until(player, player, "Enter State CreateRole");
 				player.Send("click " + Create + "/BtnReturn", "show");
 				string output = Until(player, server, "eve disconnected");

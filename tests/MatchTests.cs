@@ -28,51 +28,36 @@ public sealed class MatchPlayers : IDisposable
 		Parallel.Invoke(() => RefusedA = Open(A, "matchA", "阿"), () => Open(B, "matchB", "波"));
 	}
 
-	/// <summary>Runs the player until the text shows after this call; returns the output from there.</summary>
-	public static string Until(Proc p, string text, int seconds = 40)
-	{
-		int from = p.Output.Length;
-		var until = DateTime.UtcNow.AddSeconds(seconds);
-		while (DateTime.UtcNow < until)
-		{
-			p.Send("wait 0.5", "show");
-			Thread.Sleep(550);
-			if (p.Output.IndexOf(text, from, StringComparison.Ordinal) >= 0) return p.Output.Substring(from);
-		}
-		throw new TimeoutException("no \"" + text + "\" in:\n" + p.Output.Substring(from));
-	}
-
 	/// <summary>Returns what the main screen showed on BtnSingleMatch before the match was open.</summary>
 	static string Open(Proc p, string account, string name)
 	{
-		Until(p, Login + "BtnAccount");
-		p.Send("click " + Login + "BtnAccount", "type " + Login + "AccountView/UserName/InputAccountField " + account,
-			"click " + Login + "AccountView/Btn_AccountEnter");
-		Until(p, Create + "RightInfo/BtnEnter");
+		p.Until(Login + "BtnAccount");
+		p.Send(Proc.EnterAccount(account));
+		p.Until(Create + "RightInfo/BtnEnter");
 		p.Send("type " + Create + "BottomCenter/NameInput/InputField " + name, "click " + Create + "RightInfo/BtnEnter");
-		Until(p, "SinglePlaySohw/BtnSelect [button]");
+		p.Until("SinglePlaySohw/BtnSelect [button]");
 		p.Send("click " + Layer + "Panel_Stage(Clone)/RightTop/SinglePlaySohw/BtnSelect");
-		Until(p, "Panel_StageInfo(Clone)/BtnReturn [button]");
+		p.Until("Panel_StageInfo(Clone)/BtnReturn [button]");
 		p.Send("click " + Layer + "Panel_StageInfo(Clone)/BtnReturn");
-		Until(p, Main + "RightBottom/BtnSingleMatch [button]");
+		p.Until(Main + "RightBottom/BtnSingleMatch [button]");
 		p.Send("click " + Main + "RightBottom/BtnSingleMatch");
-		string refused = Until(p, "通关星级关卡1-1后开启匹配", 5);
+		string refused = p.Until("通关星级关卡1-1后开启匹配", 5);
 		p.Send("click " + Main + "RightBottom/BtnSelectStage");
-		Until(p, "Panel/1001 [button]");
+		p.Until("Panel/1001 [button]");
 		p.Send("click " + Layer + "Panel_StageInfo(Clone)/StageBg/ScrollView/Panel/1001");
-		Until(p, "Enter StatesRun");
+		p.Until("Enter StatesRun");
 		p.Send("trigger Hero_" + name + " FinishLine");
-		Until(p, "RankView/BtnConfirm [button]");
+		p.Until("RankView/BtnConfirm [button]");
 		p.Send("wait 1", "click " + Layer + "Panel_StarStageOver(Clone)/Center/RankView/BtnConfirm");
-		Until(p, "GuideTip(Clone)/Center/BtnSingleMatch [button]");
+		p.Until("GuideTip(Clone)/Center/BtnSingleMatch [button]");
 		p.Send("click MainUIRoot_Canvas/TipLayer/GuideTip(Clone)/Center/BtnSingleMatch");
-		Until(p, Room + "BtnStart [button]");
+		p.Until(Room + "BtnStart [button]");
 		p.Send("click " + Room + "BtnStart");
-		Until(p, "Enter StatesIdle");
+		p.Until("Enter StatesIdle");
 		p.Send("trigger Hero_" + name + " FinishLine");
-		Until(p, Over + "TopCenter/Title/BtnBack [button]");
+		p.Until(Over + "TopCenter/Title/BtnBack [button]");
 		p.Send("click " + Over + "TopCenter/Title/BtnBack");
-		Until(p, Main + "RightBottom/BtnSingleMatch [button]");
+		p.Until(Main + "RightBottom/BtnSingleMatch [button]");
 		return refused;
 	}
 
@@ -102,11 +87,6 @@ public class MatchTests : IClassFixture<MatchPlayers>
 		_mark = m.Server.Output.Length;
 	}
 
-	static string Until(Proc p, string text, int seconds = 20)
-	{
-		return MatchPlayers.Until(p, text, seconds);
-	}
-
 	/// <summary>Waits for a server log line of this test (role ids depend on which role was made first).</summary>
 	string Saw(string pattern, int seconds = 10)
 	{
@@ -128,15 +108,15 @@ public class MatchTests : IClassFixture<MatchPlayers>
 		Assert.Matches(@"m_guide_store_tos 阿\(\d+\) key=6666 value=1", log);
 
 		_m.A.Send("click " + Main + "RightBottom/BtnSingleMatch");
-		string bar = Until(_m.A, Main + "CenterTop/MatchingUI/TimeText \"00:2");
+		string bar = _m.A.Until(Main + "CenterTop/MatchingUI/TimeText \"00:2", 20);
 		Assert.Contains(Main + "CenterTop/MatchingUI/BtnCancel [button]", bar);
 		_m.A.Send("click " + Main + "CenterTop/MatchingUI/BtnCancel", "show");
 		Saw(@"m_room_leave_tos 阿\(\d+\) -> left");
-		string hidden = Until(_m.A, Main + "RightBottom/BtnSingleMatch [button]");
+		string hidden = _m.A.Until(Main + "RightBottom/BtnSingleMatch [button]", 20);
 		Assert.DoesNotContain("MatchingUI/BtnCancel", hidden);
 
 		_m.B.Send("click " + Main + "RightBottom/BtnSingleMatch");
-		Until(_m.B, Main + "CenterTop/MatchingUI/TimeText");
+		_m.B.Until(Main + "CenterTop/MatchingUI/TimeText", 20);
 		Saw(@"m_room_join_tos 波\(\d+\) -> waiting");
 		_m.B.Send("click " + Main + "CenterTop/MatchingUI/BtnCancel");
 		Saw(@"m_room_leave_tos 波\(\d+\) -> left");
@@ -148,27 +128,27 @@ public class MatchTests : IClassFixture<MatchPlayers>
 		_m.A.Send("click " + Main + "RightBottom/BtnSingleMatch", "wait 0.5");
 		Saw(@"m_room_join_tos 阿\(\d+\) -> waiting");
 		_m.B.Send("click " + Main + "RightBottom/BtnSingleMatch");
-		Assert.Contains(Room + "Roles/RoleSelf/LabRoleName \"阿\"", Until(_m.A, Room + "Roles/Role1/LabRoleName \"波\""));
-		Until(_m.B, Room + "Roles/Role1/LabRoleName \"阿\"");
+		Assert.Contains(Room + "Roles/RoleSelf/LabRoleName \"阿\"", _m.A.Until(Room + "Roles/Role1/LabRoleName \"波\"", 20));
+		_m.B.Until(Room + "Roles/Role1/LabRoleName \"阿\"", 20);
 
 		_m.B.Send("click " + Room + "BtnReturn");
-		Until(_m.B, Main + "RightBottom/BtnSingleMatch [button]");
-		Until(_m.A, Room + "Roles/Role1/UnknowIcon");
+		_m.B.Until(Main + "RightBottom/BtnSingleMatch [button]", 20);
+		_m.A.Until(Room + "Roles/Role1/UnknowIcon", 20);
 		_m.B.Send("click " + Main + "RightBottom/BtnSingleMatch");
 		Saw(@"m_room_join_tos 波\(\d+\) -> joined a room of 2");
-		Until(_m.A, Room + "Roles/Role1/LabRoleName \"波\"");
+		_m.A.Until(Room + "Roles/Role1/LabRoleName \"波\"", 20);
 
 		_m.A.Send("click " + Room + "BtnStart");
 		Saw(@"m_room_ready_tos 阿\(\d+\) -> 1/2 ready");
-		string a = Until(_m.A, Room + "Roles/Role1/GrayImage");
-		string b = Until(_m.B, Room + "Roles/RoleSelf/GrayImage");
+		string a = _m.A.Until(Room + "Roles/Role1/GrayImage", 20);
+		string b = _m.B.Until(Room + "Roles/RoleSelf/GrayImage", 20);
 		Assert.DoesNotContain(Room + "Roles/RoleSelf/GrayImage", a);
 		Assert.DoesNotContain(Room + "Roles/Role1/GrayImage", b);
 
 		_m.A.Send("click " + Room + "BtnReturn");
 		_m.B.Send("click " + Room + "BtnReturn");
-		Until(_m.A, Main + "RightBottom/BtnSingleMatch [button]");
-		Until(_m.B, Main + "RightBottom/BtnSingleMatch [button]");
+		_m.A.Until(Main + "RightBottom/BtnSingleMatch [button]", 20);
+		_m.B.Until(Main + "RightBottom/BtnSingleMatch [button]", 20);
 		Assert.DoesNotContain("fight start", Saw(@"m_room_leave_tos 波\(\d+\) -> left"));
 	}
 
@@ -178,12 +158,12 @@ public class MatchTests : IClassFixture<MatchPlayers>
 		_m.A.Send("click " + Main + "RightBottom/BtnSingleMatch", "wait 0.5");
 		Saw(@"m_room_join_tos 阿\(\d+\) -> waiting");
 		_m.B.Send("click " + Main + "RightBottom/BtnSingleMatch");
-		Until(_m.A, Room + "Roles/Role1/LabRoleName \"波\"");
-		Until(_m.B, Room + "Roles/Role1/LabRoleName \"阿\"");
+		_m.A.Until(Room + "Roles/Role1/LabRoleName \"波\"", 20);
+		_m.B.Until(Room + "Roles/Role1/LabRoleName \"阿\"", 20);
 		_m.A.Send("click " + Room + "BtnStart");
 		_m.B.Send("click " + Room + "BtnStart");
 		string a = null, b = null;
-		Parallel.Invoke(() => a = Until(_m.A, "Enter StatesRun"), () => b = Until(_m.B, "Enter StatesRun"));
+		Parallel.Invoke(() => a = _m.A.Until("Enter StatesRun", 20), () => b = _m.B.Until("Enter StatesRun", 20));
 		Assert.Contains("Panel_Stage(Clone)/RightTop/MultyPlaySohw/PlayerNameShow2", a);
 		Assert.Contains("Panel_Stage(Clone)/Center/fx_daojishi(Clone)", b);
 		string log = Saw("fight go map=3001");
@@ -191,7 +171,7 @@ public class MatchTests : IClassFixture<MatchPlayers>
 		Assert.Matches(@"m_fight_load_tos 波\(\d+\) -> \d/2 loaded", log);
 
 		_m.A.Send("trigger Hero_阿 FinishLine");
-		Until(_m.B, "Panel_Stage(Clone)/Center/fx_daoshu10(Clone)");
+		_m.B.Until("Panel_Stage(Clone)/Center/fx_daoshu10(Clone)", 20);
 		_m.B.Send("trigger Hero_波 FinishLine");
 		log = Saw(@"competition result map=3001: 阿 \d+ms \+20, 波 \d+ms -10");
 		Assert.Matches(@"m_fight_op_tos 阿\(\d+\) -> relayed from slot 0", log);
@@ -199,7 +179,7 @@ public class MatchTests : IClassFixture<MatchPlayers>
 
 		foreach (Proc p in new[] { _m.A, _m.B })
 		{
-			string over = Until(p, Over + "TopCenter/Title/BtnBack [button]");
+			string over = p.Until(Over + "TopCenter/Title/BtnBack [button]", 20);
 			var times = Regex.Matches(over, @"SingleMatchFinishItem\(Clone\)/TextTime ""(\d\d:\d\d\.\d\d\d)""");
 			Assert.Matches("TextIndex \"1\"\\s+\\S+TextName \"阿\"", over);
 			Assert.Matches("TextIndex \"2\"\\s+\\S+TextName \"波\"", over);
@@ -208,10 +188,10 @@ public class MatchTests : IClassFixture<MatchPlayers>
 			Assert.Contains("AddTextCups \"-10\"", over);
 		}
 		_m.A.Send("click " + Over + "TopCenter/Title/TodyBest/BtnDetail");
-		Until(_m.A, "RankView/TitleText \"竞速赛道-今日排行版\"");
+		_m.A.Until("RankView/TitleText \"竞速赛道-今日排行版\"", 20);
 		_m.A.Send("click " + Over + "TopCenter/Title/BtnBack");
 		_m.B.Send("click " + Over + "TopCenter/Title/BtnBack");
-		Until(_m.A, Main + "LeftTop/HeadInfo/Lab_Lev \"1520\"");
-		Until(_m.B, Main + "LeftTop/HeadInfo/Lab_Lev \"1490\"");
+		_m.A.Until(Main + "LeftTop/HeadInfo/Lab_Lev \"1520\"", 20);
+		_m.B.Until(Main + "LeftTop/HeadInfo/Lab_Lev \"1490\"", 20);
 	}
 }

@@ -90,12 +90,18 @@ public sealed class Proc : IDisposable
 		throw new TimeoutException("no \"" + text + "\" in:\n" + Output);
 	}
 
-	/// <summary>The login panel's account view entered with the account (LocalEnter), once the panel is up.</summary>
-	public static string[] LogIn(string account)
+	/// <summary>The login panel's account view entered with the account (LocalEnter).</summary>
+	public static string[] EnterAccount(string account)
 	{
 		const string login = "UICanvas/UILayer/PanelLogin(Clone)";
-		return new[] { "wait 4", "click " + login + "/BtnAccount", "type " + login + "/AccountView/UserName/InputAccountField " + account,
+		return new[] { "click " + login + "/BtnAccount", "type " + login + "/AccountView/UserName/InputAccountField " + account,
 			"click " + login + "/AccountView/Btn_AccountEnter" };
+	}
+
+	/// <summary>EnterAccount once the login panel is up.</summary>
+	public static string[] LogIn(string account)
+	{
+		return new[] { "wait 4" }.Concat(EnterAccount(account)).ToArray();
 	}
 
 	static int _marks;
@@ -109,14 +115,25 @@ public sealed class Proc : IDisposable
 		return WaitFor("no object at " + mark, 60).Substring(from);
 	}
 
+	/// <summary>Runs half seconds until the text is printed; returns the output from the call on.</summary>
+	public string Until(string text, int seconds = 40)
+	{
+		int from = Output.Length;
+		for (int i = 0; i < seconds * 2; i++)
+		{
+			Screen("wait 0.5");
+			if (Output.IndexOf(text, from, StringComparison.Ordinal) >= 0) return Output.Substring(from);
+		}
+		throw new TimeoutException("no \"" + text + "\" in:\n" + Output.Substring(from));
+	}
+
 	/// <summary>Ends the input and waits for the process to exit; returns the output.</summary>
-	public string Quit(int seconds = 60)
+	public string Quit()
 	{
 		if (!_process.HasExited)
 		{
 			_process.StandardInput.WriteLine("quit");
 			_process.StandardInput.Close();
-			_process.WaitForExit(seconds * 1000);
 		}
 		_process.WaitForExit();
 		return Output;

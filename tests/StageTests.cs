@@ -18,9 +18,7 @@ public class StageTests
 
 	static Proc Enter(string account)
 	{
-		return Proc.Player().Send("wait 4", "click " + Login + "BtnAccount",
-			"type " + Login + "AccountView/UserName/InputAccountField " + account,
-			"click " + Login + "AccountView/Btn_AccountEnter", "wait 2");
+		return Proc.Player().Send(Proc.LogIn(account)).Send("wait 2");
 	}
 
 	/// <summary>A new role plays the guide stage first; its Panel_Stage select button leads to stage select.</summary>
