@@ -93,7 +93,7 @@ public class GuideTests
 			string shown = player.Screen("click " + Tip + "/Center/BtnSingleMatch", "wait 0.5");
 			Assert.Contains(Layer + "Panel_SingleMatch(Clone)/Roles/Role5/LabRoleName \"陪练5\"", shown);
 			player.Until("Enter StatesRun", 30);
-			player.Screen("trigger Hero_引导丁 FinishLine");
+			player.Screen("wait 1", "trigger Hero_引导丁 FinishLine");
 			shown = player.Until(Layer + "Panel_StageOver(Clone)/TopCenter/Title/BtnBack [button]", 20);
 			// OnFirstMatchOver: the role first with its race time, each stand-in 500 ms a place behind.
 			string row = Layer + "Panel_StageOver(Clone)/Center/RankView/ItemListGo/SingleMatchFinishItem(Clone)/";

@@ -170,7 +170,7 @@ public class MatchTests : IClassFixture<MatchPlayers>
 		Assert.Matches(@"fight start map=3001 players: 阿\(\d+\), 波\(\d+\)", log);
 		Assert.Matches(@"m_fight_load_tos 波\(\d+\) -> \d/2 loaded", log);
 
-		_m.A.Send("trigger Hero_阿 FinishLine");
+		_m.A.Send("wait 1", "trigger Hero_阿 FinishLine");
 		_m.B.Until("Panel_Stage(Clone)/Center/fx_daoshu10(Clone)", 20);
 		_m.B.Send("trigger Hero_波 FinishLine");
 		log = Saw(@"competition result map=3001: 阿 \d+ms \+20, 波 \d+ms -10");
