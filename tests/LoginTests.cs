@@ -1,9 +1,7 @@
-using System;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
-using System.Threading;
 using Xunit;
 
 /// <summary>
@@ -16,20 +14,10 @@ public class LoginTests
 	const string Name = Create + "/BottomCenter/NameInput/InputField";
 
 	// Runs the player's frames (and shows the screen) until the server's reply has done its work.
-	static string Until(Proc player, Func<bool> done)
-	{
-		for (int i = 0; i < 60 && !done(); i++)
-		{
-			player.Send("wait 0.25", "show");
-			Thread.Sleep(300);
-		}
-		Assert.True(done(), player.Output);
-		return player.Output.Replace("\r", "");
-	}
-
 	static string Until(Proc player, Proc who, string text)
 	{
-		return Until(player, () => who.Output.Contains(text));
+		player.Until(() => who.Output.Contains(text), "\"" + text + "\"", 15);
+		return player.Output.Replace("\r", "");
 	}
 
 	static string Source([CallerFilePath] string path = "")
@@ -168,7 +156,7 @@ public class LoginTests
 			using (var server = Proc.Server())
 			{
 				player.Send("click UICanvas/TipLayer/AlertContainer/AlertBox(Clone)/Buttons/BtnOK");
-				Until(player, () => Regex.Matches(player.Output, "Enter State CreateRole").Count == 2);
+				player.Until(() => Regex.Matches(player.Output, "Enter State CreateRole").Count == 2, "a second CreateRole", 15);
 				Assert.Contains("account=eve server=1 -> 0 role(s)", server.Output);
 			}
 		}

@@ -119,12 +119,19 @@ public sealed class Proc : IDisposable
 	public string Until(string text, int seconds = 40)
 	{
 		int from = Output.Length;
+		return Until(() => Output.IndexOf(text, from, StringComparison.Ordinal) >= 0, "\"" + text + "\"", seconds);
+	}
+
+	/// <summary>Runs half seconds until done (what another process printed, too); returns the output from the call on.</summary>
+	public string Until(Func<bool> done, string what, int seconds = 40)
+	{
+		int from = Output.Length;
 		for (int i = 0; i < seconds * 2; i++)
 		{
 			Screen("wait 0.5");
-			if (Output.IndexOf(text, from, StringComparison.Ordinal) >= 0) return Output.Substring(from);
+			if (done()) return Output.Substring(from);
 		}
-		throw new TimeoutException("no \"" + text + "\" in:\n" + Output.Substring(from));
+		throw new TimeoutException("no " + what + " in:\n" + Output.Substring(from));
 	}
 
 	/// <summary>Ends the input and waits for the process to exit; returns the output.</summary>
