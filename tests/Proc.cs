@@ -148,7 +148,12 @@ public sealed class Proc : IDisposable
 
 	public void Dispose()
 	{
-		if (!_process.HasExited) _process.Kill(true);
+		// Kill does not wait: a server still listening would take the next connect and then drop it.
+		if (!_process.HasExited)
+		{
+			_process.Kill(true);
+			_process.WaitForExit();
+		}
 		_process.Dispose();
 	}
 
