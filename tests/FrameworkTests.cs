@@ -94,4 +94,18 @@ public class FrameworkTests
 			FirstUtil.AssetsGameDefine = saved;
 		}
 	}
+
+	[Fact]
+	public void StageDataIsReadOnceAndSavedBesideTheLocalData()
+	{
+		string persist = Proc.NewFolder();
+		Engine.Init(persist, persist);
+		LocalDataManager data = new LocalDataManager();
+		data.GetLocalData("LastAccount");
+		data.StageCfg = "{1001,3},{1002,1}";
+		Assert.Equal(2, data.GetAllStageConfig().Count);
+		Assert.Equal(2, data.GetAllStageConfig().Count);
+		data.Save(LocalDataManager.StageDataTpye);
+		Assert.Equal("{1001,3},\r\n{1002,1}", File.ReadAllText(Path.Combine(persist, "LocalData", "stageData.txt")));
+	}
 }

@@ -161,4 +161,15 @@ public class LoginTests
 			}
 		}
 	}
+
+	[Fact]
+	public void GameVersionComparesWithNull()
+	{
+		GameVersion none = null;
+		GameVersion version = GameVersion.AnalyseVersion("1.2.3");
+		Assert.True(none == null);
+		Assert.False(version == none);
+		Assert.True(version != null);
+		Assert.True(version == GameVersion.AnalyseVersion("1.2.3"));
+	}
 }

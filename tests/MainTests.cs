@@ -1,9 +1,14 @@
 using System;
 using System.Text.RegularExpressions;
+using Client;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Issue 10: the main screen and the common UI, through the player as a process against the server stand-in.
+/// Issue 10: the main screen and the common UI, through the player as a process against the server stand-in,
+/// and the panel, alert and tip classes called directly.
 /// </summary>
 public class MainTests
 {
@@ -138,5 +143,79 @@ public class MainTests
 	{
 		player.Send(Proc.LogIn(account)).Send("wait 2", "click " + Create + "/RightInfo/Sex/" + sex,
 			"type " + Create + "/BottomCenter/NameInput/InputField " + name, "click " + Create + "/RightInfo/BtnEnter");
+	}
+
+	static void Frames(int n)
+	{
+		for (int i = 0; i < n; i++)
+			Engine.Frame();
+	}
+
+	[Fact]
+	public void CupCountChangesWithTheScoreOnlyNotWithTheRunnersSpeed()
+	{
+		Engine.Init(Proc.DataDir, Proc.NewFolder());
+		new GameObject("Timers").AddComponent<TimerManager>();
+		Singleton<Global>.Instance.role_base = new p_role_base();
+		Singleton<Global>.Instance.hero = new p_hero();
+		Singleton<Global>.Instance.hero.score = 1500;
+		PanelMainUI panel = new GameObject("Panel_MainUI").AddComponent<PanelMainUI>();
+		Frames(1);
+		Text cups = panel.transform.Find("LeftTop/HeadInfo/Lab_Lev").GetComponent<Text>();
+		EventManager.Send(EventIdx.RoleSpeedState, 2);
+		Assert.Equal("1500", cups.text);
+		EventManager.Send(EventIdx.ScoreChange, 1520);
+		Assert.Equal("1520", cups.text);
+	}
+
+	[Fact]
+	public void AnAlertsButtonCanShowTheNextAlert()
+	{
+		Engine.Init(Proc.DataDir, Proc.NewFolder());
+		SingletonSpawningMonoBehaviour<ResourceManager>.Instance.LoadAsset("Prefab/UI/AlertBox", null);
+		GameObject container = new GameObject("AlertContainer");
+		Alert.Clean();
+		Alert.InitAlert(container);
+		Alert.Show("第一", () => Alert.ShowSingleBtnAlert("第二", "好"), null);
+		Frames(1);
+		GameObject box = container.transform.Find("AlertBox(Clone)").gameObject;
+		Engine.Click(box.transform.Find("Buttons/BtnOK").gameObject);
+		Frames(1);
+		Assert.True(box.activeSelf);
+		Assert.Equal("第二", box.transform.Find("Center/Message").GetComponent<Text>().text);
+	}
+
+	static bool Shows(GameObject container, string text)
+	{
+		for (int i = 0; i < container.transform.childCount; i++)
+		{
+			GameObject tip = container.transform.GetChild(i).gameObject;
+			if (tip.activeSelf && tip.GetComponentInChildren<Text>().text.Contains(text))
+				return true;
+		}
+		return false;
+	}
+
+	[Fact]
+	public void TheImmediateTipKeepsItsObjectWhenQueuedTipsReuseFadedOnes()
+	{
+		Engine.Init(Proc.DataDir, Proc.NewFolder());
+		new GameObject("Timers").AddComponent<TimerManager>();
+		SingletonSpawningMonoBehaviour<ResourceManager>.Instance.LoadAsset("Prefab/UI/LabTipPrefab", null);
+		GameObject layer = new GameObject("TipLayer");
+		GameObject container = layer.transform.Find("TipContainer").gameObject;
+		TipManager tips = layer.AddComponent<TipManager>();
+		Frames(1);
+		tips.ShowTip("立即", ColorEnum.White, true);
+		Frames(150);
+		Assert.False(Shows(container, "立即"));
+		// Five queued tips, 0.8 s apart: the fifth comes when four objects exist and two have faded.
+		for (int i = 1; i <= 5; i++)
+			tips.ShowTip("排队" + i, ColorEnum.White, false);
+		for (int i = 0; i < 600 && !Shows(container, "排队5"); i++)
+			Engine.Frame();
+		tips.ShowTip("又一次", ColorEnum.White, true);
+		Frames(1);
+		Assert.True(Shows(container, "排队5"));
 	}
 }

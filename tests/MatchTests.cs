@@ -1,7 +1,11 @@
 using System;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
+using Client;
+using UnityEngine;
+using UnityEngine.StandIn;
 using Xunit;
 
 /// <summary>
@@ -99,6 +103,18 @@ public class MatchTests : IClassFixture<MatchPlayers>
 		return _m.Server.Output.Substring(_mark);
 	}
 
+	static int Countdown(string screen)
+	{
+		MatchCollection shown = Regex.Matches(screen, Regex.Escape(Room + "TimeTxt \"") + @"(\d+)""");
+		return int.Parse(shown[shown.Count - 1].Groups[1].Value);
+	}
+
+	static float Z(string screen, string hero)
+	{
+		Match pos = Regex.Match(screen, "(?m)^" + hero + @" pos \([^,]+, [^,]+, ([^)]+)\)");
+		return float.Parse(pos.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
+	}
+
 	[Fact]
 	public void MatchOpensWithGuideRecordThenJoinShowsTheBarAndCancelStopsMatching()
 	{
@@ -137,6 +153,9 @@ public class MatchTests : IClassFixture<MatchPlayers>
 		_m.B.Send("click " + Main + "RightBottom/BtnSingleMatch");
 		Saw(@"m_room_join_tos 波\(\d+\) -> joined a room of 2");
 		_m.A.Until(Room + "Roles/Role1/LabRoleName \"波\"", 20);
+		// Back in the room, B's countdown starts again at one a second.
+		int before = Countdown(_m.B.Until(Room + "TimeTxt", 20));
+		Assert.InRange(before - Countdown(_m.B.Screen("wait 2.5")), 2, 3);
 
 		_m.A.Send("click " + Room + "BtnStart");
 		Saw(@"m_room_ready_tos 阿\(\d+\) -> 1/2 ready");
@@ -166,6 +185,9 @@ public class MatchTests : IClassFixture<MatchPlayers>
 		Parallel.Invoke(() => a = _m.A.Until("Enter StatesRun", 20), () => b = _m.B.Until("Enter StatesRun", 20));
 		Assert.Contains("Panel_Stage(Clone)/RightTop/MultyPlaySohw/PlayerNameShow2", a);
 		Assert.Contains("Panel_Stage(Clone)/Center/fx_daojishi(Clone)", b);
+		// Each runner in its slot's lane: A in slot 0, B a lane (2.1) further.
+		string lanes = _m.B.Screen("show Hero_阿", "show Hero_波");
+		Assert.Equal(Z(lanes, "Hero_阿") + 2.1f, Z(lanes, "Hero_波"), 1);
 		string log = Saw("fight go map=3001");
 		Assert.Matches(@"fight start map=3001 players: 阿\(\d+\), 波\(\d+\)", log);
 		Assert.Matches(@"m_fight_load_tos 波\(\d+\) -> \d/2 loaded", log);
@@ -193,5 +215,27 @@ public class MatchTests : IClassFixture<MatchPlayers>
 		_m.B.Send("click " + Over + "TopCenter/Title/BtnBack");
 		_m.A.Until(Main + "LeftTop/HeadInfo/Lab_Lev \"1520\"", 20);
 		_m.B.Until(Main + "LeftTop/HeadInfo/Lab_Lev \"1490\"", 20);
+	}
+
+	[Fact]
+	public void RankRowsAddedByALongerListGoBelowTheOthers()
+	{
+		Engine.Init(Proc.DataDir, Proc.NewFolder());
+		new GameObject("GameSceneManager").AddComponent<StageSceneManager>();
+		PanelStageOver over = new GameObject("Panel_StageOver").AddComponent<PanelStageOver>();
+		typeof(PanelStageOver).GetField("_detailRankPrefab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(over, new GameObject("RankItemRender"));
+		over.SetRankData(new[] { Rank("甲") });
+		over.SetRankData(new[] { Rank("甲"), Rank("乙") });
+		Transform rows = over.transform.Find("RankView/ScrollView/Viewport/ItemListGo");
+		Assert.Equal(2, rows.childCount);
+		Assert.Equal(-41f, rows.GetChild(0).localPosition.y, 2);
+		Assert.Equal(-41f - 63.4f, rows.GetChild(1).localPosition.y, 2);
+	}
+
+	static p_rank_role_info Rank(string name)
+	{
+		p_rank_role_info info = new p_rank_role_info();
+		info.role_name = name;
+		return info;
 	}
 }

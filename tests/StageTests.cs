@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
+using DG.Tweening;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -70,6 +73,23 @@ public class StageTests
 			output = player.Send("wait 2").Quit();
 			Assert.Contains("Enter StatesRun", output.Substring(output.LastIndexOf("Enter StatesIdle")));
 			Assert.Contains("m_stage_star_fight_tos 星二(10001) map=1001 -> start", server.Output);
+		}
+	}
+
+	[Fact]
+	public void ResultReturnsToTheMainScreenBeforeItsStarsHaveLitUp()
+	{
+		using (var server = Proc.Server())
+		using (var player = NewRoleAtStageSelect("stage7", "星七"))
+		{
+			player.Send("click " + Cards + "1001");
+			player.Until("Enter StatesRun", 60);
+			player.Send("wait 1", "trigger Hero_星七 FinishLine");
+			// Three stars light up one after another; return while they do.
+			player.Until(Over + "Center/RankView/BtnConfirm [button]");
+			player.Send("click " + Over + "Center/RankView/BtnConfirm");
+			player.Until(Layer + "Panel_MainUI(Clone)/RightBottom/BtnSelectStage [button]");
+			Assert.Contains("star=3", server.Output);
 		}
 	}
 
@@ -225,5 +245,78 @@ public class StageTests
 		}
 		// At exactly RankTime3 the three stars still hold, as the server counts time <= RankTime3.
 		Assert.Equal(new[] { "00:10.000", "00:10.000", "00:20.000", "00:30.000", "" }, shown);
+	}
+
+	[Fact]
+	public void AJumpKeepsTheSlowdownItStartedWith()
+	{
+		Engine.Init(Proc.NewFolder(), Proc.NewFolder());
+		new GameObject("AudioManager").AddComponent<AudioManager>();
+		new GameObject("Timers").AddComponent<TimerManager>();
+		GameObject hero = new GameObject("Hero_乙");
+		hero.SetActive(false);
+		RoleControl role = hero.AddComponent<RoleControl>();
+		role.IsSelf = false;
+		role.StatesJump.entity = role;
+		Set(role, "_characterControl", hero.GetComponent<CharacterController>());
+		role.DizzinStatus = 2;
+		role.StatesJump.Enter();
+		role.StatesJump.Execute();
+		Assert.Equal(2, role.DizzinStatus);
+	}
+
+	[Fact]
+	public void RoadShadersRefuseATypeTheyDoNotHave()
+	{
+		Engine.Init(Proc.NewFolder(), Proc.NewFolder());
+		RoadShaderControl road = new GameObject("Road").AddComponent<RoadShaderControl>();
+		road.SwitchDefault();
+		Assert.False(road.SwitchShader(ShaderType.None));
+		Assert.True(road.SwitchShader(ShaderType.RoadGrey, 1f));
+		Assert.False(new GameObject("Hero_丙").AddComponent<ShaderConrol>().SwitchShader(ShaderType.None));
+	}
+
+	static List<ConfigStageCamAnim> Rows(StageCamAnimControl anim, int type)
+	{
+		var groups = (Dictionary<int, List<ConfigStageCamAnim>>)typeof(StageCamAnimControl)
+			.GetField("_camAnimTypeToConfigs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(anim);
+		return groups[type];
+	}
+
+	[Fact]
+	public void CameraAnimationRowsFollowEachCallsTypeAndPlayerCount()
+	{
+		ConfigTests.LoadBundle();
+		StageCamAnimControl anim = new GameObject("StageCamera").AddComponent<StageCamAnimControl>();
+		anim.InitStageCamAnimData(0, 2);
+		Assert.Equal(new[] { 1 }, Rows(anim, 0).Select(r => r.id));
+		anim.InitStageCamAnimData(0, 6);
+		Assert.Equal(new[] { 7 }, Rows(anim, 0).Select(r => r.id));
+
+		// Another type on the same camera: its rows in start order.
+		StageCamAnimControl other = new GameObject("StageCamera2").AddComponent<StageCamAnimControl>();
+		other.InitStageCamAnimData(1, 2);
+		other.InitStageCamAnimData(2, 2);
+		float[] starts = Rows(other, 2).Select(r => r.startTime).ToArray();
+		Assert.Equal(starts.OrderBy(t => t), starts);
+	}
+
+	[Fact]
+	public void ReturnToRestStopsTheScriptedMoveAndStays()
+	{
+		Engine.Init(Proc.NewFolder(), Proc.NewFolder());
+		new GameObject("GameSceneManager").AddComponent<StageSceneManager>();
+		GameObject cam = new GameObject("StageCamera");
+		cam.AddComponent<CameraFollow>();
+		StageCamAnimControl anim = cam.AddComponent<StageCamAnimControl>();
+		Engine.Frame();
+		Set(anim, "_sceneCamTran", cam.transform);
+		Set(anim, "_sceneCam", cam.GetComponent<Camera>());
+		Set(anim, "_initCamTranPos", new Vector3(1, 2, 3));
+		cam.transform.DOLocalMove(new Vector3(50, 0, 0), 3f).SetId("CamMove");
+		Engine.Frame();
+		anim.TweenToInitCamState(2, 0.5f);
+		for (int i = 0; i < 120; i++) Engine.Frame();
+		Assert.Equal(new Vector3(1, 2, 3), cam.transform.localPosition);
 	}
 }

@@ -61,7 +61,7 @@ public class Alert
     {
         if (_alertAct != null)
         {
-            GameObject.Destroy(_alertAct);
+            GameObject.Destroy(_alertAct.gameObject);
         }
 
         // Both references are dropped, so InitAlert must be called again before the next Show can

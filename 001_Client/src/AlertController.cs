@@ -71,32 +71,33 @@ public class AlertController : MonoBehaviour
         }
     }
 
+    // The box hides before the callback runs, so a callback may show the next alert in it.
     void OnBtnOk(GameObject go)
     {
+        HideAlert();
         if (mOnOK != null)
         {
             mOnOK();
         }
-        HideAlert();
     }
     void OnBtnCancel(GameObject go)
     {
+        HideAlert();
         if (mOnCancel != null)
         {
             mOnCancel();
         }
-        HideAlert();
     }
     /// <summary>
     /// The single centre button shares the OK callback.
     /// </summary>
     void OnBtnCmd(GameObject go)
     {
+        HideAlert();
         if (mOnOK != null)
         {
             mOnOK();
         }
-        HideAlert();
     }
 
     public void Show()

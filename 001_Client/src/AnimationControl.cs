@@ -58,7 +58,7 @@ public class AnimationControl : MonoBehaviour
     /// </summary>
     public void SetAnimation(RoleStatusEnum actStatus)
     {
-        if (_isDestroy || _curActStatus == actStatus)
+        if (_isDestroy || _toActStatus == actStatus)
         {
             return;
         }

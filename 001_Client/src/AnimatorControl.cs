@@ -104,6 +104,7 @@ public class AnimatorControl : MonoBehaviour
             DelayToDo(FADE_LENGTH, () => { Play(actStatus); });
             return;
         }
+        preActTime = Time.time;
         switch (actStatus)
         {
             case RoleStatusEnum.Jump:
@@ -130,8 +131,7 @@ public class AnimatorControl : MonoBehaviour
                 break;
             case RoleStatusEnum.jump_fall:
                 _anim.SetInteger("jumpType", 2); // jump
-                // _aminfo is only refreshed by the turn cases, so this check reads the state info
-                // saved by the last turn request.
+                _aminfo = CachedAnim.GetCurrentAnimatorStateInfo(0);
                 if (_aminfo.IsName("Base Layer.jump_air"))
                 {
                     return;

@@ -113,7 +113,7 @@ public class CTextParser
                 while (true)
                 {
                     item += ReadUntil("\"");
-                    if (!NextBool())
+                    if (ReadChar() != '\"')
                     {
                         return null;
                     }

@@ -156,6 +156,7 @@ public class ConfigControl : SingletonMonoBehaviour<ConfigControl>
                     fs = new FileStream(file.FullName, FileMode.Open, FileAccess.Read, FileShare.Delete | FileShare.ReadWrite);
                     sr = new StreamReader(fs, Encoding.UTF8);
                     strUtf8 = sr.ReadToEnd();
+                    sr.Close();
                 }
                 fs = new FileStream(file.FullName, FileMode.Open, FileAccess.Read, FileShare.Delete | FileShare.ReadWrite);
 
@@ -177,15 +178,10 @@ public class ConfigControl : SingletonMonoBehaviour<ConfigControl>
             // Every data row is indexed up to ff. A row with fewer cells throws
             // IndexOutOfRangeException, which the FormatException handler below does not catch.
             int ff = data.fieldNames.Length;
-            Type t = null;
-            System.Reflection.PropertyInfo[] ps = null;
-            if (!ifCheckID)
-            {
-                // enumstring columns need t and ps, and these exist only when ifCheckID is false.
-                string nameSpace = "ConfigSerData" + fileName;
-                t = Type.GetType(nameSpace);
-                ps = new System.Reflection.PropertyInfo[ff];
-            }
+            // enumstring columns need t and ps.
+            string nameSpace = "ConfigSerData" + fileName;
+            Type t = Type.GetType(nameSpace);
+            System.Reflection.PropertyInfo[] ps = new System.Reflection.PropertyInfo[ff];
             string[] types = ReadLine(sr);
             data.fieldTypes = new int[ff];
 
@@ -475,7 +471,6 @@ public class ConfigControl : SingletonMonoBehaviour<ConfigControl>
 
         foreach (UnityEngine.Object obj in _configs)
         {
-            _handledCount++;
             _configtxt = obj.ToString();
 
             SOBase soConfig = null;
@@ -518,8 +513,8 @@ public class ConfigControl : SingletonMonoBehaviour<ConfigControl>
     }
 
     /// <summary>
-    /// Same layout as ImportCsv, with these differences: unknown types stay 0 silently, ps is
-    /// always null so an enumstring column throws, and the Id check covers every table.
+    /// Same layout as ImportCsv, with these differences: unknown types stay 0 silently, and the Id
+    /// check covers every table.
     /// </summary>
     public SOBase ImportStrConfig(string cfgName)
     {
@@ -532,8 +527,8 @@ public class ConfigControl : SingletonMonoBehaviour<ConfigControl>
             data.text = strUtf8;
 
             int ff = data.fieldNames.Length;
-            System.Type t = null;
-            System.Reflection.PropertyInfo[] ps = null;
+            System.Type t = System.Type.GetType("ConfigSerData" + cfgName);
+            System.Reflection.PropertyInfo[] ps = new System.Reflection.PropertyInfo[ff];
 
             string[] types = ReadStrLine();
             data.fieldTypes = new int[ff];
@@ -640,9 +635,9 @@ public class ConfigControl : SingletonMonoBehaviour<ConfigControl>
 
             SingletonSpawningMonoBehaviour<ResourceManager>.Instance.InitUnloadResDic();
         }
-        catch
+        catch (Exception e)
         {
-
+            Debug.LogError(e);
         }
 
         loadComplete = true;

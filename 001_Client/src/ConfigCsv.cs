@@ -77,9 +77,19 @@ using System.Collections.Generic;
 					return mRowData[index];
 				}set
 				{
-					// Typed rows also store a string here. The value must not be null, or ToString
-					// throws.
+					// Typed rows also store a string here, and their INT, BOOL and FLOAT columns the
+					// value itself. The value must not be null, or ToString throws.
 					mRowData[index] = value.ToString();
+					if (!isLoadFromFile)
+					{
+						int type = mCsvFile.GetDataType(index);
+						if (type == ConfigDataType.INT || type == ConfigDataType.ENUM)
+							mlineInt[index] = Convert.ToInt32(value);
+						else if (type == ConfigDataType.BOOL)
+							mlineBool[index] = Convert.ToBoolean(value);
+						else if (type == ConfigDataType.FLOAT)
+							mlineFloat[index] = Convert.ToSingle(value);
+					}
 				}
 			}
 			

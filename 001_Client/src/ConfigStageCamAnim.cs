@@ -133,7 +133,7 @@ public class ConfigStageCamAnim : ConfigBase
 
     /// <summary>
     /// Writes every public field in reflection order, tab-separated, so the column order follows
-    /// the field declaration order.
+    /// the field declaration order; arrays are joined with ";".
     /// </summary>
     public string ToCSVString()
     {
@@ -142,7 +142,7 @@ public class ConfigStageCamAnim : ConfigBase
         System.Reflection.FieldInfo[] props = cfgStageCamAnim.GetType().GetFields();
         foreach (System.Reflection.FieldInfo pInfo in props)
         {
-            sb.Append(pInfo.GetValue(cfgStageCamAnim));
+            sb.Append(ConfigSerDataBase.SetValue(pInfo.GetValue(cfgStageCamAnim)));
             sb.Append("\t");
         }
         string result = sb.ToString();
@@ -152,20 +152,18 @@ public class ConfigStageCamAnim : ConfigBase
     }
 
     /// <summary>
-    /// RemoveEmptyEntries drops empty columns, which shifts later values onto the wrong fields;
-    /// fewer values than fields throws an index error.
+    /// Reads a row written by ToCSVString, each column converted to its field's type. Fewer values
+    /// than fields throws an index error.
     /// </summary>
     public static ConfigStageCamAnim GetConfigAnimFromString(string csvString)
     {
         ConfigStageCamAnim cnfCamAnim = new ConfigStageCamAnim();
-        string[] cnfValArr = csvString.Split(new char[] { '\t' }, System.StringSplitOptions.RemoveEmptyEntries);
+        string[] cnfValArr = csvString.Split(new char[] { '\t' }, System.StringSplitOptions.None);
         System.Reflection.FieldInfo[] cnfProps = cnfCamAnim.GetType().GetFields();
         for (int i = 0; i < cnfProps.Length; i++)
         {
             System.Reflection.FieldInfo cnfPpty = cnfProps[i];
-            // Assigns a string to every field, so this only succeeds when each field accepts a
-            // string.
-            cnfPpty.SetValue(cnfCamAnim, cnfValArr[i]);
+            cnfPpty.SetValue(cnfCamAnim, ConfigSerDataBase.GetValue(cnfValArr[i], cnfPpty.FieldType));
         }
         return cnfCamAnim;
     }

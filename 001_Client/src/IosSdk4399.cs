@@ -76,6 +76,9 @@ public class WinPCSdk4399 : WinBaseSdk
         }
         switch (funName)
         {
+            case "StartTalk":
+                _toRec = true;
+                break;
             case "PlatforPay":
                 Log.Debug("PlatforPay param=" + param);
                 // param must hold at least five comma-separated values, in the order game, server,
@@ -104,8 +107,8 @@ public class WinPCSdk4399 : WinBaseSdk
     public void RecognizeOver(IntPtr buf, int size)
     {
         Log.Debug("RecognizeOver()");
-        // Callbacks are dropped unless the flag is set. It is cleared before processing, so only
-        // the first callback after arming is handled.
+        // Callbacks are dropped unless StartTalk set the flag. It is cleared before processing, so
+        // only the first callback after arming is handled.
         if (!_toRec)
         {
             return;

@@ -111,7 +111,8 @@ public class ItemUtil
         {
             id = int.Parse(arr[0]);
         }
-        BaseItemVo item=null;
+        BaseItemVo item = new BaseItemVo();
+        item.id = id;
         if (arr.Length > 1)
         {
             item.num = int.Parse(arr[1]);

@@ -251,8 +251,8 @@ public class LocalDataManager : Singleton<LocalDataManager>
 		    {
 		        File.WriteAllText(DataFileParth, builder.ToString(), Encoding.UTF8);
 		    }
-		    catch (Exception)
-		    { }
+		    catch (Exception e)
+		    { Log.Exception(e); }
 		    
 		}
 		else if(type==StageDataTpye)
@@ -275,8 +275,8 @@ public class LocalDataManager : Singleton<LocalDataManager>
 		        }
 		    }
 		    
-		    // StageDataParth is never assigned in this class, so the combined path starts from
-		    // null.
+		    // Stage data is saved beside the local data.
+		    StageDataParth = Path.Combine(Util.GetPersistentDataPath, "LocalData");
 		    string DataFileParth = Path.Combine(StageDataParth, "stageData.txt");
 			
 			Log.Debug("DataFileParth="+DataFileParth);
@@ -285,8 +285,8 @@ public class LocalDataManager : Singleton<LocalDataManager>
 		    {
 		        File.WriteAllText(DataFileParth, builder.ToString(), Encoding.UTF8);
 		    }
-		    catch (Exception)
-		    { }	
+		    catch (Exception e)
+		    { Log.Exception(e); }	
 		}
     }
 	
@@ -323,8 +323,8 @@ public class LocalDataManager : Singleton<LocalDataManager>
 	/// </summary>
 	public List<LocalData> GetAllStageConfig()
 	{
-		// Parses StageCfg again onto the existing list on every call, so repeated calls append
-		// duplicates unless CleanStageConfig runs first.
+		// Parses StageCfg again onto a new list on every call.
+		CleanStageConfig();
 		ReadData(StageDataTpye);
 		return _stageDataList;
 	}

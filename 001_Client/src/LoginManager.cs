@@ -68,6 +68,7 @@ public class LoginManager : Singleton<LoginManager>
 		if (null == serverNode)
 		{
 			Log.Debug("null == node", null);
+			this.ConnectResult = ConnectResultType.SocketConnectFail;
 			return;
 		}
 		RecordMsg.Record_Url = serverNode.error_url;
@@ -117,6 +118,7 @@ public class LoginManager : Singleton<LoginManager>
 		else
 		{
 			Log.Debug("strArray.Length =" + array.Length, null);
+			this.ConnectResult = ConnectResultType.SocketConnectFail;
 		}
 	}
 
@@ -169,12 +171,15 @@ public class LoginManager : Singleton<LoginManager>
 	}
 
 	/// <summary>
-	/// Checks CanReconnect again, since it may have changed during the 2 s wait.
+	/// Checks CanReconnect again, since it may have changed during the 2 s wait; if it has, the
+	/// connect fails as in ConnectCallback.
 	/// </summary>
 	private void ToReconnect()
 	{
 		if (!Singleton<NetReconnectManager>.Instance.CanReconnect)
 		{
+			this._connectCount = 0;
+			this.ConnectResult = ConnectResultType.SocketConnectFail;
 			return;
 		}
 		Log.Debug("LoginModel ConnectCallback 第" + this._connectCount + "次重连开始", null);

@@ -168,9 +168,12 @@ public class LoginModel : BaseModel<LoginModel>
 
 	public void TocClientEnterGame(object obj)
 	{
-		// Fields are read before succ is checked, so role_base must be present even in a failed
-		// reply.
+		// A failed reply, which may lack role_base, changes nothing.
 		Client.m_client_enter_game_toc m_client_enter_game_toc = obj as Client.m_client_enter_game_toc;
+		if (!m_client_enter_game_toc.succ)
+		{
+			return;
+		}
 		Singleton<Global>.Instance.role_id = m_client_enter_game_toc.role_base.role_id;
 		Singleton<Global>.Instance.role_attr = m_client_enter_game_toc.role_attr;
 		Singleton<Global>.Instance.role_base = m_client_enter_game_toc.role_base;

@@ -46,7 +46,8 @@ public class MainControl : MonoBehaviour
         if (Application.platform == RuntimePlatform.Android
 			||Application.platform==RuntimePlatform.WindowsPlayer||Application.platform==RuntimePlatform.WindowsWebPlayer||Application.platform == RuntimePlatform.WindowsEditor)//ANDROID 
         {
-            if (Input.GetKeyDown(KeyCode.Escape))
+            // In the login scene LoginUIControler answers Escape itself.
+            if (Input.GetKeyDown(KeyCode.Escape) && !LoginUIControler.Exists)
             {
                 Singleton<PlatformPlugin>.Instance.ExitDialog();
             }

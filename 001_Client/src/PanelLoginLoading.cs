@@ -104,8 +104,7 @@ public class PanelLoginLoading : SingletonMonoBehaviour<PanelLoginLoading>
                 // Set first so later polls stop before anything else runs.
                 _openLoginPanel = true;
 
-                // Text shows 100% but the bar is set only to 30% of its width.
-                SetProgressNum(0.3f);
+                SetProgressNum(1f);
                 _labDesc.text = "加载完成";
                 _labPercent.text = "100%";
                 LoginUIControler.Instance.OpenPanel(LoginUIControler.PanelLogin);

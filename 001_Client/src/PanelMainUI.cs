@@ -107,9 +107,8 @@ public class PanelMainUI : SingletonMonoBehaviour<PanelMainUI>
         UIEventListener.Get(_btnCancelMatch.gameObject).onClick = OnCancelMatch;
 
 
-        // Registered for RoleSpeedState, while OnEnable registers ScoreChange and OnDisable
-        // removes only ScoreChange.
-        EventManager.Regist(EventIdx.RoleSpeedState, UpdateScore, true);
+        // The same ScoreChange handler as OnEnable's (unique), removed in OnDisable.
+        EventManager.Regist(EventIdx.ScoreChange, UpdateScore, true);
 
     }
 

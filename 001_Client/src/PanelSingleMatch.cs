@@ -124,6 +124,12 @@ public class PanelSingleMatch : SingletonMonoBehaviour<PanelSingleMatch>
         OnSetRoleReady();
     }
 
+    private void OnDisable()
+    {
+        if (SingletonMonoBehaviour<TimerManager>.Exists)
+            SingletonMonoBehaviour<TimerManager>.Instance.RemoveAction(TimeCount);
+    }
+
     /// <summary>
     /// Runs every second; at zero it hides the countdown and auto-starts only for the first match.
     /// </summary>

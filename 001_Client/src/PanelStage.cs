@@ -1452,6 +1452,7 @@ public class PanelStage : SingletonMonoBehaviour<PanelStage>
 				PlayAnim(_speedStateTipSequence);
 			}
 		}
+		_isPreInSpeedUp = isSpeedUp;
 	}
 	
 	void InitTipSprite(){

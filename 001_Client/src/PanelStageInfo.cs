@@ -417,8 +417,9 @@ public class PanelStageInfo : SingletonMonoBehaviour<PanelStageInfo>
         int curStar = Singleton<StageDatamanager>.Instance.CurStars;
         for (int j = _imgList.Count, i = 0; i < j; i++)
         {
-            // Slot names that are still the prefab default hold no stage and are skipped.
-            if (_imgList[i].name.StartsWith("StageInfo")) continue;
+            // Slot names that are still the prefab default hold no stage, and hidden slots keep an
+            // earlier chapter's stage: both are skipped.
+            if (_imgList[i].name.StartsWith("StageInfo") || !_imgList[i].IsActive()) continue;
             else
             {
                 int needStar = Singleton<StageDatamanager>.Instance.StartNeedStageInfoDic[int.Parse(_imgList[i].name)].OpenStar;

@@ -183,12 +183,11 @@ public class PanelStageOver : SingletonMonoBehaviour<PanelStageOver>
         int max = list.Length;
         if (_rankList.Count < max)
         {
-            // New rows are positioned from j, starting at 0, not from the existing row count. So
-            // rows added by a later, larger list overlap the earlier ones.
+            // New rows are placed below the existing ones.
             for (int i = max - _rankList.Count, j = 0; j < i; j++)
             {
                 GameObject go = Util.AddChild(_rankListGo, _detailRankPrefab);
-                go.transform.localPosition = new Vector3(0, -41 - j * 63.4F);
+                go.transform.localPosition = new Vector3(0, -41 - _rankList.Count * 63.4F);
                 RankItemRender render = go.AddComponent<RankItemRender>();
                 _rankList.Add(render);
             }

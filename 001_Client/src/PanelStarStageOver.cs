@@ -479,9 +479,8 @@ public class PanelStarStageOver : SingletonMonoBehaviour<PanelStarStageOver>
     }
 
     /// <summary>
-    /// Effects are cleaned according to the star count, which expects _grade2 and _grade3 to have
-    /// been added by AddMarkEffects before this runs; with 2 or 3 stars and the chain not yet done,
-    /// those fields may still be unset.
+    /// Effects are cleaned according to the star count; with 2 or 3 stars and the chain not yet
+    /// done, AddMarkEffects has not added _grade2 or _grade3 yet.
     /// </summary>
     private void OnReturn(GameObject go)
     {
@@ -492,12 +491,12 @@ public class PanelStarStageOver : SingletonMonoBehaviour<PanelStarStageOver>
                 break;
             case 2:
                 _grade1.OnClean();
-                _grade2.OnClean();
+                if (_grade2 != null) _grade2.OnClean();
                 break;
             case 3:
                 _grade1.OnClean();
-                _grade2.OnClean();
-                _grade3.OnClean();
+                if (_grade2 != null) _grade2.OnClean();
+                if (_grade3 != null) _grade3.OnClean();
                 break;
         }
 

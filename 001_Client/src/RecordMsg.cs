@@ -63,10 +63,9 @@ public static class RecordMsg
     {
         string str = Record_Url + "?account_name=" + account + "&suid=" + suid;
         str += "&server_id=" + RecordMsg.selectServerId + "&error_type=" + (int)type + "&pingtai_type=" + RecordMsg.pingtaiType;
-        str += "&device_id=" + deviceUniqueIdentifier + "&device_type=" + device_type + "&error_msg=" + recordMsg;
-        // The whole URL is escaped after concatenation, so "&" or "=" inside values are left as-is
-        // and split the query.
-        str = Uri.EscapeUriString(str);
+        str += "&device_id=" + deviceUniqueIdentifier + "&device_type=" + device_type;
+        // The message is escaped on its own, so "&", "=" or "#" in it stay part of error_msg.
+        str = Uri.EscapeUriString(str) + "&error_msg=" + Uri.EscapeDataString(recordMsg);
         new WWW(str);
 
     }
@@ -116,7 +115,7 @@ public static class RecordMsg
         }
         if (File.Exists(logPath))
         {
-            File.AppendAllText(logPath, context);
+            File.AppendAllText(logPath, context + "\r\n");
         }
     }
 

@@ -203,12 +203,14 @@ public class ResourceManager : SingletonSpawningMonoBehaviour<ResourceManager>
             else
             {
                 LoadItem item = new LoadItem(path, callBack, isShareAb);
+                item.fileType = fileType;
                 _appWaitingList.Add(item);
             }
         }
         else
         {
             LoadItem item = new LoadItem(path, callBack, isShareAb);
+            item.fileType = fileType;
             _appWaitingList.Add(item);
         }
     }
@@ -300,7 +302,7 @@ public class ResourceManager : SingletonSpawningMonoBehaviour<ResourceManager>
                     item.key = path;
                     item.Prefab = _www.assetBundle.mainAsset;
 
-                    _abDic.Add(path, item);
+                    _abDic[path] = item;
                     SetDependence(path);
                 }
 
@@ -337,6 +339,13 @@ public class ResourceManager : SingletonSpawningMonoBehaviour<ResourceManager>
         if (isUnload)
         {
             UnloadDependce(path);
+        }
+        // The freed slot starts the first waiting request.
+        if (_appWaitingList.Count > 0)
+        {
+            LoadItem next = _appWaitingList[0];
+            _appWaitingList.RemoveAt(0);
+            LoadAppAsset(next.path, next.callBack, next.fileType, next.isShareAb);
         }
     }
 
@@ -386,7 +395,7 @@ public class ResourceManager : SingletonSpawningMonoBehaviour<ResourceManager>
                 // method does not unload them.
                 item.Prefab = _www.assetBundle;
 
-                _abDic.Add(path, item);
+                _abDic[path] = item;
                 InvokeCallBack(path, item.Prefab);
             }
         }

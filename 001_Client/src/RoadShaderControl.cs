@@ -29,6 +29,13 @@ public class RoadShaderControl : MonoBehaviour {
         }
     }
 
+    // The instanced copies belong to this road.
+    void OnDestroy() {
+        for (int i = 0; i < allMaterials.Count; i++) {
+            Destroy(allMaterials[i]);
+        }
+    }
+
     public void SwitchDefault() {
         if (!shaders.ContainsKey(ShaderType.Normal)) {
             shaders.Add(ShaderType.Normal, Transfer(ShaderType.Normal));
@@ -84,14 +91,13 @@ public class RoadShaderControl : MonoBehaviour {
             shaders.Add(shaderType, Transfer(shaderType));
         }
         CusShader newShader = shaders[shaderType];
+        // Transfer gives null for an unsupported type: refused.
+        if (newShader == null) {
+            Log.Debug("NewShader == null" + shaderType);
+            return false;
+        }
 
         if (currentShader != null) {
-            if (newShader == null) {
-                Log.Debug("NewShader == null" + shaderType);
-            }
-
-            // Throws if Transfer returned null for an unsupported type, since newShader is used
-            // without a check.
             if (newShader.GetPrio() >= currentShader.GetPrio()) {
                 if (newShader != currentShader) {
                     currentShader.Reset();

@@ -869,11 +869,12 @@ public class RoleControl : MonoBehaviour
             return (int)ColorStatus.Null;
         Vector3 pos = CachedTransform.localPosition;
         int color = ColorRayCheck(pos, type);
-        // Only an uncoloured runner (after start, reset or death) adopts the colour under it.
-        // After that, colour changes come only from OnChangeColor.
+        // Only an uncoloured runner (after start, reset or death) adopts the colour under it,
+        // yellow or red (black track is neither). After that, colour changes come only from
+        // OnChangeColor.
         if (CurColor == 0)
         {
-            if (color != (int)ColorStatus.Null)
+            if (color == (int)ColorStatus.Yellow || color == (int)ColorStatus.Red)
             {
                 SetColor(color);
             }

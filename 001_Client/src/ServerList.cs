@@ -89,6 +89,8 @@ public class GameVersion
     //判断版本是否相等
     public static bool operator ==(GameVersion gv0, GameVersion gv1)
     {
+        if (ReferenceEquals(gv0, null) || ReferenceEquals(gv1, null))
+            return ReferenceEquals(gv0, gv1);
         return gv0.Main == gv1.Main && gv0.Sub == gv1.Sub && gv0.Tiny == gv1.Tiny;
     }
 

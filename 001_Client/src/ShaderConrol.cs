@@ -86,13 +86,13 @@ public class ShaderConrol : MonoBehaviour {
             shaders.Add(shaderType, Transfer(shaderType));
         }
         CusShader newShader = shaders[shaderType];
+        // Transfer gives null for an unsupported type: refused.
+        if(newShader == null) {
+            Debug.Log(shaderType);
+            return false;
+        }
 
         if(currentShader != null) {
-            if(newShader == null) {
-                Debug.Log(shaderType);
-            }
-
-            // A null shader from Transfer is logged but then dereferenced here.
             if(newShader.GetPrio() >= currentShader.GetPrio()) {
                 if(newShader != currentShader) {
                     currentShader.Reset();

@@ -156,7 +156,7 @@ public class FadeShaderBase : CusShader {
     }
     /// <summary>
     /// Fade timing uses mStartTime and mTotalTime, which restart on every Start. A call made while
-    /// the fade is running replaces the duration instead of adding to it.
+    /// the fade is running restarts it with the new duration instead of adding to it.
     /// </summary>
     public override void Start(float shaderTime) {
         mStartTime = Time.time;
@@ -169,6 +169,7 @@ public class FadeShaderBase : CusShader {
             }
         }
         else {
+            this.shaderStartTime = Time.time;
             this.shaderTime = shaderTime;
         }
     }

@@ -21,6 +21,7 @@ public class StageCamAnimControl : MonoBehaviour
     private Vector3 _initCamTranPos;
     private Quaternion _initCamTranQua;
     private float _initCamFOV = 60f;
+    private float _initCamFarClip;
     private Vector3 _initRolePos;
     private Quaternion _initRoleRot;
 
@@ -36,6 +37,7 @@ public class StageCamAnimControl : MonoBehaviour
     void Awake()
     {
         Instance = this;
+        _initCamFarClip = GetComponent<Camera>().farClipPlane;
     }
     public void InitStageCamAnimData(int animType, int playerNum = -1)
     {
@@ -55,9 +57,9 @@ public class StageCamAnimControl : MonoBehaviour
         {
             playerNum = StageSceneManager.Instance.GetRoleNum();
         }
-        // Configs are grouped only once, so the first call fixes the filter. With animType 0, rows
-        // whose playerNum differs are dropped and later calls with another player count reuse that
-        // cut-down set.
+        // Configs are grouped again on each call. With animType 0, rows whose playerNum differs
+        // are dropped.
+        _camAnimTypeToConfigs.Clear();
         if (_camAnimTypeToConfigs.Count <= 0)
         {
             ConfigStageCamAnim[] camAnim = ConfigManager.Instance.GetAllConfig<ConfigStageCamAnim>();
@@ -81,8 +83,8 @@ public class StageCamAnimControl : MonoBehaviour
                 }
             }
 
-            // Only the list for the animType of the first call is sorted by startTime; lists for
-            // other types keep config order.
+            // Only the list for this call's animType is sorted by startTime; lists for other types
+            // keep config order.
             if (_camAnimTypeToConfigs.ContainsKey(animType))
             {
                 _camAnimTypeToConfigs[animType].Sort((ConfigStageCamAnim s1, ConfigStageCamAnim s2) =>
@@ -419,7 +421,7 @@ public class StageCamAnimControl : MonoBehaviour
 
             if (animType >= 1)
             {
-                // Types 1 and up shorten the far clip to 50 and nothing here restores it.
+                // Types 1 and up shorten the far clip to 50; ResetCam restores it.
                 _sceneCam.farClipPlane = 50f;
             }
         }
@@ -456,9 +458,9 @@ public class StageCamAnimControl : MonoBehaviour
         GameObject.Destroy(this);
     }
     /// <summary>
-    /// Kills the scripted sequences but leaves running CamMove or CamRot tweens alone. It then
-    /// eases position, FOV and rotation back to the resting view and destroys this component when
-    /// the rotation finishes.
+    /// Kills the scripted sequences, their running CamMove and CamRot tweens and the look-at. It
+    /// then eases position, FOV and rotation back to the resting view and destroys this component
+    /// when the rotation finishes.
     /// </summary>
     public void TweenToInitCamState(int animType, float time)
     {
@@ -470,6 +472,9 @@ public class StageCamAnimControl : MonoBehaviour
                 _camAnimTypeToSeq[i].Kill();
             }
         }
+        DOTween.Kill("CamMove");
+        DOTween.Kill("CamRot");
+        _isLookAtRole = false;
         if (_sceneCamTran == null)
         {
             return;
@@ -500,6 +505,7 @@ public class StageCamAnimControl : MonoBehaviour
             _sceneCamTran.localPosition = _initCamTranPos;
             _sceneCamTran.localRotation = _initCamTranQua;
             _sceneCamTran.GetComponent<Camera>().fieldOfView = _initCamFOV;
+            _sceneCamTran.GetComponent<Camera>().farClipPlane = _initCamFarClip;
             _sceneCamTran.GetComponent<CameraFollow>().enabled = true;
         }
     }

@@ -386,7 +386,7 @@ public class StageSceneManager : SingletonMonoBehaviour<StageSceneManager>
     /// </summary>
     private void InitSceneRoad(string path,int num)
     {
-        Transform tf = transform.Find("SceneRoad");
+        Transform tf = transform.Find("SceneRoadContainer");
         GameObject container;
         if (tf == null)
         {
@@ -512,7 +512,7 @@ public class StageSceneManager : SingletonMonoBehaviour<StageSceneManager>
                     redGo = Util.AddChild(trainPos.gameObject, go as GameObject);
                     redGo.gameObject.SetActive(false);
                     yellowGo = Util.AddChild(trainPos.gameObject, go2 as GameObject);
-                    redGo.gameObject.SetActive(false);
+                    yellowGo.gameObject.SetActive(false);
                 }
                 _myRoleGo.name = "Hero_" + Singleton<Global>.Instance.role_base.role_name;
                 _myRoleGo.transform.localRotation = Quaternion.Euler(0f, 70f, 0f);

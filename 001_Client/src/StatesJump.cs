@@ -155,9 +155,6 @@ public class StatesJump : FSMState<RoleControl, RoleStatusEnum>
     }
     private void Move()
     {
-        // DizzinStatus is cleared before the slowdown check below, so that check never applies
-        // while jumping.
-        entity.DizzinStatus = 0;
         _moveDir = entity.MoveDir;
         _moveDir.x = entity.MoveSpeedX + entity.AddSpeed;
         if (_isKeepJump)

@@ -143,7 +143,9 @@ public class TipManager : SingletonMonoBehaviour<TipManager>
 
 	public void RecycalTipsGo(GameObject go)
 	{
-		// Moves a finished tip to the idle list so CreateTips can reuse it.
+		// Moves a finished queued tip to the idle list so CreateTips can reuse it; the immediate
+		// tip stays ShowTip's own.
+		if(go == _tipGo) return;
 		_tweeningTipGoList.Remove(go);
 		_tipGoList.Add(go);
 	}

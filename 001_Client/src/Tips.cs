@@ -69,8 +69,8 @@ public class Tips : MonoBehaviour
     }
 
     /// <summary>
-    /// Deactivating the object stops it before it is recycled; the manager check avoids recreating
-    /// TipManager during teardown.
+    /// Deactivating the object stops it before it is recycled (the manager keeps its immediate tip
+    /// out of the idle list); the manager check avoids recreating TipManager during teardown.
     /// </summary>
     void OnComplete()
     {

@@ -64,12 +64,12 @@ using System;
 		public static string FileBuf2Text(byte[] buf)
 		{
 			// 255,254 is the UTF-16 little-endian BOM and 239,187,191 the UTF-8 BOM, and both are
-			// skipped. Other buffers are read as UTF-8 and need at least three bytes.
-			if ((buf[0] == 255 && buf[1] == 254)) 
+			// skipped. Other buffers, shorter ones too, are read as UTF-8.
+			if ((buf.Length >= 2 && buf[0] == 255 && buf[1] == 254)) 
 			{
 	            return System.Text.Encoding.Unicode.GetString(buf, 2, buf.Length - 2);
 	        } 
-	        else if ((buf[0] == 239 && buf[1] == 187 && buf[2] == 191)) 
+	        else if ((buf.Length >= 3 && buf[0] == 239 && buf[1] == 187 && buf[2] == 191)) 
 	        {
 	            return System.Text.Encoding.UTF8.GetString(buf, 3, buf.Length - 3);
 	        } 

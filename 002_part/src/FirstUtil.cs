@@ -45,8 +45,8 @@ public class FirstUtil{
             if(!File.Exists(fullPath))
                  return string.Empty;
 			string[] list = File.ReadAllLines (fullPath);
-			// Only the first line counts. An empty file would make this index throw.
-			result = list[0];
+			// Only the first line counts; an empty file gives empty.
+			result = list.Length > 0 ? list[0] : string.Empty;
 			// Rejects values with no dot or longer than 20 characters, so "1.2.3" passes but "123"
 			// yields empty.
 			if(string.IsNullOrEmpty(result) || result.IndexOf(".") == -1 || result.Length > 20)

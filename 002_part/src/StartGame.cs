@@ -51,7 +51,7 @@ public class  StartGame:MonoBehaviour  {
                     _loadingDll = false;
 
                     if (_progressBar != null) {
-                        _progressBar.fillAmount = 1.0f;
+                        _progressBar.fillAmount = 0.1f;
                     } if (_labPercent != null) {
                         _labPercent.text = "10%";
                     } if (_labDesc != null) {
@@ -174,6 +174,7 @@ public class  StartGame:MonoBehaviour  {
 		} else {
 			LoadComplet(null);
 		}
+		_www.Dispose();
 	}
 
     private byte[] LoadBytes(string fileName) {
@@ -190,8 +191,7 @@ public class  StartGame:MonoBehaviour  {
 			LoadMainDllStatus = KLoadLoseEfficacy;
 			Debug.Log("Dll文件加载加载失败");
 		}else {
-			// The status stays KLoadedStatus when MainControl is missing, so Update keeps polling
-			// and the loading panel never moves on.
+			// Without MainControl the load counts as failed, and Update shows the failure.
 			LoadMainDllStatus = KLoadedStatus;
 			Debug.Log("Dll文件加载加载成功！");
 			
@@ -200,6 +200,7 @@ public class  StartGame:MonoBehaviour  {
 			FirstResource.assembly = Assembly.Load(dat);
 			if(null == FirstResource.assembly.GetType("MainControl")){
 				Debug.Log("DllTest脚本不存在");
+				LoadMainDllStatus = KLoadLoseEfficacy;
 			}else{
                 LoadMainDllStatus = KLoadFinish;
                 Debug.Log("DllTest挂载完");
