@@ -43,7 +43,7 @@ public class FrameworkTests
 		Assert.Equal(1, fsm.GetPreviousState().StateID);
 	}
 
-	static void Frames(int n)
+	internal static void Frames(int n)
 	{
 		for (int i = 0; i < n; i++)
 			Engine.Frame();

@@ -145,12 +145,6 @@ public class MainTests
 			"type " + Create + "/BottomCenter/NameInput/InputField " + name, "click " + Create + "/RightInfo/BtnEnter");
 	}
 
-	static void Frames(int n)
-	{
-		for (int i = 0; i < n; i++)
-			Engine.Frame();
-	}
-
 	[Fact]
 	public void CupCountChangesWithTheScoreOnlyNotWithTheRunnersSpeed()
 	{
@@ -160,7 +154,7 @@ public class MainTests
 		Singleton<Global>.Instance.hero = new p_hero();
 		Singleton<Global>.Instance.hero.score = 1500;
 		PanelMainUI panel = new GameObject("Panel_MainUI").AddComponent<PanelMainUI>();
-		Frames(1);
+		FrameworkTests.Frames(1);
 		Text cups = panel.transform.Find("LeftTop/HeadInfo/Lab_Lev").GetComponent<Text>();
 		EventManager.Send(EventIdx.RoleSpeedState, 2);
 		Assert.Equal("1500", cups.text);
@@ -177,10 +171,10 @@ public class MainTests
 		Alert.Clean();
 		Alert.InitAlert(container);
 		Alert.Show("第一", () => Alert.ShowSingleBtnAlert("第二", "好"), null);
-		Frames(1);
+		FrameworkTests.Frames(1);
 		GameObject box = container.transform.Find("AlertBox(Clone)").gameObject;
 		Engine.Click(box.transform.Find("Buttons/BtnOK").gameObject);
-		Frames(1);
+		FrameworkTests.Frames(1);
 		Assert.True(box.activeSelf);
 		Assert.Equal("第二", box.transform.Find("Center/Message").GetComponent<Text>().text);
 	}
@@ -205,9 +199,9 @@ public class MainTests
 		GameObject layer = new GameObject("TipLayer");
 		GameObject container = layer.transform.Find("TipContainer").gameObject;
 		TipManager tips = layer.AddComponent<TipManager>();
-		Frames(1);
+		FrameworkTests.Frames(1);
 		tips.ShowTip("立即", ColorEnum.White, true);
-		Frames(150);
+		FrameworkTests.Frames(150);
 		Assert.False(Shows(container, "立即"));
 		// Five queued tips, 0.8 s apart: the fifth comes when four objects exist and two have faded.
 		for (int i = 1; i <= 5; i++)
@@ -215,7 +209,7 @@ public class MainTests
 		for (int i = 0; i < 600 && !Shows(container, "排队5"); i++)
 			Engine.Frame();
 		tips.ShowTip("又一次", ColorEnum.White, true);
-		Frames(1);
+		FrameworkTests.Frames(1);
 		Assert.True(Shows(container, "排队5"));
 	}
 }

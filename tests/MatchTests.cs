@@ -1,9 +1,7 @@
 using System;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
-using Client;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -223,19 +221,12 @@ public class MatchTests : IClassFixture<MatchPlayers>
 		Engine.Init(Proc.DataDir, Proc.NewFolder());
 		new GameObject("GameSceneManager").AddComponent<StageSceneManager>();
 		PanelStageOver over = new GameObject("Panel_StageOver").AddComponent<PanelStageOver>();
-		typeof(PanelStageOver).GetField("_detailRankPrefab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(over, new GameObject("RankItemRender"));
-		over.SetRankData(new[] { Rank("甲") });
-		over.SetRankData(new[] { Rank("甲"), Rank("乙") });
+		StageTests.Set(over, "_detailRankPrefab", new GameObject("RankItemRender"));
+		over.SetRankData(new[] { NetTests.Rank(1, "甲", 0) });
+		over.SetRankData(new[] { NetTests.Rank(1, "甲", 0), NetTests.Rank(2, "乙", 0) });
 		Transform rows = over.transform.Find("RankView/ScrollView/Viewport/ItemListGo");
 		Assert.Equal(2, rows.childCount);
 		Assert.Equal(-41f, rows.GetChild(0).localPosition.y, 2);
 		Assert.Equal(-41f - 63.4f, rows.GetChild(1).localPosition.y, 2);
-	}
-
-	static p_rank_role_info Rank(string name)
-	{
-		p_rank_role_info info = new p_rank_role_info();
-		info.role_name = name;
-		return info;
 	}
 }

@@ -92,7 +92,7 @@ public class NetTests
 		listener.Stop();
 	}
 
-	static p_rank_role_info Rank(long roleId, string name, int time)
+	internal static p_rank_role_info Rank(long roleId, string name, int time)
 	{
 		var info = new p_rank_role_info();
 		info.role_id = roleId;

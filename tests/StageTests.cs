@@ -171,7 +171,7 @@ public class StageTests
 		}
 	}
 
-	static void Set(object target, string field, object value)
+	internal static void Set(object target, string field, object value)
 	{
 		target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
 	}
@@ -316,7 +316,7 @@ public class StageTests
 		cam.transform.DOLocalMove(new Vector3(50, 0, 0), 3f).SetId("CamMove");
 		Engine.Frame();
 		anim.TweenToInitCamState(2, 0.5f);
-		for (int i = 0; i < 120; i++) Engine.Frame();
+		FrameworkTests.Frames(120);
 		Assert.Equal(new Vector3(1, 2, 3), cam.transform.localPosition);
 	}
 }
