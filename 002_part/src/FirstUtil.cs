@@ -69,7 +69,7 @@ public class FirstUtil{
 	/// <param name="parent">Parent.</param>
 	/// <param name="prefab">Prefab.</param>
 	public static GameObject AddChild(GameObject parent, GameObject prefab){
-		GameObject go = UnityEngine.Object.Instantiate (prefab) as GameObject;
+		GameObject go = UnityEngine.Object.Instantiate (prefab);
 		if (go != null && parent != null) {
 			Transform t = go.transform;
 			// Parenting happens before the local transform is reset so the reset values are

@@ -4,7 +4,7 @@ using System.Collections;
 
 public class StartControl:MonoBehaviour {
 	void Awake () {
-        Screen.sleepTimeout = (int) SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         // Kept across scene loads so it still exists to receive LoginSceneLoaded after loginScene
         // replaces the startup scene.
         DontDestroyOnLoad(transform.gameObject);

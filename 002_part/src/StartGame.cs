@@ -18,7 +18,7 @@ public class  StartGame:MonoBehaviour  {
 	private WWW _wwwDown;
 
 	void Start () {
-		Screen.sleepTimeout = (int) SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		_progressBar = transform.Find("ProgressBar/frontImg").GetComponent<Image>();
 		_labPercent = transform.Find("ProgressBar/Text").GetComponent<Text>();
 		_labDesc = transform.Find("ProgressBar/LabDesc").GetComponent<Text>();
