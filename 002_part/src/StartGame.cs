@@ -105,11 +105,9 @@ public class  StartGame:MonoBehaviour  {
         fileString = EndDownLoadGameDefine();
         // Any download error or empty decoded file stops startup here with a message on screen.
         if (string.IsNullOrEmpty(fileString)) {
-            if (string.IsNullOrEmpty(fileString)) {
-                _labDesc.text = "GameDefine解析异常";
-                Debug.LogWarning("GameDefine解析异常");
-                yield break;
-            }
+            _labDesc.text = "GameDefine解析异常";
+            Debug.LogWarning("GameDefine解析异常");
+            yield break;
         } else {
             // The first decoded value is kept; later calls never overwrite it.
             if(FirstUtil.AssetsGameDefine == string.Empty)
