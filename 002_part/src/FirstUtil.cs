@@ -58,8 +58,7 @@ public class FirstUtil{
 		get { 
 			// Builds a path inside the APK, so it only resolves on Android and needs a WWW-style
 			// loader rather than File APIs.
-			string path = "jar:file://" + Application.dataPath + "!/assets/";
-			return path;
+			return "jar:file://" + Application.dataPath + "!/assets/";
 		}
 	}
 	/// <summary>
