@@ -11,7 +11,7 @@ public class  StartGame:MonoBehaviour  {
 	Image _progressBar;
 	Text _labPercent,_labDesc;
 	
-	private int _flag;
+	private int _pollFrame;
 	
 	private bool _loadingDll;
 
@@ -43,9 +43,9 @@ public class  StartGame:MonoBehaviour  {
 	void Update () {
 		if(_loadingDll) {
 			// Polls the load status every fifth frame instead of every frame.
-			_flag ++;
-			if(_flag == 5) {
-				_flag = 0;
+			_pollFrame ++;
+			if(_pollFrame == 5) {
+				_pollFrame = 0;
 				switch(LoadMainDllStatus) {
 				case KLoadFinish :
                     _loadingDll = false;
@@ -164,15 +164,15 @@ public class  StartGame:MonoBehaviour  {
 	IEnumerator StartLoad(string abPath , LoadAssetFinish fun){
 		
 		string path = FirstUtil.StreamingAssetsPath + abPath;
-		WWW _www = new WWW(path);
-		yield return _www;
+		WWW www = new WWW(path);
+		yield return www;
 		// Any error gives null bytes, which sets the failed status.
-		if(string.IsNullOrEmpty(_www.error) && _www.isDone){
-			LoadComplet(_www.bytes);
+		if(string.IsNullOrEmpty(www.error) && www.isDone){
+			LoadComplet(www.bytes);
 		} else {
 			LoadComplet(null);
 		}
-		_www.Dispose();
+		www.Dispose();
 	}
 
     private byte[] LoadBytes(string fileName) {
