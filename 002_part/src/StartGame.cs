@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using System.Collections;
 using System.IO;
 using System.Reflection;
-using System;
 
 public class  StartGame:MonoBehaviour  {
 	
