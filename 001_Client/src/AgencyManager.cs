@@ -193,7 +193,7 @@ public class AgencyManager : Singleton<AgencyManager>
 		
 		// Each two narrow characters add one, rounded up: "abc" gives 5 + (3+1)/2 = 7, and an
 		// all-CJK name gives 5.
-		return 5+ (int)((num + 1) / 2);
+		return 5+ (num + 1) / 2;
 	}
 	
 	//VIP等级的基础数字，计算用，后来区分客户端，相当于每个语言的数字索引缩小1000倍数，服务器到时候*1000

@@ -1092,7 +1092,7 @@ public class PanelStage : SingletonMonoBehaviour<PanelStage>
 		_curSpeedDownStartSpeed = startSpeed;
 		// Step per frame over _InSpeedDownFrameCount (10) frames. For example, 10 down to 5 gives
 		// -0.5 per frame.
-		_SpeedDownPerFrameChangeNum = (float)(endSpeed - startSpeed) / _InSpeedDownFrameCount;
+		_SpeedDownPerFrameChangeNum = (endSpeed - startSpeed) / _InSpeedDownFrameCount;
 		_StartSpeedDownFrameNum = 0;
 		_isInSpeedDownAnim = true;
 		// A running slow-down animation is stopped first, so two coroutines never drive the bar at

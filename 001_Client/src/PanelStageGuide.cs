@@ -79,7 +79,7 @@ public class PanelStageGuide : SingletonMonoBehaviour<PanelStageGuide>
 	/// </summary>
 	private void SetBgMask(float alpha)
 	{
-		if ((double)alpha < 0.01)
+		if (alpha < 0.01)
 		{
 			this._maskImage.gameObject.SetActive(false);
 		}

@@ -118,7 +118,7 @@ public class PanelStageOver : SingletonMonoBehaviour<PanelStageOver>
         p_rank_role_info bestRole = SingletonMonoBehaviour<StageSceneManager>.Instance.CompetitionResult.today_best_role;
         _bestRoleName.text = bestRole.role_name;
         // The today_time value is in milliseconds and is converted to seconds for formatting.
-        _bestTime.text = StringUtil.GetCountFmtTime(((float)bestRole.today_time) * 0.001f);
+        _bestTime.text = StringUtil.GetCountFmtTime(bestRole.today_time * 0.001f);
         p_rank_role_info[] rankList = SingletonMonoBehaviour<StageSceneManager>.Instance.CompetitionResult.other_role;
         _mapName.text = "竞技地图：" + SingletonMonoBehaviour<StageSceneManager>.Instance.CurConfigStageData.StageNameCn;
         int max = rankList.Length;

@@ -473,7 +473,7 @@ public class PanelStarStageOver : SingletonMonoBehaviour<PanelStarStageOver>
         // The flag is set before the fight request so the restart is handled as a star stage retry
         // rather than a new entry.
         Singleton<SingleMatchDataManager>.Instance.IsStarStageRestart=true;
-        SingletonMonoBehaviour<SingleMatchModel>.Instance.TosStarFight(int.Parse(SingletonMonoBehaviour<StageSceneManager>.Instance.CurConfigStageData.id.ToString()));
+        SingletonMonoBehaviour<SingleMatchModel>.Instance.TosStarFight(SingletonMonoBehaviour<StageSceneManager>.Instance.CurConfigStageData.id);
         SingletonMonoBehaviour<UILayerManager>.Instance.OpenPanel("Panel_Stage", true);
         SingletonMonoBehaviour<StageSceneManager>.Instance.ReStartSingleRace();
     }

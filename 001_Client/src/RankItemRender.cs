@@ -84,12 +84,12 @@ public class RankItemRender : MonoBehaviour
         }
         else
         {
-            _textTime.text = StringUtil.GetCountFmtTime(((float)info.today_time) * 0.001f);
+            _textTime.text = StringUtil.GetCountFmtTime(info.today_time * 0.001f);
         }
         // A best_time of zero means there is no historical record, shown as "无".
         if (info.best_time != 0)
         {
-            _textHistory.text = StringUtil.GetCountFmtTime(((float)info.best_time) * 0.001f);
+            _textHistory.text = StringUtil.GetCountFmtTime(info.best_time * 0.001f);
         }
         else
         {

@@ -89,11 +89,11 @@ public class SingleMatchFinishItem : MonoBehaviour
         }
         else
         {
-            _textTime.text = StringUtil.GetCountFmtTime(((float)info.today_time) * 0.001f);
+            _textTime.text = StringUtil.GetCountFmtTime(info.today_time * 0.001f);
         }
         if (info.best_time != 0)
         {
-            _textHistory.text = StringUtil.GetCountFmtTime(((float)info.best_time) * 0.001f);
+            _textHistory.text = StringUtil.GetCountFmtTime(info.best_time * 0.001f);
         }
         else
         {

@@ -19,7 +19,7 @@ public class SingletonMonoBehaviour<T> : MonoBehaviour where T : MonoBehaviour
     /// </summary>
     public static bool Exists
     {
-        get { return (Object)_instance != null; }
+        get { return _instance != null; }
     }
 
     /// <summary>

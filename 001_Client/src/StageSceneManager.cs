@@ -437,10 +437,10 @@ public class StageSceneManager : SingletonMonoBehaviour<StageSceneManager>
         // StageID must be a decimal integer, or int.Parse throws. When the stage has no sky of its
         // own, sky config 1 is used.
         int stageId = int.Parse(CurConfigStageData.StageID);
-        ConfigStageSky csd = Singleton<ConfigManager>.Instance.GetConfig<ConfigStageSky>((int)stageId);
+        ConfigStageSky csd = Singleton<ConfigManager>.Instance.GetConfig<ConfigStageSky>(stageId);
         if (csd == null)
         {
-            csd = Singleton<ConfigManager>.Instance.GetConfig<ConfigStageSky>((int)1);
+            csd = Singleton<ConfigManager>.Instance.GetConfig<ConfigStageSky>(1);
         }
         if (csd == null)
         {
@@ -644,7 +644,7 @@ public class StageSceneManager : SingletonMonoBehaviour<StageSceneManager>
     public void ReStartSingleRace()
     {
         _inputStatu = 0;
-        if ((UnityEngine.Object)_myRoleControl != (UnityEngine.Object)null)
+        if (_myRoleControl != null)
         {
             _myRoleControl.OnReset();
         }
@@ -688,17 +688,17 @@ public class StageSceneManager : SingletonMonoBehaviour<StageSceneManager>
         SingletonMonoBehaviour<StageEffectManager>.Instance.CleanStageEffect();
         CleanRoleList();
         CleanRoadList();
-        if ((UnityEngine.Object)StageCamera != (UnityEngine.Object)null)
+        if (StageCamera != null)
         {
             // Destroy is deferred to the end of the frame. From then on the fields compare equal
             // to null, which is what the reload checks look for.
             UnityEngine.Object.Destroy(StageCamera);
         }
-        if ((UnityEngine.Object)StageSky != (UnityEngine.Object)null)
+        if (StageSky != null)
         {
             UnityEngine.Object.Destroy(StageSky);
         }
-        if ((UnityEngine.Object)SceneGuideTrigs != (UnityEngine.Object)null)
+        if (SceneGuideTrigs != null)
         {
             UnityEngine.Object.Destroy(SceneGuideTrigs);
         }
@@ -823,7 +823,7 @@ public class StageSceneManager : SingletonMonoBehaviour<StageSceneManager>
     /// </summary>
     private byte[] encode_int(int i)
     {
-        return BitConverter.GetBytes(Convert.ToInt32(i)).Reverse().ToArray();
+        return BitConverter.GetBytes(i).Reverse().ToArray();
     }
     /// <summary>
     /// Fixed 28-byte layout: Input, FSM_Status and Color as one byte each, then PosX, PosY, SpeedX,
@@ -919,7 +919,7 @@ public class StageSceneManager : SingletonMonoBehaviour<StageSceneManager>
     {
         // A negative type is resolved from the local runner: 2 once it has finished, 3 before
         // that. With no local runner, the negative value is passed on unchanged.
-        if (animType < 0 && (UnityEngine.Object)this._myRoleControl != (UnityEngine.Object)null)
+        if (animType < 0 && this._myRoleControl != null)
         {
             if (_myRoleControl.IsFinish)
             {
@@ -937,7 +937,7 @@ public class StageSceneManager : SingletonMonoBehaviour<StageSceneManager>
             return;
         }
         
-        if ((UnityEngine.Object)StageCamAnimControl.Instance == (UnityEngine.Object)null)
+        if (StageCamAnimControl.Instance == null)
         {
             // The animation controller is added to the stage camera on first use, so the camera
             // must already be loaded.
@@ -947,7 +947,7 @@ public class StageSceneManager : SingletonMonoBehaviour<StageSceneManager>
     }
     public void TriggerStopAnim(int animType, float time)
     {
-        if ((UnityEngine.Object)StageCamAnimControl.Instance == (UnityEngine.Object)null)
+        if (StageCamAnimControl.Instance == null)
         {
             return;
         }

@@ -28,7 +28,7 @@ public class Util {
 	public static UnityEngine.GameObject AddChild(UnityEngine.GameObject parent, UnityEngine.GameObject prefab, bool reSetSize = true) {
 		// Instantiate clones the prefab; with a parent, the clone is reset to the parent's origin
 		// and takes the parent's layer.
-		UnityEngine.GameObject go = UnityEngine.Object.Instantiate(prefab) as UnityEngine.GameObject;
+		UnityEngine.GameObject go = UnityEngine.Object.Instantiate(prefab);
 		if (go != null && parent != null) {
 			Transform t = go.transform;
 			t.SetParent(parent.transform);
