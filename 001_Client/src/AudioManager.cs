@@ -147,8 +147,7 @@ public class AudioManager : MonoBehaviour {
         }
         // An unknown name gives an empty path, so the lookup comes back with no clip and nothing
         // is added.
-        var clipObj = ResourceManager.Instance.GetExistsAsset(GetClipPathByType(name));
-        var clip = clipObj as AudioClip;
+        var clip = ResourceManager.Instance.GetExistsAsset(GetClipPathByType(name)) as AudioClip;
         if (clip != null) {
             _audioNameToClipDict.Add(name, clip);
         }

@@ -122,8 +122,7 @@ public class BaseItemVo:ConfigBase
     {
         get
         {
-            Color color = ColorUtil.GetEquipColor(this.color);
-            return color;
+            return ColorUtil.GetEquipColor(this.color);
         }
     }
 

@@ -133,8 +133,7 @@ public class ConfigControl : SingletonMonoBehaviour<ConfigControl>
         string assetinfo = ConfigParse.ReadTextFile(file);
         string assetname = Path.GetFileNameWithoutExtension(file.Name);
 
-        SOBase config = ConfigParse.CreateConfigDataForTxt(assetname, assetinfo);
-        return config;
+        return ConfigParse.CreateConfigDataForTxt(assetname, assetinfo);
     }
 
     public static SOBase ImportCsv(FileInfo file , bool ifCheckID = true)
@@ -179,8 +178,7 @@ public class ConfigControl : SingletonMonoBehaviour<ConfigControl>
             // IndexOutOfRangeException, which the FormatException handler below does not catch.
             int ff = data.fieldNames.Length;
             // enumstring columns need t and ps.
-            string nameSpace = "ConfigSerData" + fileName;
-            Type t = Type.GetType(nameSpace);
+            Type t = Type.GetType("ConfigSerData" + fileName);
             System.Reflection.PropertyInfo[] ps = new System.Reflection.PropertyInfo[ff];
             string[] types = ReadLine(sr);
             data.fieldTypes = new int[ff];
@@ -338,9 +336,7 @@ public class ConfigControl : SingletonMonoBehaviour<ConfigControl>
         string assetinfo = ConfigParse.ReadTextFile(file);
         string assetname = Path.GetFileNameWithoutExtension(file.Name);
 
-        SOBase config = ConfigParse.CreateConfigDataForXML(assetname, assetinfo);
-
-        return config;
+        return ConfigParse.CreateConfigDataForXML(assetname, assetinfo);
     }
 
 
@@ -504,12 +500,10 @@ public class ConfigControl : SingletonMonoBehaviour<ConfigControl>
 
     SOBase ReadTxtConfig(string cfgName)
     {
-        SOBase config = null;
         // Parsing state lives in shared fields, so tables must be parsed one at a time.
         _configLines = Regex.Split(_configtxt, "\r\n");
         _readIndex = 0;
-        config = ImportStrConfig(cfgName);
-        return config;
+        return ImportStrConfig(cfgName);
     }
 
     /// <summary>
@@ -518,13 +512,12 @@ public class ConfigControl : SingletonMonoBehaviour<ConfigControl>
     /// </summary>
     public SOBase ImportStrConfig(string cfgName)
     {
-        string strUtf8 = string.Empty;
         try
         {
             ConfigData data = ScriptableObject.CreateInstance<ConfigData>();
             data.fieldNames = ReadStrLine();
 
-            data.text = strUtf8;
+            data.text = string.Empty;
 
             int ff = data.fieldNames.Length;
             System.Type t = System.Type.GetType("ConfigSerData" + cfgName);

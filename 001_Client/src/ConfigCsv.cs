@@ -69,9 +69,7 @@ using System.Collections.Generic;
 						// ARRAY cells split on World.SplitFix and drop empty parts. "1;;2" gives
 						// {"1","2"}, while null or "" gives an empty array.
 						string str = mRowData[index];
-						string[] strArr = (string.IsNullOrEmpty(str)) ? new string[]{} : str.Split(World.SplitFix, StringSplitOptions.RemoveEmptyEntries);
-						
-						return strArr;
+						return (string.IsNullOrEmpty(str)) ? new string[]{} : str.Split(World.SplitFix, StringSplitOptions.RemoveEmptyEntries);
 					}
 					
 					return mRowData[index];

@@ -138,11 +138,10 @@ public class ConfigStageCamAnim : ConfigBase
     public string ToCSVString()
     {
         System.Text.StringBuilder sb = new System.Text.StringBuilder();
-        ConfigStageCamAnim cfgStageCamAnim = this;
-        System.Reflection.FieldInfo[] props = cfgStageCamAnim.GetType().GetFields();
+        System.Reflection.FieldInfo[] props = GetType().GetFields();
         foreach (System.Reflection.FieldInfo pInfo in props)
         {
-            sb.Append(ConfigSerDataBase.SetValue(pInfo.GetValue(cfgStageCamAnim)));
+            sb.Append(ConfigSerDataBase.SetValue(pInfo.GetValue(this)));
             sb.Append("\t");
         }
         string result = sb.ToString();

@@ -57,8 +57,7 @@ public class ConfigStageData : ConfigBase
     }
 
     public string ToCSVString() {
-        ConfigStageData csd = this;
-        System.Reflection.FieldInfo[] props = csd.GetType().GetFields();
+        System.Reflection.FieldInfo[] props = GetType().GetFields();
         System.Text.StringBuilder sb = new System.Text.StringBuilder();
         // Skips the last two fields of the reflection list, so fields added at the end are neither
         // written nor read.
@@ -66,7 +65,7 @@ public class ConfigStageData : ConfigBase
         for (int i = 0; i < endIndex; i++)
         {
             System.Reflection.FieldInfo pInfo = props[i];
-            sb.Append(pInfo.GetValue(csd));
+            sb.Append(pInfo.GetValue(this));
             sb.Append("\t");
         }
         string result = sb.ToString();

@@ -39,8 +39,7 @@ public class FakeLightShader : CusShader
     {
         // t runs 0..1 with a period of 2.5 seconds; the rim power then runs from 1.22 to 7.32.
         float t = (1 + Mathf.Sin(Time.time * Mathf.PI * 0.8f)) / 2f;
-        float targetValue = (Mathf.Pow(t, 1.4f) + 0.2f) * 6.1f;
-		float v = targetValue;
+        float v = (Mathf.Pow(t, 1.4f) + 0.2f) * 6.1f;
         foreach (var m in materials)
         {
             m.SetFloat("_RimPower", v);

@@ -11,8 +11,7 @@ public class HideShader : FadeShaderBase
     {
         // Fades in from black: at tm 0.5, v is about 0.22 and alpha 0.72.
         float tm = (Time.time - mStartTime) / mTotalTime;
-        float tm1 = Mathf.Pow(tm, 2.2f);
-        float v = tm1;
+        float v = Mathf.Pow(tm, 2.2f);
         // Alpha is never below 0.5, so the material stays partly visible at the start.
         float alpha = v > 0.6f ? 1 : v + 0.5f;
         SetMainColor(new Color(v, v, v, alpha));

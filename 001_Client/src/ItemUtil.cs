@@ -70,8 +70,7 @@ public class ItemUtil
 
     public static int GetItemNumOnHero(p_hero hero, ItemType type)
     {
-        int num = 0;
-        return num;
+        return 0;
     }
 
     public static BaseItemVo[] GetItemsByConfig(string[] stringArr)

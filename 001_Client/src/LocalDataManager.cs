@@ -36,8 +36,7 @@ public class LocalDataManager : Singleton<LocalDataManager>
 	        {
 	            if (data.key == key)
 	            {
-					val = data.val;
-	                return val;
+	                return data.val;
 	            }
 	        }
 		}
@@ -57,8 +56,7 @@ public class LocalDataManager : Singleton<LocalDataManager>
 	        {
 	            if (data.key == key)
 	            {
-					val = data.val;
-	                return val;
+	                return data.val;
 	            }
 	        }
 		}

@@ -237,8 +237,7 @@ public class MainControl : MonoBehaviour
         int len = singletons.Count;
         for (int i = 0; i < len; i++)
         {
-            IResetData obj = singletons[i];
-            obj.ResetData();
+            singletons[i].ResetData();
         }
     }
 }

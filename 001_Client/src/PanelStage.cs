@@ -1507,8 +1507,7 @@ public class PanelStage : SingletonMonoBehaviour<PanelStage>
 		//屏幕坐标转换为UGUI世界坐标
 		Vector3 uguiWorldPos = canvas.worldCamera.ScreenToWorldPoint(screenPos);
 		//将UGUI世界坐标的Z与画布同步
-		Vector3 uguiPos = new Vector3(uguiWorldPos.x, uguiWorldPos.y, canvas.GetComponent<RectTransform>().anchoredPosition3D.z);
-		return uguiPos;
+		return new Vector3(uguiWorldPos.x, uguiWorldPos.y, canvas.GetComponent<RectTransform>().anchoredPosition3D.z);
 	}
 	
 	Canvas ChangeColorTipCanvas{

@@ -395,8 +395,7 @@ public class PanelStageInfo : SingletonMonoBehaviour<PanelStageInfo>
     {
         if (_returnStarAdd > 0)
         {
-            string num = (int.Parse(_starNum.text) + 1).ToString();
-            _starNum.text = num;
+            _starNum.text = (int.Parse(_starNum.text) + 1).ToString();
             _returnStarAdd--;
         }
         if (_returnStarAdd == 0)

@@ -609,8 +609,7 @@ public class PlatformPlugin : Singleton<PlatformPlugin>
             return;
         }
         // Fields are 99, selected server, suid and role id.
-        string format = string.Format("{0},{1},{2},{3}",99, Global.Instance.selectServerId, Global.Instance.suid, Global.Instance.role_id);
-        _sdk.CallSDKFun("MTPUserLogin", format);
+        _sdk.CallSDKFun("MTPUserLogin", string.Format("{0},{1},{2},{3}",99, Global.Instance.selectServerId, Global.Instance.suid, Global.Instance.role_id));
     }
 
     /// <summary>

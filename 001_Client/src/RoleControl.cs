@@ -934,7 +934,6 @@ public class RoleControl : MonoBehaviour
         Vector3 dir1_ = Vector3.left;
         Vector3 dir2 = Vector3.up;
 
-        int ret = 0;
         RaycastHit raycastHit;
         if (type == 0)
         {
@@ -943,23 +942,19 @@ public class RoleControl : MonoBehaviour
             // colour.
             if (Physics.Raycast(start, dir, out raycastHit, 1.2f, 1 << LayerMask.NameToLayer("SceneTerrain")))
             {
-                ret = GetColor(raycastHit);
-                return ret;
+                return GetColor(raycastHit);
             }
             else if (Physics.Raycast(start, dir1, out raycastHit, 1.2f, 1 << LayerMask.NameToLayer("SceneTerrain")))
             {
-                ret = GetColor(raycastHit);
-                return ret;
+                return GetColor(raycastHit);
             }
             else if (Physics.Raycast(start, dir1_, out raycastHit, 1.2f, 1 << LayerMask.NameToLayer("SceneTerrain")))
             {
-                ret = GetColor(raycastHit);
-                return ret;
+                return GetColor(raycastHit);
             }
             else if (Physics.Raycast(start, dir2, out raycastHit, 1, 1 << LayerMask.NameToLayer("SceneTerrain")))
             {
-                ret = GetColor(raycastHit);
-                return ret;
+                return GetColor(raycastHit);
             }
             else
             {
@@ -971,8 +966,7 @@ public class RoleControl : MonoBehaviour
         {
             if (Physics.Raycast(start, dir2, out raycastHit, 0.5f, 1 << LayerMask.NameToLayer("SceneTerrain")))
             {
-                ret = GetColor(raycastHit);
-                return ret;
+                return GetColor(raycastHit);
             }
             return 0;
         }

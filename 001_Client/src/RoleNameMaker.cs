@@ -43,10 +43,8 @@ public class RoleNameMaker: Singleton<RoleNameMaker>
     {
         if (_firstNameArry == null)
             InitNames();
-        string name=_firstNameArry[UnityEngine.Random.Range(0, _firstNameArry.Length)].Trim()
+        return _firstNameArry[UnityEngine.Random.Range(0, _firstNameArry.Length)].Trim()
             + _lastNameArry[UnityEngine.Random.Range(0, _lastNameArry.Length)].Trim();
-
-        return name;
     }
 
     /// <summary>

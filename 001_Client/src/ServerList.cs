@@ -156,13 +156,11 @@ public class ServerlistAnalyse
         {
             if (iter.Name == "serverlist")
             {
-                XmlNode temp = iter;
-
                 // A missing "version" or "selectlist" attribute makes the indexer return null and
                 // .Value throws.
-                mGameVersion = GameVersion.AnalyseVersion(temp.Attributes["version"].Value);
+                mGameVersion = GameVersion.AnalyseVersion(iter.Attributes["version"].Value);
 
-                SelectServerList = temp.Attributes["selectlist"].Value;
+                SelectServerList = iter.Attributes["selectlist"].Value;
 
                 if (iter.HasChildNodes)
                 {

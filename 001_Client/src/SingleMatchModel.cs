@@ -213,8 +213,7 @@ public class SingleMatchModel : BaseModel<SingleMatchModel>
         {
             return;
         }
-        OptionNetStruct readBytes = SingletonMonoBehaviour<StageSceneManager>.Instance.ReadOnsBytes(toc.op);
-        SingletonMonoBehaviour<StageSceneManager>.Instance.ReciveOption(toc.index, readBytes);
+        SingletonMonoBehaviour<StageSceneManager>.Instance.ReciveOption(toc.index, SingletonMonoBehaviour<StageSceneManager>.Instance.ReadOnsBytes(toc.op));
     }
 
     /// <summary>

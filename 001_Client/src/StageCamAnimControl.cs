@@ -201,12 +201,10 @@ public class StageCamAnimControl : MonoBehaviour
     }
     float GetReverveTweenStartTime(float endTotleAnimTime, float normalStartTime, float finalAnimDuration, float curDurantion)
     {
-        float reserveTime = 0f;
         // Mirrors a row around the end of the forward part. With end 5, start 1 and duration 2,
         // the result is 5 + 4 − 2 = 7, so the reversed tween runs from 7 to 9, matching 1 to 3
         // played backwards.
-        reserveTime = endTotleAnimTime + (endTotleAnimTime - normalStartTime) - curDurantion;
-        return reserveTime;
+        return endTotleAnimTime + (endTotleAnimTime - normalStartTime) - curDurantion;
     }
     /// <summary>
     /// Adds callbacks at the row's startTime. Each callback kills any running tween with the same

@@ -153,8 +153,7 @@ public class StageDatamanager : Singleton<StageDatamanager>
 
     public ConfigStageData GetStageCfgById(int stageId)
     {
-        ConfigStageData datas = InitStageData(stageId.ToString());
-        return datas;
+        return InitStageData(stageId.ToString());
     }
 
     //**********Editor Component*************//
@@ -187,7 +186,6 @@ public class StageDatamanager : Singleton<StageDatamanager>
     }
     public void SaveEditorConfig(string StageID, Dictionary<string, string> dic)
     {
-        string jSonStr = string.Empty;
         StringBuilder builder = new StringBuilder();
         List<string> keys = new List<string>(dic.Keys);
         int keysCount = keys.Count;
@@ -204,8 +202,7 @@ public class StageDatamanager : Singleton<StageDatamanager>
                 builder.AppendFormat("[{0},{1}],", keys[i], dic[keys[i]]);
             }
         }
-        jSonStr = builder.ToString();
-        LocalDataManager.Instance.SetLocalData(StageID, jSonStr, 1);
+        LocalDataManager.Instance.SetLocalData(StageID, builder.ToString(), 1);
         LocalDataManager.Instance.Save(1);
     }
 

@@ -880,7 +880,7 @@ public class StageSceneManager : SingletonMonoBehaviour<StageSceneManager>
     public OptionNetStruct ReadOnsBytes(byte[] bytes)
     {
         Stream st = new MemoryStream(bytes);
-        OptionNetStruct ons = new OptionNetStruct()
+        return new OptionNetStruct()
             {
                 Input = st.ReadByte(),
                 FSM_Status = st.ReadByte(),
@@ -893,7 +893,6 @@ public class StageSceneManager : SingletonMonoBehaviour<StageSceneManager>
                 ClimRate = readInt(st),
                 DizzinStatus = st.ReadByte()
             };
-        return ons;
     }
     public Transform GetRoleTran()
     {

@@ -65,8 +65,7 @@ public class WordFilter
 	/// </summary>
 	public static bool GetWeatherHave(string source, int filterId)
 	{
-		string _temp = GetStringAfterFilt(source);
-		return !_temp.Equals(source);
+		return !GetStringAfterFilt(source).Equals(source);
 	}
 
 
