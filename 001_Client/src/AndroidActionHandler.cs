@@ -33,8 +33,8 @@ public class AndroidActionHandler : MonoBehaviour
     {
         Log.Debug("Android_InitEventCallback: " + msg);
         // The message itself is used as the key and set to "YES", then saved at once.
-        Singleton<LocalDataManager>.Instance.SetLocalData(msg, "YES", 0);
-        Singleton<LocalDataManager>.Instance.Save(0);
+        Singleton<LocalDataManager>.Instance.SetLocalData(msg, "YES", UserType.PLAYER);
+        Singleton<LocalDataManager>.Instance.Save(UserType.PLAYER);
     }
 
     /// <summary>

@@ -9,7 +9,7 @@ public class ChatDataManager : Singleton<ChatDataManager> {
     public void ReciveSysMsg(int type, Client.p_msg msg) {
         switch (type) {
             //broad cast
-            case 7:
+            case ChatChannelEnum.broadCast:
                 SystemBroadCastList.Add(msg);
                 // If the main UI is not active, messages wait in the list until it reads them.
                 if (PanelMainUI.Active) {

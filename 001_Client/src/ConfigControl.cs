@@ -192,47 +192,47 @@ public class ConfigControl : SingletonMonoBehaviour<ConfigControl>
                     switch (types[i].ToLower())
                     {
                         case "int":
-                            data.fieldTypes[i] = 1;
+                            data.fieldTypes[i] = ConfigDataType.INT;
                             break;
                         case "bool":
-                            data.fieldTypes[i] = 2;
+                            data.fieldTypes[i] = ConfigDataType.BOOL;
                             break;
                         case "float":
-                            data.fieldTypes[i] = 3;
+                            data.fieldTypes[i] = ConfigDataType.FLOAT;
                             break;
                         case "Float":
-                            data.fieldTypes[i] = 3;
+                            data.fieldTypes[i] = ConfigDataType.FLOAT;
                             break;
                         case "long":
-                            data.fieldTypes[i] = 4;
+                            data.fieldTypes[i] = ConfigDataType.LONG;
                             break;
                         case "double":
-                            data.fieldTypes[i] = 5;
+                            data.fieldTypes[i] = ConfigDataType.DOUBLE;
                             break;
                         case "string":
-                            data.fieldTypes[i] = 6;
+                            data.fieldTypes[i] = ConfigDataType.STRING;
                             break;
                         case "enum":
-                            data.fieldTypes[i] = 7;
+                            data.fieldTypes[i] = ConfigDataType.ENUM;
                             break;
                         case "enumstring":
-                            data.fieldTypes[i] = 11;
+                            data.fieldTypes[i] = ConfigDataType.ENUMString;
                             ps[i] = t.GetProperty(data.fieldNames[i]);
                             break;
                         case "array":
-                            data.fieldTypes[i] = 8;
+                            data.fieldTypes[i] = ConfigDataType.ARRAY;
                             break;
                         case "date":
-                            data.fieldTypes[i] = 10;
+                            data.fieldTypes[i] = ConfigDataType.DATETIME;
                             break;
                         case "custom":
-                            data.fieldTypes[i] = 9;
+                            data.fieldTypes[i] = ConfigDataType.CUSTOM;
                             break;
                         default:
                             // Any type containing "[", such as "int[]", counts as an array.
                             if (types[i].Contains("["))
                             {
-                                data.fieldTypes[i] = 8;
+                                data.fieldTypes[i] = ConfigDataType.ARRAY;
                             }
                             else
                             {
@@ -244,7 +244,7 @@ public class ConfigControl : SingletonMonoBehaviour<ConfigControl>
 	                            }
                                 // SkillLevel skips only the log; its unknown columns still get
                                 // code 0.
-                                data.fieldTypes[i] = 0;
+                                data.fieldTypes[i] = ConfigDataType.UNKNOWN;
 
                             }
                             break;
@@ -320,7 +320,7 @@ public class ConfigControl : SingletonMonoBehaviour<ConfigControl>
             {
                 for (int j = i + 1; j < l; j++)
                 {
-                    if (data.data[i].GetData(0, 0).Equals(data.data[j].GetData(0, 0)))
+                    if (data.data[i].GetData(0, ConfigDataType.UNKNOWN).Equals(data.data[j].GetData(0, ConfigDataType.UNKNOWN)))
                     {
 
                         throw new Exception(fileName + "#重复的Id项：第" + (i + 3 + 1) + "行和第" + (j + 3 + 1) + "行");
@@ -533,46 +533,46 @@ public class ConfigControl : SingletonMonoBehaviour<ConfigControl>
                     switch (types[i].ToLower())
                     {
                         case "int":
-                            data.fieldTypes[i] = 1;
+                            data.fieldTypes[i] = ConfigDataType.INT;
                             break;
                         case "bool":
-                            data.fieldTypes[i] = 2;
+                            data.fieldTypes[i] = ConfigDataType.BOOL;
                             break;
                         case "float":
-                            data.fieldTypes[i] = 3;
+                            data.fieldTypes[i] = ConfigDataType.FLOAT;
                             break;
                         case "Float":
-                            data.fieldTypes[i] = 3;
+                            data.fieldTypes[i] = ConfigDataType.FLOAT;
                             break;
                         case "long":
-                            data.fieldTypes[i] = 4;
+                            data.fieldTypes[i] = ConfigDataType.LONG;
                             break;
                         case "double":
-                            data.fieldTypes[i] = 5;
+                            data.fieldTypes[i] = ConfigDataType.DOUBLE;
                             break;
                         case "string":
-                            data.fieldTypes[i] = 6;
+                            data.fieldTypes[i] = ConfigDataType.STRING;
                             break;
                         case "enum":
-                            data.fieldTypes[i] = 7;
+                            data.fieldTypes[i] = ConfigDataType.ENUM;
                             break;
                         case "enumstring":
-                            data.fieldTypes[i] = 11;
+                            data.fieldTypes[i] = ConfigDataType.ENUMString;
                             ps[i] = t.GetProperty(data.fieldNames[i]);
                             break;
                         case "array":
-                            data.fieldTypes[i] = 8;
+                            data.fieldTypes[i] = ConfigDataType.ARRAY;
                             break;
                         case "date":
-                            data.fieldTypes[i] = 10;
+                            data.fieldTypes[i] = ConfigDataType.DATETIME;
                             break;
                         case "custom":
-                            data.fieldTypes[i] = 9;
+                            data.fieldTypes[i] = ConfigDataType.CUSTOM;
                             break;
                         default:
                             if (types[i].Contains("["))
                             {
-                                data.fieldTypes[i] = 8;
+                                data.fieldTypes[i] = ConfigDataType.ARRAY;
                             }
                             break;
                     }

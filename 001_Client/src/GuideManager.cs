@@ -61,7 +61,7 @@ public class GuideManager : SingletonMonoBehaviour<GuideManager>
     {
         UILayerManager.Instance.ShowLoadingPanel();
         // The stage is loaded as a single-player stage with no player data.
-        StageSceneManager.Instance.StageType = -1;
+        StageSceneManager.Instance.StageType = (int)RaceType.Practice;
         StageSceneManager.Instance.SetSinglePlayer(null);
         var result = StageSceneManager.Instance.LoadGameScene(stageId.ToString(),1);
         if (!result)
@@ -170,7 +170,7 @@ public class GuideManager : SingletonMonoBehaviour<GuideManager>
         // Past the last step, the guide switches to config 0.
         if (cfg.StepsIndex >= cfg.Steps.Length)
         {
-            OnStageTrigger(0);
+            OnStageTrigger((int)StageGuideTrigger.StartGuide);
         }
         else
         {

@@ -156,7 +156,7 @@ public class LocalDataManager : Singleton<LocalDataManager>
 
 
     //读取，type（0，本地数据，1关卡配置数据）
-    private void ReadData(int type=0)
+    private void ReadData(int type=LocalDataTpye)
     {
 		if(type==LocalDataTpye)
 		{

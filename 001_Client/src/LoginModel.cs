@@ -107,11 +107,11 @@ public class LoginModel : BaseModel<LoginModel>
 				Singleton<Global>.Instance.isConnectSuccess = true;
 				if (!Singleton<Global>.Instance.loginPlatform)
 				{
-					Singleton<LocalDataManager>.Instance.SetLocalData("LocalToken", Singleton<Global>.Instance.localToken, 0);
-					Singleton<LocalDataManager>.Instance.Save(0);
+					Singleton<LocalDataManager>.Instance.SetLocalData("LocalToken", Singleton<Global>.Instance.localToken, UserType.PLAYER);
+					Singleton<LocalDataManager>.Instance.Save(UserType.PLAYER);
 				}
-				Singleton<LocalDataManager>.Instance.SetLocalData("LastAccount", Singleton<Global>.Instance.account, 0);
-				Singleton<LocalDataManager>.Instance.Save(0);
+				Singleton<LocalDataManager>.Instance.SetLocalData("LastAccount", Singleton<Global>.Instance.account, UserType.PLAYER);
+				Singleton<LocalDataManager>.Instance.Save(UserType.PLAYER);
 				// An existing account always selects its first role; with no roles the flow moves
 				// on to creating one.
 				if (m_client_login_toc.roles.Length > 0)
@@ -145,7 +145,7 @@ public class LoginModel : BaseModel<LoginModel>
 		{
 			Singleton<LoginManager>.Instance.IsNewRole = true;
 			// A new role starts the guide at stage 2500.
-			Singleton<LoginManager>.Instance.StartGuideStageId = 2500;
+			Singleton<LoginManager>.Instance.StartGuideStageId = GuideDataManager.FirstStageId;
 			Singleton<LoginManager>.Instance.ChangeState(NetStatusEnum.Listening);
 			Singleton<PlatformPlugin>.Instance.CreateRoleLog(string.Format("{0},{1}", m_client_create_role_toc.role_id, m_client_create_role_toc.role_name));
 		}

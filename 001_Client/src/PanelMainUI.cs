@@ -85,7 +85,7 @@ public class PanelMainUI : SingletonMonoBehaviour<PanelMainUI>
 
         _btnSelectStage.SetActive(true);
 
-        string isOpenMatch=Singleton<LocalDataManager>.Instance.GetLocalData("IsOpenMatch",0);
+        string isOpenMatch=Singleton<LocalDataManager>.Instance.GetLocalData("IsOpenMatch",UserType.PLAYER);
         if(isOpenMatch=="true"||isOpenMatch=="TRUE")
             _singleMatch.gameObject.SetActive(true);
         else

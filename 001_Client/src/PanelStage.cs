@@ -468,7 +468,7 @@ public class PanelStage : SingletonMonoBehaviour<PanelStage>
 			InitSpeedBlockSprite("icon_speed_orange_cn",1);
 			InitSpeedBlockSprite("icon_speed_yellow_cn",2);
 			InitSpeedBlockSprite("icon_speed_green_cn",3);
-			InitSpeedBlockSprite("bg_slot_speed",4);
+			InitSpeedBlockSprite("bg_slot_speed",_SpeedBlockCount);
 		}
 
 		ConfigStageParam param = Singleton<ConfigManager>.Instance.GetConfig<ConfigStageParam>((int)ConfigStageParam.Type.SpeedTwoPerfectComTime);
@@ -571,7 +571,7 @@ public class PanelStage : SingletonMonoBehaviour<PanelStage>
 		ReadSpeedData();
 
 		// StageType 0 is the solo race with star targets. Only it shows the rank-time panel.
-		if(SingletonMonoBehaviour<StageSceneManager>.Instance.StageType == 0){
+		if(SingletonMonoBehaviour<StageSceneManager>.Instance.StageType == (int)RaceType.Single){
 			SetRankShowData();
 			_rankTimeShow.SetActive(true);
 		}else{
@@ -637,14 +637,14 @@ public class PanelStage : SingletonMonoBehaviour<PanelStage>
 		if (_isCounting && _flag %3 == 0) {
 			this._time = (Time.time - this._startTime);
 			this._txtTime.text = StringUtil.GetCountFmtTime(this._time);
-			if(SingletonMonoBehaviour<StageSceneManager>.Instance.StageType == 0){
+			if(SingletonMonoBehaviour<StageSceneManager>.Instance.StageType == (int)RaceType.Single){
 				ShowRankTime(_time);
 			}
 		}
 
 		// StageType 1 is multiplayer. Standings refresh every _UpdateRankTime (0.3 s), not every
 		// frame.
-		if(SingletonMonoBehaviour<StageSceneManager>.Instance.StageType == 1)
+		if(SingletonMonoBehaviour<StageSceneManager>.Instance.StageType == (int)RaceType.NetMatch)
 		{
 			_curUpdateRankTimeCount += Time.deltaTime;
 			if(_curUpdateRankTimeCount > _UpdateRankTime)
@@ -668,13 +668,13 @@ public class PanelStage : SingletonMonoBehaviour<PanelStage>
 
 		var temPos = new Vector3();
 		//单人比赛
-		if(SingletonMonoBehaviour<StageSceneManager>.Instance.StageType == 0 || SingletonMonoBehaviour<StageSceneManager>.Instance.StageType == -1) {
+		if(SingletonMonoBehaviour<StageSceneManager>.Instance.StageType == (int)RaceType.Single || SingletonMonoBehaviour<StageSceneManager>.Instance.StageType == (int)RaceType.Practice) {
 			this._roleIconDic.Add(Singleton<Global>.Instance.role_id, this._selfIcon);
 			int iconCount = this._roleIconList.Count;
 			for(int i = 0; i < iconCount; i++) {
 				this._roleIconList[i].SetActive(false);
 			}
-		} else if(SingletonMonoBehaviour<StageSceneManager>.Instance.StageType == 1) {
+		} else if(SingletonMonoBehaviour<StageSceneManager>.Instance.StageType == (int)RaceType.NetMatch) {
 			//多人比赛
 			Client.p_player[] playerArr = SingletonMonoBehaviour<StageSceneManager>.Instance.GetPlayers();
 			int playerCount = playerArr.Length;
@@ -726,7 +726,7 @@ public class PanelStage : SingletonMonoBehaviour<PanelStage>
 		_selfIcon.transform.localPosition = temPos;
 		
 		//设置GamePlay
-		ChangeGamePlayType( !(SingletonMonoBehaviour<StageSceneManager>.Instance.StageType == 1) );
+		ChangeGamePlayType( !(SingletonMonoBehaviour<StageSceneManager>.Instance.StageType == (int)RaceType.NetMatch) );
 	}
 
 	/// <summary>
@@ -761,7 +761,7 @@ public class PanelStage : SingletonMonoBehaviour<PanelStage>
 		this.DisShowRedBlood();
 
 		SingletonMonoBehaviour<GuideManager>.Instance.OnStageTrigger((int)GuideManager.StageGuideTrigger.StartGuide);
-		if(SingletonMonoBehaviour<StageSceneManager>.Instance.StageType == 0){
+		if(SingletonMonoBehaviour<StageSceneManager>.Instance.StageType == (int)RaceType.Single){
 			ResetRankShowData();
 		}
 	}

@@ -60,7 +60,7 @@ public class RoleControl : MonoBehaviour
     /// <summary>
     /// 掉落黑洞
     /// </summary>
-    public int DizzinStatus = 0;
+    public int DizzinStatus = DizzinStatusEnum.NaN;
 
     /// <summary>
     ///  玩家相对于z轴的旋转度数 这个值 相当于坡度 
@@ -203,7 +203,7 @@ public class RoleControl : MonoBehaviour
         switch (newState)
         {
             case RoleStatusEnum.Dizziness:
-                SendOpNet(255, RoleStatusEnum.Dizziness);
+                SendOpNet(InputKeyCode.None, RoleStatusEnum.Dizziness);
                 break;
         }
     }
@@ -231,13 +231,13 @@ public class RoleControl : MonoBehaviour
         // countdown before StartRun or asks for the fight load.
         switch (StageSceneManager.Instance.StageType)
         {
-            case -1:
-            case 0:
+            case (int)RaceType.Practice:
+            case (int)RaceType.Single:
 
                 SingleReadyStart();
 
                 break;
-            case 1:
+            case (int)RaceType.NetMatch:
                 StartCoroutine(DelayToDo(
                     delayTime: 5.0f, 
                     action: () =>
@@ -261,7 +261,7 @@ public class RoleControl : MonoBehaviour
 
 
         if (StageSceneManager.Exists)
-            if (StageSceneManager.Instance.StageType == 1)
+            if (StageSceneManager.Instance.StageType == (int)RaceType.NetMatch)
             {
                 StageSceneManager.Instance.TriggerShowCamAnim(0);
             }
@@ -320,7 +320,7 @@ public class RoleControl : MonoBehaviour
         {
             // Input 4 is answered by sending the resulting colour rather than the raw input, so
             // receivers set the colour instead of toggling it.
-            if (Input == 4)
+            if (Input == LogicActionType.ChangeColor)
             {
                 SendInitColor(CurColor);
             }
@@ -339,7 +339,7 @@ public class RoleControl : MonoBehaviour
         // A boost is granted only if the colour changed less than CanSpeedTime ago and the runner
         // isn't dizzy. Resetting ChangeColorTime to 0 makes Time.time - 0 large, so the same
         // colour change can't boost twice.
-        if (tempTime < StageDatamanager.Instance.CanSpeedTime && DizzinStatus == 0)
+        if (tempTime < StageDatamanager.Instance.CanSpeedTime && DizzinStatus == DizzinStatusEnum.NaN)
         {
             ChangeColorTime = 0;
             OnSpeedRun(true);
@@ -383,7 +383,7 @@ public class RoleControl : MonoBehaviour
                 _cameraFollow.IsSpeedUp = true;
 
                 if (_canSendOns)
-                    SendOpNet(255, RoleStatusEnum.NaN);
+                    SendOpNet(InputKeyCode.None, RoleStatusEnum.NaN);
                 if (isMove)
                     EventManager.Send(EventIdx.RoleSpeedState, 2);
                 EventManager.Send(EventIdx.RoleChangeColorResult, 2);
@@ -403,7 +403,7 @@ public class RoleControl : MonoBehaviour
 
                 if (_canSendOns)
                 {
-                    SendOpNet(255, RoleStatusEnum.NaN);
+                    SendOpNet(InputKeyCode.None, RoleStatusEnum.NaN);
                 }
             }
         }
@@ -485,7 +485,7 @@ public class RoleControl : MonoBehaviour
         if (IsSelf)
         {
             // A dizzy own runner can't change colour; remote runners always apply it.
-            if (DizzinStatus == 1)
+            if (DizzinStatus == DizzinStatusEnum.Dizzing)
             {
                 return false;
             }
@@ -762,8 +762,8 @@ public class RoleControl : MonoBehaviour
         //黄红色归0 会取消游戏开始时第一次跳跃换色问题
         CurColor = (int)ColorStatus.Null;//角色归中
 
-        PlayEffect(0);
-        DizzinStatus = 0;
+        PlayEffect((int)ColorStatus.Null);
+        DizzinStatus = DizzinStatusEnum.NaN;
     }
 
 
@@ -795,7 +795,7 @@ public class RoleControl : MonoBehaviour
     {
         if (IsSelf && PanelStage.Active)
         {
-            PanelStage.Instance.StartCount(2);
+            PanelStage.Instance.StartCount((int)CountType.COUNT_STOP);
             int time = (int)(StageDatamanager.Instance.StageRaceTime * 1000);
             // _finished ensures ReachFinishLine is reported once even if the trigger fires again.
             // The time is in milliseconds.
@@ -829,14 +829,14 @@ public class RoleControl : MonoBehaviour
             return;
 
 
-        if (StageSceneManager.Instance.CurConfigStageData.id == 2500
-            || StageSceneManager.Instance.CurConfigStageData.id == 2501)
+        if (StageSceneManager.Instance.CurConfigStageData.id == GuideDataManager.FirstStageId
+            || StageSceneManager.Instance.CurConfigStageData.id == GuideDataManager.SecondStageId)
         {
             GuideManager.Instance.OnGuideStageOver(StageSceneManager.Instance.CurConfigStageData.StageID);
         }
         else
         {
-            if (StageSceneManager.Instance.StageType == 1 && IsSelf)
+            if (StageSceneManager.Instance.StageType == (int)RaceType.NetMatch && IsSelf)
             {
                 if (StageSceneManager.Exists && !StageSceneManager.Instance.IsPlayedReachEndAnim)
                 {
@@ -863,7 +863,7 @@ public class RoleControl : MonoBehaviour
     /// 改变后的颜色
     /// </summary>
     /// <returns>0无色；1黄；2红</returns>
-    public int CheckColor(int type = 0)
+    public int CheckColor(int type = GlobalColliderType.GROUND)
     {
         if (!IsSelf)
             return (int)ColorStatus.Null;
@@ -872,7 +872,7 @@ public class RoleControl : MonoBehaviour
         // Only an uncoloured runner (after start, reset or death) adopts the colour under it,
         // yellow or red (black track is neither). After that, colour changes come only from
         // OnChangeColor.
-        if (CurColor == 0)
+        if (CurColor == (int)ColorStatus.Null)
         {
             if (color == (int)ColorStatus.Yellow || color == (int)ColorStatus.Red)
             {
@@ -895,7 +895,7 @@ public class RoleControl : MonoBehaviour
             ClimRate = 0;
             _lastDegree = Degree;
             if (IsSelf && _canSendOns)
-                SendOpNet(255, RoleStatusEnum.NaN);
+                SendOpNet(InputKeyCode.None, RoleStatusEnum.NaN);
         }
         else if (Mathf.Abs(_lastDegree - Degree) > 1)
         {
@@ -914,7 +914,7 @@ public class RoleControl : MonoBehaviour
                 ClimRate = System.Math.Abs(Mathf.Sin(a));
             }
             if (IsSelf && _canSendOns)
-                SendOpNet(255, RoleStatusEnum.NaN);
+                SendOpNet(InputKeyCode.None, RoleStatusEnum.NaN);
 
         }
     }
@@ -922,7 +922,7 @@ public class RoleControl : MonoBehaviour
     /// <summary>
     /// 射线检测
     /// </summary>
-    int ColorRayCheck(Vector3 pos, int type = 0)
+    int ColorRayCheck(Vector3 pos, int type = GlobalColliderType.GROUND)
     {
         // Degree is cleared first so that a miss reads as flat ground. GetColor overwrites it on a
         // hit.
@@ -935,7 +935,7 @@ public class RoleControl : MonoBehaviour
         Vector3 dir2 = Vector3.up;
 
         RaycastHit raycastHit;
-        if (type == 0)
+        if (type == GlobalColliderType.GROUND)
         {
             // Starting 1 unit up, the 1.2-long downward ray reaches 0.2 below the feet. If it
             // misses, the right, left and upward rays are tried, and the first hit decides the
@@ -962,7 +962,7 @@ public class RoleControl : MonoBehaviour
                 return 0;
             }
         }
-        else if (type == 1)
+        else if (type == GlobalColliderType.ACTION)
         {
             if (Physics.Raycast(start, dir2, out raycastHit, 0.5f, 1 << LayerMask.NameToLayer("SceneTerrain")))
             {
@@ -1048,12 +1048,12 @@ public class RoleControl : MonoBehaviour
     public void StartRun()
     {
         // Only stage type 1 sends operations; other types move locally only.
-        if (StageSceneManager.Instance.StageType == 1)
+        if (StageSceneManager.Instance.StageType == (int)RaceType.NetMatch)
         {
             //通过协议控制人物运动
             _canSendOns = true;
         }
-        OnInputHandle(2);
+        OnInputHandle(LogicActionType.Jump);
     }
 
 
@@ -1087,7 +1087,7 @@ public class RoleControl : MonoBehaviour
         // Both checks must pass: sending is enabled, and the stage is of type 1.
         if (!_canSendOns)
             return;
-        if (StageSceneManager.Instance.StageType != 1)
+        if (StageSceneManager.Instance.StageType != (int)RaceType.NetMatch)
             return;
         //发送坐标
         _ons.PosX = (int)(CachedTransform.localPosition.x * 1000);

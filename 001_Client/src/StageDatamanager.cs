@@ -110,7 +110,7 @@ public class StageDatamanager : Singleton<StageDatamanager>
     public string GetStageConfig(string stageId)
     {
         string jsonStr = string.Empty;
-        jsonStr = LocalDataManager.Instance.GetLocalData(stageId, 1);
+        jsonStr = LocalDataManager.Instance.GetLocalData(stageId, LocalDataManager.StageDataTpye);
         if (jsonStr != null)
         {
             // Values are saved as [key,value] pairs; the brackets are swapped for braces when read
@@ -202,8 +202,8 @@ public class StageDatamanager : Singleton<StageDatamanager>
                 builder.AppendFormat("[{0},{1}],", keys[i], dic[keys[i]]);
             }
         }
-        LocalDataManager.Instance.SetLocalData(StageID, builder.ToString(), 1);
-        LocalDataManager.Instance.Save(1);
+        LocalDataManager.Instance.SetLocalData(StageID, builder.ToString(), LocalDataManager.StageDataTpye);
+        LocalDataManager.Instance.Save(LocalDataManager.StageDataTpye);
     }
 
     public void DelCurStageConfig(string stageName)

@@ -88,9 +88,9 @@ public class StageSceneManager : SingletonMonoBehaviour<StageSceneManager>
         // from the previous frame.
         switch (StageType)
         {
-            case -1:
-            case 0:
-            case 1:
+            case (int)RaceType.Practice:
+            case (int)RaceType.Single:
+            case (int)RaceType.NetMatch:
                 if (_inputStatu == 1)
                 {
                     _canInput = true;
@@ -571,7 +571,7 @@ public class StageSceneManager : SingletonMonoBehaviour<StageSceneManager>
             SingletonMonoBehaviour<SingleMatchModel>.Instance.TosSingleFinish(CurConfigStageData.id, minSecond);
             if (CurConfigStageData.id == SingletonMonoBehaviour<GuideManager>.Instance.GetMatchOpenStageId())
             {
-                SingletonMonoBehaviour<GuideModel>.Instance.TosGuideStore(6666, 1);
+                SingletonMonoBehaviour<GuideModel>.Instance.TosGuideStore(GuideDataManager.MatchOpenKey, 1);
                 int newId = 0;
                 // If the config value does not parse, TryParse leaves newId at 0.
                 int.TryParse(Singleton<ConfigManager>.Instance.GetCommmonValue("MatchOpenGuideId"), out newId);
@@ -619,7 +619,7 @@ public class StageSceneManager : SingletonMonoBehaviour<StageSceneManager>
         SingletonMonoBehaviour<UILayerManager>.Instance.OpenPanel("Panel_StageOver", false);
         if (SingletonMonoBehaviour<PanelStage>.Active)
         {
-            SingletonMonoBehaviour<PanelStage>.Instance.StartCount(2);
+            SingletonMonoBehaviour<PanelStage>.Instance.StartCount((int)CountType.COUNT_STOP);
         }
         if (_myRoleControl != null)
         {
@@ -666,7 +666,7 @@ public class StageSceneManager : SingletonMonoBehaviour<StageSceneManager>
         int ty = StageType;
         CleanScene();
         SingletonMonoBehaviour<UILayerManager>.Instance.ShowPanelMainUi(true);
-        if (ty == 1 || type == 1)
+        if (ty == (int)RaceType.NetMatch || type == 1)
         {
             SingletonMonoBehaviour<UILayerManager>.Instance.OpenPanel("Panel_MainUI", false);
         }
@@ -781,7 +781,7 @@ public class StageSceneManager : SingletonMonoBehaviour<StageSceneManager>
     {
         if (_myRoleControl != null)
         {
-            _myRoleControl.SendOpNet(255,RoleStatusEnum.NaN);
+            _myRoleControl.SendOpNet(InputKeyCode.None,RoleStatusEnum.NaN);
         }
     }
     /// <summary>

@@ -28,7 +28,7 @@ public class StatesDizziness : FSMState<RoleControl,RoleStatusEnum>
         if (entity.DizTime > 0)
         {
             entity.PlayAnimator(RoleStatusEnum.Idle);
-            entity.DizzinStatus = 1;
+            entity.DizzinStatus = DizzinStatusEnum.Dizzing;
         }
         entity.AddSpeed = 0;
 
@@ -67,7 +67,7 @@ public class StatesDizziness : FSMState<RoleControl,RoleStatusEnum>
         // its own colour.
         if ((Time.time - _enterTime) > entity.DizTime)
         {
-            entity.DizzinStatus = 2;
+            entity.DizzinStatus = DizzinStatusEnum.DizSlow;
             entity.ChangeState(RoleStatusEnum.Run, true);
         }
     }

@@ -22,7 +22,7 @@ public class StatesIdle : FSMState<RoleControl,RoleStatusEnum>
             _characterControl = entity.GetCharacterControl();
         }
         entity.PlayAnimator(RoleStatusEnum.Idle);
-        entity.PlayEffect(0);
+        entity.PlayEffect((int)ColorStatus.Null);
     }
     /// <summary>
     /// Only gravity is applied, and only while airborne; x and z are cleared so an idle role never
@@ -52,7 +52,7 @@ public class StatesIdle : FSMState<RoleControl,RoleStatusEnum>
                 entity.ChangeState(RoleStatusEnum.Run,true);
                 if (entity.IsSelf && SingletonMonoBehaviour<PanelStage>.Active)
                 {
-                    SingletonMonoBehaviour<PanelStage>.Instance.StartCount(1);
+                    SingletonMonoBehaviour<PanelStage>.Instance.StartCount((int)CountType.COUNT_START);
                 }
                 res = true;
                 break;

@@ -118,14 +118,14 @@ public class StatesJump : FSMState<RoleControl, RoleStatusEnum>
                 }
                 // Touching a solid surface of the wrong colour mid-air drops the boost and marks
                 // the slowdown status.
-                if (color != (int)ColorEnum.Transparent && entity.DizzinStatus == 0 && color != entity.CurColor)
+                if (color != (int)ColorEnum.Transparent && entity.DizzinStatus == DizzinStatusEnum.NaN && color != entity.CurColor)
                 {
                     entity.AddSpeed = 0;
-                    entity.DizzinStatus = 2;
+                    entity.DizzinStatus = DizzinStatusEnum.DizSlow;
                 }
-                else if (entity.DizzinStatus == 2 && color == entity.CurColor)
+                else if (entity.DizzinStatus == DizzinStatusEnum.DizSlow && color == entity.CurColor)
                 {
-                    entity.DizzinStatus = 0;
+                    entity.DizzinStatus = DizzinStatusEnum.NaN;
                 }
                 // Any non-transparent contact clears the remaining jumps, so Move then caps upward
                 // velocity at zero.
@@ -133,7 +133,7 @@ public class StatesJump : FSMState<RoleControl, RoleStatusEnum>
                 {
                     _jumpNum = 0;
                     _moveDir.y = 0;
-                    entity.SendOpNet(255, RoleStatusEnum.NaN);
+                    entity.SendOpNet(InputKeyCode.None, RoleStatusEnum.NaN);
                     _jumpActStatus = RoleStatusEnum.NaN;
                 }
             }
@@ -167,7 +167,7 @@ public class StatesJump : FSMState<RoleControl, RoleStatusEnum>
         {
             _moveDir.y -= entity.Gravity * Time.deltaTime;
         }
-        if (entity.DizzinStatus == 2)
+        if (entity.DizzinStatus == DizzinStatusEnum.DizSlow)
         {
             _moveDir.x *= entity.DizSlowBuffRate;
         }

@@ -47,7 +47,7 @@ public class StatesRun : FSMState<RoleControl,RoleStatusEnum>
 
                 if (Singleton<Global>.Instance.account == "gm")
                 {
-                    if (colorValue == 1)
+                    if (colorValue == (int)ColorStatus.Yellow)
                     {
                         SingletonMonoBehaviour<StageEffectManager>.Instance.ShowLandEffect(1);
                     }
@@ -62,7 +62,7 @@ public class StatesRun : FSMState<RoleControl,RoleStatusEnum>
                 entity.PlayAnimator(RoleStatusEnum.Run);
                 if (Singleton<Global>.Instance.account == "gm")
                 {
-                    if (colorValue == 1)
+                    if (colorValue == (int)ColorStatus.Yellow)
                     {
                         SingletonMonoBehaviour<StageEffectManager>.Instance.ShowLandEffect(3);
                     }
@@ -104,7 +104,7 @@ public class StatesRun : FSMState<RoleControl,RoleStatusEnum>
         _moveDir.x = entity.MoveSpeedX + entity.AddSpeed;
         _moveDir.y -= entity.Gravity * Time.deltaTime;
 
-        if (entity.DizzinStatus == 2)
+        if (entity.DizzinStatus == DizzinStatusEnum.DizSlow)
         {
             _moveDir.x *= entity.DizSlowBuffRate;
         }
@@ -180,15 +180,15 @@ public class StatesRun : FSMState<RoleControl,RoleStatusEnum>
                 _color = entity.CheckColor(GlobalColliderType.GROUND);
                 // Wrong solid colour while not dizzy moves to Dizziness, and return skips this
                 // frame's climbing and effects.
-                if (_color != (int)ColorEnum.Transparent && entity.DizzinStatus == 0 && _color != entity.CurColor)
+                if (_color != (int)ColorEnum.Transparent && entity.DizzinStatus == DizzinStatusEnum.NaN && _color != entity.CurColor)
                 {
                     entity.ChangeState(RoleStatusEnum.Dizziness, true);
                     return;
                 }
-                else if (entity.DizzinStatus == 2 && _color == entity.CurColor)
+                else if (entity.DizzinStatus == DizzinStatusEnum.DizSlow && _color == entity.CurColor)
                 {
-                    entity.DizzinStatus = 0;
-                    entity.SendOpNet(255, RoleStatusEnum.NaN);
+                    entity.DizzinStatus = DizzinStatusEnum.NaN;
+                    entity.SendOpNet(InputKeyCode.None, RoleStatusEnum.NaN);
                     if(entity.IsSelf)
                     {
                         EventManager.Send(EventIdx.RoleSpeedState, 1);

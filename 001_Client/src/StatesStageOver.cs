@@ -31,7 +31,7 @@ public class StatesStageOver : FSMState<RoleControl, RoleStatusEnum>
         {
             entity.PlayAnimator(RoleStatusEnum.lose);
         }
-        entity.DizzinStatus = 1;
+        entity.DizzinStatus = DizzinStatusEnum.Dizzing;
         _enterTime = Time.time;
     }
     public override void Execute()
