@@ -182,18 +182,18 @@ public class AgencyManager : Singleton<AgencyManager>
 		if(AgencyType == AgencyType.Kor)
 			return 5;
 		
-		// Matches a first character outside U+0000–U+00FF, so num counts the characters inside
+		// Matches a first character outside U+0000–U+00FF, so narrowCount counts the characters inside
 		// that range.
 		Regex reg = new Regex(@"^[^\u0000-\u00FF]");
 		
-		int num = 0;
+		int narrowCount = 0;
 		for(int i =0 ;i < name.Length ; i++ )
 			if( !reg.IsMatch(name.Substring(i , 1 ) ) )
-				num ++;
+				narrowCount ++;
 		
 		// Each two narrow characters add one, rounded up: "abc" gives 5 + (3+1)/2 = 7, and an
 		// all-CJK name gives 5.
-		return 5+ (num + 1) / 2;
+		return 5+ (narrowCount + 1) / 2;
 	}
 	
 	//VIP等级的基础数字，计算用，后来区分客户端，相当于每个语言的数字索引缩小1000倍数，服务器到时候*1000

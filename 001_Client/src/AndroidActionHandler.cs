@@ -267,10 +267,10 @@ public class AndroidActionHandler : MonoBehaviour
                 case "onKeyPressure":
                     if (infos.Length > 1)
                     {
-                        string key = infos[1];
+                        string pressureText = infos[1];
                         // A pressure value that is not a number throws.
-                        float num = float.Parse(key);
-                        if (num >= 1)
+                        float pressure = float.Parse(pressureText);
+                        if (pressure >= 1)
                         {
                         }
                     }

@@ -78,8 +78,8 @@ public class AndroidSdkKorGoogle : AndroidBaseSdk
                 base.AndroidCall("platformClean",param);
                 break;
             case "PlatformLogChooseServer":
-                string sid = string.Format("{0},{1},{2},{3}", Singleton<Global>.Instance.role_base.level, Singleton<Global>.Instance.suid, Singleton<Global>.Instance.account, Singleton<Global>.Instance.selectServerId);
-                base.AndroidCall("platformLogChooseServer", sid);
+                string chooseServerInfo = string.Format("{0},{1},{2},{3}", Singleton<Global>.Instance.role_base.level, Singleton<Global>.Instance.suid, Singleton<Global>.Instance.account, Singleton<Global>.Instance.selectServerId);
+                base.AndroidCall("platformLogChooseServer", chooseServerInfo);
                 break;
             case "PlatformLogOpenGame":
                 base.AndroidCall("platformLogOpenGame", null);

@@ -206,16 +206,16 @@ public class BaseItemVo:ConfigBase
 		{
             BaseItemVo item = (BaseItemVo)obj;
 			
-			int pieceTypeid = this.typeid / 10000000;
-			int typeid2 = item.typeid / 10000000;
+			int category = this.typeid / 10000000;
+			int otherCategory = item.typeid / 10000000;
 
-            if (pieceTypeid != typeid2&&pieceTypeid==2)//先物品后装备
+            if (category != otherCategory&&category==2)//先物品后装备
                 result = -1;
-            else if (pieceTypeid != typeid2 && typeid2 == 2)
+            else if (category != otherCategory && otherCategory == 2)
                 result = 1;
-            else if (pieceTypeid > typeid2)
+            else if (category > otherCategory)
                 result = 1;
-            else if (pieceTypeid < typeid2)
+            else if (category < otherCategory)
                 result = -1;
 			else 
 			{

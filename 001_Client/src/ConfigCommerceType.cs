@@ -55,13 +55,13 @@ public class ConfigCommerceType : ConfigBase
             string TilteInfo = titleItemArr[i];
             // Each entry needs at least title,category, and a missing level becomes 0. "Shop,2"
             // adds title "Shop", category 2, level 0.
-            string[] sORd = TilteInfo.Split(new char[1] { ',' });
+            string[] parts = TilteInfo.Split(new char[1] { ',' });
             
-            _itemTitleList.Add(sORd[0]);
-            _itemCategoryList.Add(StringUtil.Str2Int(sORd[1]));
-            if (sORd.Length > 2)
+            _itemTitleList.Add(parts[0]);
+            _itemCategoryList.Add(StringUtil.Str2Int(parts[1]));
+            if (parts.Length > 2)
             {
-                _lvlList.Add(StringUtil.Str2Int(sORd[2]));
+                _lvlList.Add(StringUtil.Str2Int(parts[2]));
             }
             else
             {

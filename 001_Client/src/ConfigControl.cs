@@ -174,16 +174,16 @@ public class ConfigControl : SingletonMonoBehaviour<ConfigControl>
 
             data.text = strUtf8;
 
-            // Every data row is indexed up to ff. A row with fewer cells throws
+            // Every data row is indexed up to fieldCount. A row with fewer cells throws
             // IndexOutOfRangeException, which the FormatException handler below does not catch.
-            int ff = data.fieldNames.Length;
+            int fieldCount = data.fieldNames.Length;
             // enumstring columns need t and ps.
             Type t = Type.GetType("ConfigSerData" + fileName);
-            System.Reflection.PropertyInfo[] ps = new System.Reflection.PropertyInfo[ff];
+            System.Reflection.PropertyInfo[] ps = new System.Reflection.PropertyInfo[fieldCount];
             string[] types = ReadLine(sr);
-            data.fieldTypes = new int[ff];
+            data.fieldTypes = new int[fieldCount];
 
-            for (int i = 0; i < ff; i++)
+            for (int i = 0; i < fieldCount; i++)
             {
                 if (i < types.Length)
                 {
@@ -263,20 +263,20 @@ public class ConfigControl : SingletonMonoBehaviour<ConfigControl>
 
             List<ConfigSheetLine> lines = new List<ConfigSheetLine>();
 
-            string[] str;
+            string[] cells;
             int crtLineIdx = 3; //第四行开始是数据
-            while ((str = ReadLine(sr)) != null)
+            while ((cells = ReadLine(sr)) != null)
             {
                 // Counts logical rows, so a quoted cell spanning physical lines makes later
                 // reported row numbers run low.
                 crtLineIdx++;
                 ConfigSheetLine line = new ConfigSheetLine();
-                line.InitLine(ff);
-                for (int i = 0; i < ff; i++)
+                line.InitLine(fieldCount);
+                for (int i = 0; i < fieldCount; i++)
                 {
                     try
                     {
-                        line.SetData(str[i], data.fieldTypes[i], i, data,ps);
+                        line.SetData(cells[i], data.fieldTypes[i], i, data,ps);
                     }
                     catch (FormatException e)
                     {
@@ -519,14 +519,14 @@ public class ConfigControl : SingletonMonoBehaviour<ConfigControl>
 
             data.text = string.Empty;
 
-            int ff = data.fieldNames.Length;
+            int fieldCount = data.fieldNames.Length;
             System.Type t = System.Type.GetType("ConfigSerData" + cfgName);
-            System.Reflection.PropertyInfo[] ps = new System.Reflection.PropertyInfo[ff];
+            System.Reflection.PropertyInfo[] ps = new System.Reflection.PropertyInfo[fieldCount];
 
             string[] types = ReadStrLine();
-            data.fieldTypes = new int[ff];
+            data.fieldTypes = new int[fieldCount];
 
-            for (int i = 0; i < ff; i++)
+            for (int i = 0; i < fieldCount; i++)
             {
                 if (i < types.Length)
                 {
@@ -587,18 +587,18 @@ public class ConfigControl : SingletonMonoBehaviour<ConfigControl>
 
             List<ConfigSheetLine> lines = new List<ConfigSheetLine>();
 
-            string[] str;
+            string[] cells;
             int crtLineIdx = 3; //第四行开始是数据
-            while ((str = ReadStrLine()) != null)
+            while ((cells = ReadStrLine()) != null)
             {
                 crtLineIdx++;
                 ConfigSheetLine line = new ConfigSheetLine();
-                line.InitLine(ff);
-                for (int i = 0; i < ff; i++)
+                line.InitLine(fieldCount);
+                for (int i = 0; i < fieldCount; i++)
                 {
                     try
                     {
-                        line.SetData(str[i], data.fieldTypes[i], i, data, ps);
+                        line.SetData(cells[i], data.fieldTypes[i], i, data, ps);
                     }
                     catch (FormatException e)
                     {

@@ -81,28 +81,28 @@ public class EquipVo : BaseItemVo
     {
         if (obj is EquipVo)
         {
-            var flag = 0;
-            var vote = obj as EquipVo;
-            if (typeid>vote.typeid)
+            var result = 0;
+            var other = obj as EquipVo;
+            if (typeid>other.typeid)
             {
-                flag = -1;
+                result = -1;
             }
             else
-            if (typeid < vote.typeid)
+            if (typeid < other.typeid)
             {
-                flag =  1;
+                result =  1;
             }
             else
-            if (strengLev > vote.strengLev)
+            if (strengLev > other.strengLev)
             {
-                flag = -1;
+                result = -1;
             }
             else
-            if (strengLev < vote.strengLev)
+            if (strengLev < other.strengLev)
             {
-                flag = 1;
+                result = 1;
             }
-            return flag;
+            return result;
         }
         return base.CompareTo(obj);
     }

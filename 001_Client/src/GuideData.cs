@@ -16,37 +16,37 @@ public class GuideData : SOBase
             return;
         }
 
-        XmlNodeList noviceNodes = xml.DocumentElement.SelectNodes("guide");
-        if (noviceNodes == null)
+        XmlNodeList guideNodes = xml.DocumentElement.SelectNodes("guide");
+        if (guideNodes == null)
         {
             return;
         }
         List<GuideVo> guideVoList = new List<GuideVo>();
-        foreach (XmlElement noviceElement in noviceNodes)
+        foreach (XmlElement guideElement in guideNodes)
         {
             GuideVo guideVo = new GuideVo();
-            guideVo.id = int.Parse(noviceElement.GetAttribute("id"));
-            if (noviceElement.HasAttribute("bitkey"))
+            guideVo.id = int.Parse(guideElement.GetAttribute("id"));
+            if (guideElement.HasAttribute("bitkey"))
             {
                 // When bitkey is absent, bitKey keeps its default.
-                guideVo.bitKey = int.Parse(noviceElement.GetAttribute("bitkey"));
+                guideVo.bitKey = int.Parse(guideElement.GetAttribute("bitkey"));
             }
-            guideVo.taskid = noviceElement.HasAttribute("taskid") ? int.Parse(noviceElement.GetAttribute("taskid")) : 0;
-            guideVo.taskState = noviceElement.HasAttribute("taskState") ? int.Parse(noviceElement.GetAttribute("taskState")) : 0;
-            guideVo.triggView = noviceElement.HasAttribute("triggView") ? noviceElement.GetAttribute("triggView") : string.Empty;
-            guideVo.specialTriggId = noviceElement.HasAttribute("specialTriggId") ? int.Parse(noviceElement.GetAttribute("specialTriggId")) : 0;// 特殊触发引导
-            guideVo.triggToc = noviceElement.HasAttribute("triggToc") ? noviceElement.GetAttribute("triggToc") : string.Empty;
-            guideVo.skipLev = noviceElement.HasAttribute("skipLev") ? int.Parse(noviceElement.GetAttribute("skipLev")) : 0;
-            guideVo.skipTask = noviceElement.HasAttribute("skipTask") ? int.Parse(noviceElement.GetAttribute("skipTask")) : 0;
-            guideVo.storyid = noviceElement.HasAttribute("storyid") ? int.Parse(noviceElement.GetAttribute("storyid")) : 0;
+            guideVo.taskid = guideElement.HasAttribute("taskid") ? int.Parse(guideElement.GetAttribute("taskid")) : 0;
+            guideVo.taskState = guideElement.HasAttribute("taskState") ? int.Parse(guideElement.GetAttribute("taskState")) : 0;
+            guideVo.triggView = guideElement.HasAttribute("triggView") ? guideElement.GetAttribute("triggView") : string.Empty;
+            guideVo.specialTriggId = guideElement.HasAttribute("specialTriggId") ? int.Parse(guideElement.GetAttribute("specialTriggId")) : 0;// 特殊触发引导
+            guideVo.triggToc = guideElement.HasAttribute("triggToc") ? guideElement.GetAttribute("triggToc") : string.Empty;
+            guideVo.skipLev = guideElement.HasAttribute("skipLev") ? int.Parse(guideElement.GetAttribute("skipLev")) : 0;
+            guideVo.skipTask = guideElement.HasAttribute("skipTask") ? int.Parse(guideElement.GetAttribute("skipTask")) : 0;
+            guideVo.storyid = guideElement.HasAttribute("storyid") ? int.Parse(guideElement.GetAttribute("storyid")) : 0;
             
-            guideVo.levTrigg = noviceElement.HasAttribute("levTrigg") ? int.Parse(noviceElement.GetAttribute("levTrigg")) : 0;
-            guideVo.tabTrigg = noviceElement.HasAttribute("tabTrigg") ? noviceElement.GetAttribute("tabTrigg") : string.Empty;
+            guideVo.levTrigg = guideElement.HasAttribute("levTrigg") ? int.Parse(guideElement.GetAttribute("levTrigg")) : 0;
+            guideVo.tabTrigg = guideElement.HasAttribute("tabTrigg") ? guideElement.GetAttribute("tabTrigg") : string.Empty;
             
 
-            guideVo.timeAfterServerOpenTime = noviceElement.HasAttribute("timeAfterServerOpenTime") ? int.Parse(noviceElement.GetAttribute("timeAfterServerOpenTime")) : 0;
+            guideVo.timeAfterServerOpenTime = guideElement.HasAttribute("timeAfterServerOpenTime") ? int.Parse(guideElement.GetAttribute("timeAfterServerOpenTime")) : 0;
 
-            XmlNodeList stepNodes = noviceElement.SelectNodes("step");
+            XmlNodeList stepNodes = guideElement.SelectNodes("step");
             // Step order follows the document order.
             guideVo.steps = new GuideStepVo[stepNodes.Count];
             int i = 0;

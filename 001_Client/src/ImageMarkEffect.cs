@@ -18,7 +18,7 @@ public class ImageMarkEffect : MonoBehaviour {
 
     void OnEnable() {
         // The sequence is built only once and left paused; later enables reuse it.
-        InitRedBloodAnim();
+        InitMarkAnim();
         _inied = true;
     }
 
@@ -33,7 +33,7 @@ public class ImageMarkEffect : MonoBehaviour {
         }
     }
 
-    private void InitRedBloodAnim() {
+    private void InitMarkAnim() {
         if (_scalTween == null) {
             _scalTween = DOTween.Sequence();
             // The first step resets the mark to transparent and ten times size, so a rewound

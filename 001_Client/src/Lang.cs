@@ -55,9 +55,9 @@ public class Lang
         }
     }
 
-    public void parse(SpecialTxtData m_Data)
+    public void parse(SpecialTxtData txtData)
     {
-        if (m_Data == null)
+        if (txtData == null)
         {
             return;
         }
@@ -68,9 +68,9 @@ public class Lang
         Dictionary<string, string> dic = new Dictionary<string, string>();
         // name and info are paired by index. info must be at least as long as name, and a repeated
         // name throws.
-        for (int i = 0; i < m_Data.name.Length; i++)
+        for (int i = 0; i < txtData.name.Length; i++)
         {
-            dic.Add(m_Data.name[i], m_Data.info[i]);
+            dic.Add(txtData.name[i], txtData.info[i]);
         }
         for (int i = 0; i < fieldLen; i++)
         {
@@ -85,24 +85,24 @@ public class Lang
         }
     }
 
-    public void parse(string m_Data)
+    public void parse(string text)
     {
-        if (m_Data == null)
+        if (text == null)
         {
             return;
         }
         System.Type type = this.GetType();
         FieldInfo[] fields = type.GetFields();
-        char[] separator = { '\r', '\n' };
-        char[] separator2 = { '=' };
+        char[] lineSeparators = { '\r', '\n' };
+        char[] keyValueSeparator = { '=' };
         Dictionary<string, string> dic = new Dictionary<string, string>();
 
         // Splitting on both '\r' and '\n' and dropping empty entries handles either line ending.
-        string[] infos = m_Data.Split(separator, System.StringSplitOptions.RemoveEmptyEntries);
+        string[] infos = text.Split(lineSeparators, System.StringSplitOptions.RemoveEmptyEntries);
         int len = infos.Length;
         for (int i = 0; i < len; i++)
         {
-            string[] temp = infos[i].Split(separator2, System.StringSplitOptions.RemoveEmptyEntries);
+            string[] temp = infos[i].Split(keyValueSeparator, System.StringSplitOptions.RemoveEmptyEntries);
             // Lines without exactly one '=' are skipped: "a=b=c" and "=b" both fail this check. A
             // repeated key throws.
             if (temp.Length == 2)

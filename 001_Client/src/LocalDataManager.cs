@@ -74,17 +74,17 @@ public class LocalDataManager : Singleton<LocalDataManager>
 	        {
 	            ReadData(LocalDataTpye);
 	        }
-	        bool b = true;
+	        bool isNewKey = true;
 	        foreach (LocalData data in _localDataList)
 	        {
 	            if (data.key == key)
 	            {
 	                data.val = val;
-	                b = false; ;
+	                isNewKey = false; ;
 	                break;
 	            }
 	        }
-	        if (b)
+	        if (isNewKey)
 	        {
 	            LocalData ld = new LocalData();
 	            ld.key = key;
@@ -98,17 +98,17 @@ public class LocalDataManager : Singleton<LocalDataManager>
 	        {
 	            ReadData(StageDataTpye);
 	        }
-	        bool b = true;
+	        bool isNewKey = true;
 	        foreach (LocalData data in _stageDataList)
 	        {
 	            if (data.key == key)
 	            {
 	                data.val = val;
-	                b = false; ;
+	                isNewKey = false; ;
 	                break;
 	            }
 	        }
-	        if (b)
+	        if (isNewKey)
 	        {
 	            LocalData ld = new LocalData();
 	            ld.key = key;

@@ -74,50 +74,50 @@ public class LoginManager : Singleton<LoginManager>
 		RecordMsg.Record_Url = serverNode.error_url;
 		RecordMsg.Newcomer_Url = serverNode.newComer_url;
 		Log.Debug("node.serverIp=" + serverNode.serverIp, null);
-		bool flag = false;
-		string text;
+		bool useFallback = false;
+		string address;
 		// serverIp may have the form "primary#fallback". The fallback is used only before the
 		// first successful connect, after LOGIN_CONNECT_COUNT2 failed attempts.
 		if (this.IsFirstConnect && this._connectCount >= NetReconnectManager.LOGIN_CONNECT_COUNT2 && serverNode.serverIp.IndexOf('#') != -1)
 		{
-			text = serverNode.serverIp.Split(new char[]
+			address = serverNode.serverIp.Split(new char[]
 			{
 				'#'
 			})[1];
-			flag = true;
+			useFallback = true;
 		}
 		else
 		{
-			text = serverNode.serverIp.Split(new char[]
+			address = serverNode.serverIp.Split(new char[]
 			{
 				'#'
 			})[0];
 		}
-		string[] array = text.Split(new char[]
+		string[] addressParts = address.Split(new char[]
 		{
 			':'
 		}, StringSplitOptions.RemoveEmptyEntries);
-		if (array.Length == 2)
+		if (addressParts.Length == 2)
 		{
-			string host = array[0];
-			int num = int.Parse(array[1]);
+			string host = addressParts[0];
+			int port = int.Parse(addressParts[1]);
 			// SecondUdpPort is non-zero only when the fallback address is in use.
-			if (flag)
+			if (useFallback)
 			{
-				this.SecondUdpPort = num;
+				this.SecondUdpPort = port;
 			}
 			else
 			{
 				this.SecondUdpPort = 0;
 			}
-			Log.Debug("ip=" + host + " port=" + num, null);
+			Log.Debug("ip=" + host + " port=" + port, null);
 			SingletonMonoBehaviour<NetAppLayer>.Instance.SetConnectBack(new Client.ConnectDelegate(this.ConnectCallback));
 			SingletonMonoBehaviour<NetAppLayer>.Instance.SetExceptionConnectBack(new Client.ExceptionDelegate(this.ConnectExceptionCallback));
-			SingletonMonoBehaviour<NetAppLayer>.Instance.ConnectServer(host, num);
+			SingletonMonoBehaviour<NetAppLayer>.Instance.ConnectServer(host, port);
 		}
 		else
 		{
-			Log.Debug("strArray.Length =" + array.Length, null);
+			Log.Debug("strArray.Length =" + addressParts.Length, null);
 			this.ConnectResult = ConnectResultType.SocketConnectFail;
 		}
 	}
@@ -147,12 +147,12 @@ public class LoginManager : Singleton<LoginManager>
 				return;
 			}
 			this._connectCount++;
-			int num = NetReconnectManager.CONNECT_SOCKET_COUNT;
+			int maxConnectCount = NetReconnectManager.CONNECT_SOCKET_COUNT;
 			if (Application.loadedLevelName == "loginScene")
 			{
-				num = NetReconnectManager.LOGIN_CONNECT_COUNT;
+				maxConnectCount = NetReconnectManager.LOGIN_CONNECT_COUNT;
 			}
-			if (this._connectCount < num)
+			if (this._connectCount < maxConnectCount)
 			{
 				SingletonMonoBehaviour<TimerManager>.Instance.SetTimeOut(new Action(this.ToReconnect), 2f, true, false);
 			}
@@ -201,8 +201,8 @@ public class LoginManager : Singleton<LoginManager>
 		RecordMsg.device_type = "Android";
 		Log.Debug("GameDefine.SDKName:" + GameDefine.SDKName, null);
 		Singleton<AgencyManager>.Instance.LoadChatFont();
-		string sDKName = GameDefine.SDKName;
-		switch (sDKName)
+		string sdkName = GameDefine.SDKName;
+		switch (sdkName)
 		{
 		case "AndroidUnion":
 			Singleton<Global>.Instance.SdkType = 1;
@@ -227,11 +227,11 @@ public class LoginManager : Singleton<LoginManager>
 			break;
 		default:
 			Singleton<Global>.Instance.SdkType = 0;
-			if (sDKName.IndexOf("AndroidUnionGM") != -1)
+			if (sdkName.IndexOf("AndroidUnionGM") != -1)
 			{
 				Singleton<Global>.Instance.SdkType = 1;
-				sDKName = sDKName.Replace("AndroidUnionGM", string.Empty);
-				Singleton<Global>.Instance.agentID = int.Parse(sDKName);
+				sdkName = sdkName.Replace("AndroidUnionGM", string.Empty);
+				Singleton<Global>.Instance.agentID = int.Parse(sdkName);
 			}
 			break;
 		}
@@ -249,49 +249,49 @@ public class LoginManager : Singleton<LoginManager>
 	public void InitDeviceInfo()
 	{
 		this.DeviceId = SystemInfo.deviceUniqueIdentifier;
-		string[] array = SystemInfo.operatingSystem.Split(new char[]
+		string[] osWords = SystemInfo.operatingSystem.Split(new char[]
 		{
 			' '
 		});
-		string text = string.Empty;
-		string text2 = string.Empty;
-		if (array.Length > 2)
+		string osName = string.Empty;
+		string osVersion = string.Empty;
+		if (osWords.Length > 2)
 		{
-			text = array[0];
-			text = text.Replace("iPhone", "IOS");
-			text2 = array[2];
+			osName = osWords[0];
+			osName = osName.Replace("iPhone", "IOS");
+			osVersion = osWords[2];
 		}
-		string text3 = Screen.width + "*" + Screen.height;
-		string text4 = string.Empty;
+		string screenSize = Screen.width + "*" + Screen.height;
+		string network = string.Empty;
 		// Any connection other than LAN is reported as carrier data, including no connection at
 		// all.
 		if (Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork)
 		{
-			text4 = "WIFI";
+			network = "WIFI";
 		}
 		else
 		{
-			text4 = "CarrierData";
+			network = "CarrierData";
 		}
-		string text5 = string.Empty;
-		string text6 = "android";
-		text5 = "Android";
-		text6 = "Android";
-		RecordMsg.Os = text;
-		RecordMsg.OsVersion = text2;
-		RecordMsg.DeviceType = text5;
-		RecordMsg.Screen = text3;
-		RecordMsg.NetWork = text4;
+		string deviceType = string.Empty;
+		string platform = "android";
+		deviceType = "Android";
+		platform = "Android";
+		RecordMsg.Os = osName;
+		RecordMsg.OsVersion = osVersion;
+		RecordMsg.DeviceType = deviceType;
+		RecordMsg.Screen = screenSize;
+		RecordMsg.NetWork = network;
 		this.ClientInfo = string.Format("{0};{1};{2};{3};{4};{5};{6};{7}", new object[]
 		{
-			text,
-			text2,
+			osName,
+			osVersion,
 			SystemInfo.deviceModel,
-			text5,
-			text3,
+			deviceType,
+			screenSize,
 			string.Empty,
-			text4,
-			text6.ToLower()
+			network,
+			platform.ToLower()
 		});
 	}
 
@@ -301,35 +301,35 @@ public class LoginManager : Singleton<LoginManager>
 	/// </summary>
 	public void ClientLogin(bool isCross = false)
 	{
-		string text;
-		string text2 = string.Empty;
+		string account;
+		string token = string.Empty;
 		if (!isCross)
 		{
-			text = Singleton<Global>.Instance.localToken;
-			text2 = Singleton<Global>.Instance.localToken;
+			account = Singleton<Global>.Instance.localToken;
+			token = Singleton<Global>.Instance.localToken;
 		}
 		else
 		{
-			text = Singleton<Global>.Instance.role_id.ToString();
+			account = Singleton<Global>.Instance.role_id.ToString();
 		}
 		if (Singleton<Global>.Instance.SdkType == 0)
 		{
 			if (GameDefine.isActiveSDK && !isCross)
 			{
-				SingletonMonoBehaviour<LoginModel>.Instance.TosClientLogin(Singleton<Global>.Instance.suid, Singleton<Global>.Instance.selectServerId, Singleton<Global>.Instance.agentID, text2);
+				SingletonMonoBehaviour<LoginModel>.Instance.TosClientLogin(Singleton<Global>.Instance.suid, Singleton<Global>.Instance.selectServerId, Singleton<Global>.Instance.agentID, token);
 			}
 			else
 			{
-				SingletonMonoBehaviour<LoginModel>.Instance.TosClientLogin(text, Singleton<Global>.Instance.selectServerId, Singleton<Global>.Instance.agentID, text2);
+				SingletonMonoBehaviour<LoginModel>.Instance.TosClientLogin(account, Singleton<Global>.Instance.selectServerId, Singleton<Global>.Instance.agentID, token);
 			}
 		}
 		else if (GameDefine.isActiveSDK && !isCross)
 		{
-			SingletonMonoBehaviour<LoginModel>.Instance.TosUnionClientLogin(Singleton<Global>.Instance.suid, Singleton<Global>.Instance.selectServerId, Singleton<Global>.Instance.agentID, 1, Singleton<Global>.Instance.account, text2, Singleton<Global>.Instance.ext);
+			SingletonMonoBehaviour<LoginModel>.Instance.TosUnionClientLogin(Singleton<Global>.Instance.suid, Singleton<Global>.Instance.selectServerId, Singleton<Global>.Instance.agentID, 1, Singleton<Global>.Instance.account, token, Singleton<Global>.Instance.ext);
 		}
 		else
 		{
-			SingletonMonoBehaviour<LoginModel>.Instance.TosUnionClientLogin(text, Singleton<Global>.Instance.selectServerId, Singleton<Global>.Instance.agentID, 1, Singleton<Global>.Instance.account, text2, Singleton<Global>.Instance.ext);
+			SingletonMonoBehaviour<LoginModel>.Instance.TosUnionClientLogin(account, Singleton<Global>.Instance.selectServerId, Singleton<Global>.Instance.agentID, 1, Singleton<Global>.Instance.account, token, Singleton<Global>.Instance.ext);
 		}
 	}
 
@@ -380,10 +380,10 @@ public class LoginManager : Singleton<LoginManager>
 	public void LoadMainScene()
 	{
 		SceneManager.LoadScene("mainScene");
-		GameObject gameObject = GameObject.Find("MainController");
-		if (null != gameObject)
+		GameObject mainController = GameObject.Find("MainController");
+		if (null != mainController)
 		{
-			gameObject.SendMessage("SwitchToMainScence");
+			mainController.SendMessage("SwitchToMainScence");
 		}
 	}
 
@@ -397,12 +397,12 @@ public class LoginManager : Singleton<LoginManager>
 	/// </summary>
 	public string GetAgentServerIndex(int index)
 	{
-		int num = index;
+		int serverIndex = index;
 		if (this.ServerIndexDic.ContainsKey(Singleton<Global>.Instance.agentID))
 		{
-			num = index + this.ServerIndexDic[Singleton<Global>.Instance.agentID];
+			serverIndex = index + this.ServerIndexDic[Singleton<Global>.Instance.agentID];
 		}
-		return num.ToString();
+		return serverIndex.ToString();
 	}
 
 	/// <summary>
@@ -413,13 +413,13 @@ public class LoginManager : Singleton<LoginManager>
 		ServerNode result = null;
 		if (Singleton<Global>.Instance.selectServerId != 0 && this.serverlistResult != null)
 		{
-			ServerNode[] array = this.serverlistResult.serverList.ToArray();
-			int num = array.Length;
-			for (int i = 0; i < num; i++)
+			ServerNode[] nodes = this.serverlistResult.serverList.ToArray();
+			int count = nodes.Length;
+			for (int i = 0; i < count; i++)
 			{
-				if (array[i].server_ID == Singleton<Global>.Instance.selectServerId)
+				if (nodes[i].server_ID == Singleton<Global>.Instance.selectServerId)
 				{
-					result = array[i];
+					result = nodes[i];
 					break;
 				}
 			}
@@ -460,22 +460,22 @@ public class LoginManager : Singleton<LoginManager>
 	public bool CheckLogin(bool checkTime = true)
 	{
 		bool result = true;
-		int num = 0;
+		int msgId = 0;
 		ServerNode serverNodeById = this.GetServerNodeById(Singleton<Global>.Instance.selectServerId);
 		if (serverNodeById == null)
 		{
-			num = 1;
+			msgId = 1;
 			result = false;
 		}
 		else
 		{
-			int num2 = serverNodeById.unOpenAgentList.Length;
-			if (num2 > 0)
+			int unOpenCount = serverNodeById.unOpenAgentList.Length;
+			if (unOpenCount > 0)
 			{
-				string value = Singleton<Global>.Instance.agentID.ToString();
-				for (int i = 0; i < num2; i++)
+				string agentId = Singleton<Global>.Instance.agentID.ToString();
+				for (int i = 0; i < unOpenCount; i++)
 				{
-					if (serverNodeById.unOpenAgentList[i] == value)
+					if (serverNodeById.unOpenAgentList[i] == agentId)
 					{
 						// Changes the cached node, so the agent stays blocked until the list is
 						// reloaded.
@@ -493,7 +493,7 @@ public class LoginManager : Singleton<LoginManager>
 				this._refreshListTime = Time.realtimeSinceStartup;
 				this.ReGetServerList();
 			}
-			num = 2;
+			msgId = 2;
 			result = false;
 		}
 		else if (serverNodeById != null && serverNodeById.isActive == 2)
@@ -503,7 +503,7 @@ public class LoginManager : Singleton<LoginManager>
 				Alert.ShowSingleBtnAlert(serverNodeById.msg, "确定", null);
 			}
 			result = false;
-			num = 3;
+			msgId = 3;
 			if (Time.realtimeSinceStartup - this._refreshListTime > 3f)
 			{
 				this._refreshListTime = Time.realtimeSinceStartup;
@@ -515,11 +515,11 @@ public class LoginManager : Singleton<LoginManager>
 			this._refreshListTime = Time.realtimeSinceStartup;
 			this.ReGetServerList();
 			result = false;
-			num = 5;
+			msgId = 5;
 		}
 		if (GameDefine.isShowLog)
 		{
-			Log.Debug("CheckLogin = " + result + " , msgid =" + num, null);
+			Log.Debug("CheckLogin = " + result + " , msgid =" + msgId, null);
 		}
 		return result;
 	}
@@ -529,11 +529,11 @@ public class LoginManager : Singleton<LoginManager>
 		return GameDefine.apkVersion;
 	}
 
-	public void LoginReset(bool bol = true)
+	public void LoginReset(bool isActive = true)
 	{
 		this.IsDataExption = false;
 		this.ResetConnect();
-		SingletonMonoBehaviour<NetAppLayer>.Instance.Close(bol);
+		SingletonMonoBehaviour<NetAppLayer>.Instance.Close(isActive);
 		this.ChangeState(NetStatusEnum.Disconnect);
 	}
 

@@ -32,76 +32,76 @@ public class LoginModel : BaseModel<LoginModel>
 
 	public void TosUnionClientLogin(string account, int serverId, int agentId, int sdk_type, string name, string token, string ext)
 	{
-		Client.m_client_login_tos m_client_login_tos = new Client.m_client_login_tos();
-		m_client_login_tos.account = account;
-		m_client_login_tos.server_id = serverId;
-		m_client_login_tos.agent_id = agentId;
+		Client.m_client_login_tos tos = new Client.m_client_login_tos();
+		tos.account = account;
+		tos.server_id = serverId;
+		tos.agent_id = agentId;
 		// Always sends 1 and ignores the sdk_type argument.
-		m_client_login_tos.sdk_type = 1;
+		tos.sdk_type = 1;
 		if (GameDefine.isActiveSDK)
 		{
-			m_client_login_tos.is_release = true;
+			tos.is_release = true;
 		}
 		else
 		{
-			m_client_login_tos.is_release = false;
+			tos.is_release = false;
 		}
-		m_client_login_tos.name = name;
-		m_client_login_tos.token = token;
-		m_client_login_tos.ext = ext;
-		m_client_login_tos.client_version = Singleton<LoginManager>.Instance.GetCurVersion();
-		m_client_login_tos.device_id = Singleton<LoginManager>.Instance.DeviceId;
-		m_client_login_tos.client_info = Singleton<LoginManager>.Instance.ClientInfo;
-		m_client_login_tos.cm = 1;
-		base.SendTos(m_client_login_tos);
+		tos.name = name;
+		tos.token = token;
+		tos.ext = ext;
+		tos.client_version = Singleton<LoginManager>.Instance.GetCurVersion();
+		tos.device_id = Singleton<LoginManager>.Instance.DeviceId;
+		tos.client_info = Singleton<LoginManager>.Instance.ClientInfo;
+		tos.cm = 1;
+		base.SendTos(tos);
 	}
 
 	public void TosClientLogin(string account, int serverId, int agentId, string token = "")
 	{
-		Client.m_client_login_tos m_client_login_tos = new Client.m_client_login_tos();
-		string text = Singleton<LoginManager>.Instance.GetCurVersion();
+		Client.m_client_login_tos tos = new Client.m_client_login_tos();
+		string clientVersion = Singleton<LoginManager>.Instance.GetCurVersion();
 		// Versions that are null, have no dot, or are longer than 20 characters are sent as
 		// "0.0.0".
-		if (text == null || text.IndexOf(".") == -1 || text.Length > 20)
+		if (clientVersion == null || clientVersion.IndexOf(".") == -1 || clientVersion.Length > 20)
 		{
-			text = "0.0.0";
+			clientVersion = "0.0.0";
 		}
-		m_client_login_tos.account = account;
-		m_client_login_tos.server_id = serverId;
-		m_client_login_tos.agent_id = agentId;
-		m_client_login_tos.token = token;
-		m_client_login_tos.client_version = text;
-		m_client_login_tos.device_id = Singleton<LoginManager>.Instance.DeviceId;
-		m_client_login_tos.client_info = Singleton<LoginManager>.Instance.ClientInfo;
+		tos.account = account;
+		tos.server_id = serverId;
+		tos.agent_id = agentId;
+		tos.token = token;
+		tos.client_version = clientVersion;
+		tos.device_id = Singleton<LoginManager>.Instance.DeviceId;
+		tos.client_info = Singleton<LoginManager>.Instance.ClientInfo;
 		if (GameDefine.isActiveSDK)
 		{
-			m_client_login_tos.is_release = true;
+			tos.is_release = true;
 		}
 		else
 		{
-			m_client_login_tos.is_release = false;
+			tos.is_release = false;
 		}
-		base.SendTos(m_client_login_tos);
-		Log.Debug("TosClientLogin.client_version=" + m_client_login_tos.client_version, null);
+		base.SendTos(tos);
+		Log.Debug("TosClientLogin.client_version=" + tos.client_version, null);
 	}
 
 	private void TocClientLogin(object obj)
 	{
-		Client.m_client_login_toc m_client_login_toc = obj as Client.m_client_login_toc;
-		if (m_client_login_toc != null)
+		Client.m_client_login_toc toc = obj as Client.m_client_login_toc;
+		if (toc != null)
 		{
-			if (m_client_login_toc.succ)
+			if (toc.succ)
 			{
 				// Only the first successful login sets the uid and suid; later logins, such as
 				// reconnects, keep them.
 				if (string.IsNullOrEmpty(Singleton<LoginManager>.Instance.LoginUid))
 				{
-					Singleton<PlatformPlugin>.Instance.LoginSucc(m_client_login_toc.account);
-					Singleton<LoginManager>.Instance.LoginUid = m_client_login_toc.account;
-					Singleton<Global>.Instance.suid = m_client_login_toc.account;
+					Singleton<PlatformPlugin>.Instance.LoginSucc(toc.account);
+					Singleton<LoginManager>.Instance.LoginUid = toc.account;
+					Singleton<Global>.Instance.suid = toc.account;
 					if (string.IsNullOrEmpty(Singleton<Global>.Instance.account))
 					{
-						Singleton<Global>.Instance.account = m_client_login_toc.account;
+						Singleton<Global>.Instance.account = toc.account;
 					}
 				}
 				Singleton<Global>.Instance.isConnectSuccess = true;
@@ -114,10 +114,10 @@ public class LoginModel : BaseModel<LoginModel>
 				Singleton<LocalDataManager>.Instance.Save(UserType.PLAYER);
 				// An existing account always selects its first role; with no roles the flow moves
 				// on to creating one.
-				if (m_client_login_toc.roles.Length > 0)
+				if (toc.roles.Length > 0)
 				{
 					Singleton<LoginManager>.Instance.ChangeState(NetStatusEnum.Listening);
-					this.TosSelectRole(m_client_login_toc.roles[0].role_id);
+					this.TosSelectRole(toc.roles[0].role_id);
 				}
 				else
 				{
@@ -131,37 +131,37 @@ public class LoginModel : BaseModel<LoginModel>
 
 	public void TosClientCreateRole(int heroType, string roleName, int sex)
 	{
-		Client.m_client_create_role_tos m_client_create_role_tos = new Client.m_client_create_role_tos();
-		m_client_create_role_tos.hero_id = heroType;
-		m_client_create_role_tos.role_name = roleName;
-		m_client_create_role_tos.sex = sex;
-		base.SendTos(m_client_create_role_tos);
+		Client.m_client_create_role_tos tos = new Client.m_client_create_role_tos();
+		tos.hero_id = heroType;
+		tos.role_name = roleName;
+		tos.sex = sex;
+		base.SendTos(tos);
 	}
 
 	private void TocClientCreateRole(object obj)
 	{
-		Client.m_client_create_role_toc m_client_create_role_toc = obj as Client.m_client_create_role_toc;
-		if (m_client_create_role_toc != null && m_client_create_role_toc.succ)
+		Client.m_client_create_role_toc toc = obj as Client.m_client_create_role_toc;
+		if (toc != null && toc.succ)
 		{
 			Singleton<LoginManager>.Instance.IsNewRole = true;
 			// A new role starts the guide at stage 2500.
 			Singleton<LoginManager>.Instance.StartGuideStageId = GuideDataManager.FirstStageId;
 			Singleton<LoginManager>.Instance.ChangeState(NetStatusEnum.Listening);
-			Singleton<PlatformPlugin>.Instance.CreateRoleLog(string.Format("{0},{1}", m_client_create_role_toc.role_id, m_client_create_role_toc.role_name));
+			Singleton<PlatformPlugin>.Instance.CreateRoleLog(string.Format("{0},{1}", toc.role_id, toc.role_name));
 		}
 	}
 
 	public void TosSelectRole(long roleId)
 	{
-		Client.m_client_select_tos m_client_select_tos = new Client.m_client_select_tos();
-		m_client_select_tos.role_id = roleId;
-		base.SendTos(m_client_select_tos);
+		Client.m_client_select_tos tos = new Client.m_client_select_tos();
+		tos.role_id = roleId;
+		base.SendTos(tos);
 	}
 
 	public void TocSelectRole(object obj)
 	{
-		Client.m_client_select_toc m_client_select_toc = obj as Client.m_client_select_toc;
-		if (!m_client_select_toc.succ)
+		Client.m_client_select_toc toc = obj as Client.m_client_select_toc;
+		if (!toc.succ)
 		{
 		}
 	}
@@ -169,19 +169,19 @@ public class LoginModel : BaseModel<LoginModel>
 	public void TocClientEnterGame(object obj)
 	{
 		// A failed reply, which may lack role_base, changes nothing.
-		Client.m_client_enter_game_toc m_client_enter_game_toc = obj as Client.m_client_enter_game_toc;
-		if (!m_client_enter_game_toc.succ)
+		Client.m_client_enter_game_toc toc = obj as Client.m_client_enter_game_toc;
+		if (!toc.succ)
 		{
 			return;
 		}
-		Singleton<Global>.Instance.role_id = m_client_enter_game_toc.role_base.role_id;
-		Singleton<Global>.Instance.role_attr = m_client_enter_game_toc.role_attr;
-		Singleton<Global>.Instance.role_base = m_client_enter_game_toc.role_base;
-		Singleton<Global>.Instance.hero = m_client_enter_game_toc.hero;
-		RecordMsg.RoleId = m_client_enter_game_toc.role_base.role_id;
-		if (m_client_enter_game_toc.succ)
+		Singleton<Global>.Instance.role_id = toc.role_base.role_id;
+		Singleton<Global>.Instance.role_attr = toc.role_attr;
+		Singleton<Global>.Instance.role_base = toc.role_base;
+		Singleton<Global>.Instance.hero = toc.hero;
+		RecordMsg.RoleId = toc.role_base.role_id;
+		if (toc.succ)
 		{
-			Log.Debug("成功登录上服务器! role_id=" + m_client_enter_game_toc.role_base.role_id, null);
+			Log.Debug("成功登录上服务器! role_id=" + toc.role_base.role_id, null);
 			Singleton<LoginManager>.Instance.LoadMainScene();
 			// The assistant opens 2 s after the main scene starts loading.
 			SingletonMonoBehaviour<TimerManager>.Instance.SetTimeOut(new Action(Singleton<LoginManager>.Instance.ShowAssistant), 2f, true, false);

@@ -23,7 +23,7 @@ public class PanelLoading : SingletonMonoBehaviour<PanelLoading>
 
 	private void Update()
 	{
-		this._flag++;
+		this._frameCount++;
 	}
 
 	public void SetPercent()
@@ -36,5 +36,5 @@ public class PanelLoading : SingletonMonoBehaviour<PanelLoading>
 
 	private Text _labDesc;
 
-	private int _flag;
+	private int _frameCount;
 }

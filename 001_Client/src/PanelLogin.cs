@@ -136,10 +136,10 @@ public class PanelLogin : SingletonMonoBehaviour<PanelLogin>
         ServerNode[] serverNodes = LoginManager.Instance.serverlistResult.serverList.ToArray();
         _serverNodes = serverNodes;
 
-        int btnCount = serverNodes.Length;
+        int serverCount = serverNodes.Length;
 
         // With an empty list, no server is chosen and the label stays unchanged.
-        if (btnCount < 1)
+        if (serverCount < 1)
         {
             Log.Error("未获取到服务器列表");
             return;
@@ -167,17 +167,17 @@ public class PanelLogin : SingletonMonoBehaviour<PanelLogin>
 
         if (_lastServerId == 0)
         {
-            builder.Append(LoginManager.Instance.GetAgentServerIndex(serverNodes[btnCount - 1].Index));
+            builder.Append(LoginManager.Instance.GetAgentServerIndex(serverNodes[serverCount - 1].Index));
             builder.Append(":");
-            builder.Append(serverNodes[btnCount - 1].server_name);
+            builder.Append(serverNodes[serverCount - 1].server_name);
             serverName = builder.ToString();
             builder.Remove(0, builder.Length);
-            _lastServerId = serverNodes[btnCount - 1].server_ID;
+            _lastServerId = serverNodes[serverCount - 1].server_ID;
         }
         else
         {
             bool isEnure = false;
-            for (int i = 0; i < btnCount; i++)
+            for (int i = 0; i < serverCount; i++)
             {
                 if (_lastServerId == serverNodes[i].server_ID)
                 {
@@ -193,12 +193,12 @@ public class PanelLogin : SingletonMonoBehaviour<PanelLogin>
             // A saved id that is no longer in the list falls back to the last server in the list.
             if (!isEnure)
             {
-                builder.Append(LoginManager.Instance.GetAgentServerIndex(serverNodes[btnCount - 1].Index));
+                builder.Append(LoginManager.Instance.GetAgentServerIndex(serverNodes[serverCount - 1].Index));
                 builder.Append(":");
-                builder.Append(serverNodes[btnCount - 1].server_name);
+                builder.Append(serverNodes[serverCount - 1].server_name);
                 serverName = builder.ToString();
                 builder.Remove(0, builder.Length);
-                _lastServerId = serverNodes[btnCount - 1].server_ID;
+                _lastServerId = serverNodes[serverCount - 1].server_ID;
             }
         }
 

@@ -20,7 +20,7 @@ public class PanelLoginLoading : SingletonMonoBehaviour<PanelLoginLoading>
     /// <summary>
     /// Polls every fifth frame, not every frame.
     /// </summary>
-    private int _flag;
+    private int _frameCount;
 
     private WWW _wwwStageCfg;
 
@@ -71,11 +71,11 @@ public class PanelLoginLoading : SingletonMonoBehaviour<PanelLoginLoading>
 
     void Update()
     {
-        _flag++;
+        _frameCount++;
 
-        if (_flag == 5)
+        if (_frameCount == 5)
         {
-            _flag = 0;
+            _frameCount = 0;
 
             if (_openLoginPanel) return;
 
@@ -128,18 +128,18 @@ public class PanelLoginLoading : SingletonMonoBehaviour<PanelLoginLoading>
 
     private void LoadPreRes()
     {
-        List<string> arrayList = new List<string>();
+        List<string> preloadPaths = new List<string>();
 
-        arrayList.Add("Prefab/UI/LabTipPrefab");
-        arrayList.Add("Prefab/UI/AlertBox");
-        arrayList.Add("Prefab/UI/Loading/Panel_Loading");
-        arrayList.Add("Prefab/Hero/Hero10001");
-        arrayList.Add("Prefab/Hero/Hero10002");
+        preloadPaths.Add("Prefab/UI/LabTipPrefab");
+        preloadPaths.Add("Prefab/UI/AlertBox");
+        preloadPaths.Add("Prefab/UI/Loading/Panel_Loading");
+        preloadPaths.Add("Prefab/Hero/Hero10001");
+        preloadPaths.Add("Prefab/Hero/Hero10002");
 
         // The count goes down once per loaded asset; when it reaches zero, loading is finished.
-        _loadAssetsNum = arrayList.Count;
+        _loadAssetsNum = preloadPaths.Count;
 
-        SingletonSpawningMonoBehaviour<ResourceManager>.Instance.LoadMultiAsset(arrayList, OnPreResLoaded);
+        SingletonSpawningMonoBehaviour<ResourceManager>.Instance.LoadMultiAsset(preloadPaths, OnPreResLoaded);
     }
 
     private void OnPreResLoaded(object obj)

@@ -162,10 +162,10 @@ public class PanelMainUI : SingletonMonoBehaviour<PanelMainUI>
 
 
             _role3D = Util.AddChild(_camera3D, _role3Dprefab, true);
-            Transform animator = _role3D.transform;
-            Util.SetLayer(animator, LayerMask.NameToLayer("Role3DImg"));  //设置渲染层
-            animator.transform.localPosition = new Vector3(0.06f, -0.46f, 0);
-            animator.transform.localRotation = Quaternion.Euler(0f, 150f, 0f);//加入偏移
+            Transform roleTfm = _role3D.transform;
+            Util.SetLayer(roleTfm, LayerMask.NameToLayer("Role3DImg"));  //设置渲染层
+            roleTfm.transform.localPosition = new Vector3(0.06f, -0.46f, 0);
+            roleTfm.transform.localRotation = Quaternion.Euler(0f, 150f, 0f);//加入偏移
             Camera cam = _camera3D.GetComponent<Camera>();
             _roleImg.texture = cam.targetTexture;       //让rawImage显示出render的string.image效果
             _roleImg.gameObject.SetActive(true);
@@ -219,10 +219,10 @@ public class PanelMainUI : SingletonMonoBehaviour<PanelMainUI>
         }
     }
 
-    void UpdateScore(object speedState)
+    void UpdateScore(object score)
     {
         // The event payload must be a boxed int or the cast throws.
-        _txtRoleLev.text = ((int)speedState).ToString();
+        _txtRoleLev.text = ((int)score).ToString();
     }
 
     void OnSelectStage(GameObject go)
@@ -262,10 +262,10 @@ public class PanelMainUI : SingletonMonoBehaviour<PanelMainUI>
     /// true starts a 30-second countdown ticking each second; false hides the UI and stops the
     /// timer.
     /// </summary>
-    public void ShowMatchUi(bool bol)
+    public void ShowMatchUi(bool isShow)
     {
-        _isMatching = bol;
-        if (bol)
+        _isMatching = isShow;
+        if (isShow)
         {
             _matchingUI.SetActive(true);
             _txtMatchTime.text = "00:30";

@@ -81,12 +81,12 @@ public class PanelRoleCenter : SingletonMonoBehaviour<PanelRoleCenter>
 
 
             _role3D = Util.AddChild(_camera3D, _role3Dprefab, true);
-            Transform animator = _role3D.transform;
+            Transform roleTfm = _role3D.transform;
             // The model is moved to the Role3DImg layer so the preview camera draws it into its
             // render texture.
-            Util.SetLayer(animator, LayerMask.NameToLayer("Role3DImg"));  //设置渲染层
-            animator.transform.localPosition = new Vector3(0.06f, -0.46f, 0);
-            animator.transform.localRotation = Quaternion.Euler(0f, 150f, 0f);//加入偏移
+            Util.SetLayer(roleTfm, LayerMask.NameToLayer("Role3DImg"));  //设置渲染层
+            roleTfm.transform.localPosition = new Vector3(0.06f, -0.46f, 0);
+            roleTfm.transform.localRotation = Quaternion.Euler(0f, 150f, 0f);//加入偏移
             Camera cam = _camera3D.GetComponent<Camera>();
             // The RawImage shows the camera's targetTexture, so the prefab's camera must carry a
             // render texture.

@@ -137,10 +137,10 @@ public class PanelStage : SingletonMonoBehaviour<PanelStage>
 	float _speed;
 	
 	/// <summary>
-	/// The _flag.
+	/// The _frameTick.
 	/// 赛事每一帧
 	/// </summary>
-	int _flag;
+	int _frameTick;
 
 	/// <summary>
 	/// The _start reduce time.
@@ -620,10 +620,10 @@ public class PanelStage : SingletonMonoBehaviour<PanelStage>
 			}
 		}
 
-		// _flag only counts frames. The speed bar redraws every 5th frame and the timer label
+		// _frameTick only counts frames. The speed bar redraws every 5th frame and the timer label
 		// every 3rd, to cut per-frame UI work.
-		_flag++;
-		if (_flag % 5 == 0 ) {
+		_frameTick++;
+		if (_frameTick % 5 == 0 ) {
 			// While isManSet is true, this returns out of Update before the timer and standings
 			// steps, and does so on every 5th frame.
 			if (isManSet) {
@@ -634,7 +634,7 @@ public class PanelStage : SingletonMonoBehaviour<PanelStage>
 			}
 		}
 
-		if (_isCounting && _flag %3 == 0) {
+		if (_isCounting && _frameTick %3 == 0) {
 			this._time = (Time.time - this._startTime);
 			this._txtTime.text = StringUtil.GetCountFmtTime(this._time);
 			if(SingletonMonoBehaviour<StageSceneManager>.Instance.StageType == (int)RaceType.Single){
@@ -1385,19 +1385,19 @@ public class PanelStage : SingletonMonoBehaviour<PanelStage>
 		
 		// Results of 0 or below are errors and 1 is good; both reset the combo. 2 is perfect. Good
 		// and perfect also stop the red pulse.
-		int index = (int)result;
-		if(index <= 0)
+		int resultCode = (int)result;
+		if(resultCode <= 0)
 		{
 			_curCombNum = 0;
 			SetImageToSprite(_changeColResultTipImage, _showTipSprite["word_error"]);
 			PlayAnim(_changeColorNoAnimSequence);
-		}else if(index == 1)
+		}else if(resultCode == 1)
 		{
 			_curCombNum = 0;
 			SetImageToSprite(_changeColResultTipImage, _showTipSprite["word_good"]);
 			PlayAnim(_changeColorNoAnimSequence);
 			ShowRedBloodAnim(false);
-		}else if(index == 2){
+		}else if(resultCode == 2){
 			// A perfect within _TwoPerfectCombTime of the previous one extends the combo,
 			// otherwise the count restarts at 1.
 			if(_curShowPerfectTime + _TwoPerfectCombTime < Time.time)

@@ -34,7 +34,7 @@ public class PanelStageInfo : SingletonMonoBehaviour<PanelStageInfo>
     public string _chapterLockTips = "颗星星来解锁哦~";
     private Dictionary<string, ConfigStageData> stageConfig;
     private Dictionary<int, List<ConfigStageData>> scfg;
-    private int i = 0;
+    private int _frameCount = 0;
     private int _returnStageId = 0;
     private int _returnStar = 0;
     private int _returnStarAdd = 0;
@@ -101,7 +101,7 @@ public class PanelStageInfo : SingletonMonoBehaviour<PanelStageInfo>
     {
         // Refreshes the arrows only every tenth frame. The scrollbar is compared for exact 0 and
         // 1, so at any other value both arrows stay shown.
-        if (i == 10)
+        if (_frameCount == 10)
         {
             if (_scrollbar.value == 0)
             {
@@ -118,11 +118,9 @@ public class PanelStageInfo : SingletonMonoBehaviour<PanelStageInfo>
                 _leftArrow.SetActive(true);
                 _rightArrow.SetActive(true);
             }
-            // The counter is a field, and the loops that declare their own i shadow it, so only
-            // this method changes it.
-            i = 0;
+            _frameCount = 0;
         }
-        i++;
+        _frameCount++;
     }
 
     private void LoadBtnPrefab()
@@ -169,9 +167,9 @@ public class PanelStageInfo : SingletonMonoBehaviour<PanelStageInfo>
                 continue;
             if (!scfg.ContainsKey(star))
             {
-                List<ConfigStageData> idList = new List<ConfigStageData>();
-                idList.Add(data);
-                scfg.Add(star, idList);
+                List<ConfigStageData> chapterStages = new List<ConfigStageData>();
+                chapterStages.Add(data);
+                scfg.Add(star, chapterStages);
             }
             else
             {
@@ -332,7 +330,7 @@ public class PanelStageInfo : SingletonMonoBehaviour<PanelStageInfo>
             _starNum.text = curStar.ToString();
             SingletonSpawningMonoBehaviour<ResourceManager>.Instance.SetImgSource(_starImg, "Common", "icon_star_3");
             _starImg.enabled = true;
-            bool isTrue = true;
+            bool isLocked = true;
             Client.p_stage[] list = Singleton<StageDatamanager>.Instance.StartFinishList;
             Dictionary<int, p_stage> stageInfo = Singleton<StageDatamanager>.Instance.StartStageInfoDic;
             int cl = list.Length;
@@ -342,8 +340,8 @@ public class PanelStageInfo : SingletonMonoBehaviour<PanelStageInfo>
                 int id = int.Parse(data[0].StageID);
                 if (Singleton<StageDatamanager>.Instance.StartNeedStageInfoDic[id].OpenStar <= curStar)
                 {
-                    isTrue = false;
-                    _chapterContent.transform.Find("" + i + "/Image").GetComponent<Image>().gameObject.SetActive(isTrue);
+                    isLocked = false;
+                    _chapterContent.transform.Find("" + i + "/Image").GetComponent<Image>().gameObject.SetActive(isLocked);
                 }
             }
 

@@ -209,9 +209,9 @@ public class PlatformPlugin : Singleton<PlatformPlugin>
 	{
 		// param needs at least two comma-separated fields and a server node. Both are used before
 		// the IsActive check, so this holds even with the SDK off.
-		string[] _msg = param.Split(',');
+		string[] parts = param.Split(',');
 		ServerNode node = LoginManager.Instance.GetServerNode();
-		string t = String.Format("{0},{1},{2},{3}", new object[] { _msg[0],_msg[1], Global.Instance.selectServerId, node.server_name});
+		string t = String.Format("{0},{1},{2},{3}", new object[] { parts[0],parts[1], Global.Instance.selectServerId, node.server_name});
 		
 		if (!_sdk.IsActive)
 		{

@@ -108,7 +108,7 @@ public class RoleControl : MonoBehaviour
     private bool _finished = false;
 
     // 单人赛自动玩flag
-    private int _flag = 0;
+    private int _frameCounter = 0;
 
     public GameObject CachedGo
     {
@@ -277,21 +277,21 @@ public class RoleControl : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // _flag runs 1 to 11 and then wraps, so a bot operation is started at most once every 11
+        // _frameCounter runs 1 to 11 and then wraps, so a bot operation is started at most once every 11
         // frames.
-        _flag++;
+        _frameCounter++;
         if (_started)
         {
             //获取键盘输入
             InputAction();
             FSM.Update();
         }
-		if (_flag == 5 && SingleMatchDataManager.Instance.IsFirstMatch) 
+		if (_frameCounter == 5 && SingleMatchDataManager.Instance.IsFirstMatch) 
 		{
 			DoMachineOpt ();
 		}
-        if (_flag > 10)
-            _flag = 0;
+        if (_frameCounter > 10)
+            _frameCounter = 0;
     }
 
     /// <summary>
@@ -315,8 +315,8 @@ public class RoleControl : MonoBehaviour
         if (Input == 0)
             return;
         //执行走  和  跳
-        bool bol = FSM.GetCurrentState().EventHandler(Input);
-        if (_canSendOns && bol && IsSelf)
+        bool handled = FSM.GetCurrentState().EventHandler(Input);
+        if (_canSendOns && handled && IsSelf)
         {
             // Input 4 is answered by sending the resulting colour rather than the raw input, so
             // receivers set the colour instead of toggling it.
@@ -335,11 +335,11 @@ public class RoleControl : MonoBehaviour
     public int CanSpeedUp()
     {
         //检查是否能涨幅
-        float tempTime = Time.time - ChangeColorTime;
+        float sinceColorChange = Time.time - ChangeColorTime;
         // A boost is granted only if the colour changed less than CanSpeedTime ago and the runner
         // isn't dizzy. Resetting ChangeColorTime to 0 makes Time.time - 0 large, so the same
         // colour change can't boost twice.
-        if (tempTime < StageDatamanager.Instance.CanSpeedTime && DizzinStatus == DizzinStatusEnum.NaN)
+        if (sinceColorChange < StageDatamanager.Instance.CanSpeedTime && DizzinStatus == DizzinStatusEnum.NaN)
         {
             ChangeColorTime = 0;
             OnSpeedRun(true);
@@ -354,10 +354,10 @@ public class RoleControl : MonoBehaviour
     /// <summary>
     /// 加速  包含加速和减速
     /// </summary>
-    public void OnSpeedRun(bool bol)
+    public void OnSpeedRun(bool isSpeedUp)
     {
         bool isMove = true;
-        if (bol)
+        if (isSpeedUp)
         {
             // Adds a full SpeedRun step while below the cap, so it can overshoot once. With 6 and
             // 40 the values run 36, 42, and the next boost clamps back to 40.
@@ -645,9 +645,9 @@ public class RoleControl : MonoBehaviour
         }
     }
 
-    void HideEffect(object[] obj)
+    void HideEffect(object[] args)
     {
-        int tmp = (int)obj[0];
+        int tmp = (int)args[0];
         switch (tmp)
         {
             case 1:
@@ -688,23 +688,23 @@ public class RoleControl : MonoBehaviour
     }
     IEnumerator GetRelivePos()
     {
-        int flag = 0;
+        int groundHits = 0;
         Vector3 pos = CachedGo.transform.localPosition;
         pos.x -= 1;
 
         // Walks back from 1 unit behind the runner in steps of 3 and needs three ground hits in a
         // row; any miss resets the count. For example, from x = 10 the probes are at 9, 6 and 3,
         // and if all three hit, the relive point is the hit at 3.
-        while (pos.x > 0 && flag < 3)
+        while (pos.x > 0 && groundHits < 3)
         {
             Vector3 htPos = ReliveRayCheck(pos);
             if (htPos == Vector3.zero)
             {
-                flag = 0;
+                groundHits = 0;
             }
             else
             {
-                flag++;
+                groundHits++;
                 _relivePos = htPos;
             }
             pos.x -= 3;
@@ -712,9 +712,9 @@ public class RoleControl : MonoBehaviour
         }
         // If the walk reached x <= 0 before three hits in a row, any hit stored along the way is
         // replaced by the stage start position.
-        if (flag < 3)
+        if (groundHits < 3)
             _relivePos = StageSceneManager.Instance.GetStartPos(pos);
-        Log.Debug("flag=" + flag + " #_relivePos=" + _relivePos);
+        Log.Debug("flag=" + groundHits + " #_relivePos=" + _relivePos);
 
         // If the ground under the relive point is yellow or red, that colour is taken; black (3)
         // and no hit leave CurColor as it is.
@@ -930,9 +930,9 @@ public class RoleControl : MonoBehaviour
         Vector3 start = pos + Vector3.up;
         Vector3 dir = Vector3.down;
 
-        Vector3 dir1 = Vector3.right;
-        Vector3 dir1_ = Vector3.left;
-        Vector3 dir2 = Vector3.up;
+        Vector3 dirRight = Vector3.right;
+        Vector3 dirLeft = Vector3.left;
+        Vector3 dirUp = Vector3.up;
 
         RaycastHit raycastHit;
         if (type == GlobalColliderType.GROUND)
@@ -944,15 +944,15 @@ public class RoleControl : MonoBehaviour
             {
                 return GetColor(raycastHit);
             }
-            else if (Physics.Raycast(start, dir1, out raycastHit, 1.2f, 1 << LayerMask.NameToLayer("SceneTerrain")))
+            else if (Physics.Raycast(start, dirRight, out raycastHit, 1.2f, 1 << LayerMask.NameToLayer("SceneTerrain")))
             {
                 return GetColor(raycastHit);
             }
-            else if (Physics.Raycast(start, dir1_, out raycastHit, 1.2f, 1 << LayerMask.NameToLayer("SceneTerrain")))
+            else if (Physics.Raycast(start, dirLeft, out raycastHit, 1.2f, 1 << LayerMask.NameToLayer("SceneTerrain")))
             {
                 return GetColor(raycastHit);
             }
-            else if (Physics.Raycast(start, dir2, out raycastHit, 1, 1 << LayerMask.NameToLayer("SceneTerrain")))
+            else if (Physics.Raycast(start, dirUp, out raycastHit, 1, 1 << LayerMask.NameToLayer("SceneTerrain")))
             {
                 return GetColor(raycastHit);
             }
@@ -964,7 +964,7 @@ public class RoleControl : MonoBehaviour
         }
         else if (type == GlobalColliderType.ACTION)
         {
-            if (Physics.Raycast(start, dir2, out raycastHit, 0.5f, 1 << LayerMask.NameToLayer("SceneTerrain")))
+            if (Physics.Raycast(start, dirUp, out raycastHit, 0.5f, 1 << LayerMask.NameToLayer("SceneTerrain")))
             {
                 return GetColor(raycastHit);
             }
@@ -1171,9 +1171,9 @@ public class RoleControl : MonoBehaviour
         EventManager.Regist(EventIdx.CamTriggerRoleAnim, DoCameraAction);
         
     }
-    void DoCameraAction(object speedState)
+    void DoCameraAction(object roleAnimIdx)
     {
-        int state = (int)speedState;
+        int state = (int)roleAnimIdx;
         switch (state)
         {
             case 1:

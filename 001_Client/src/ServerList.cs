@@ -164,7 +164,7 @@ public class ServerlistAnalyse
 
                 if (iter.HasChildNodes)
                 {
-                    bool isIpFilter = false;
+                    bool isAgentListed = false;
                     int agentLen = 0;
                     // Agent id as text, compared against each server's comma-split agentList
                     // entries.
@@ -172,7 +172,7 @@ public class ServerlistAnalyse
                     int len = iter.ChildNodes.Count;
                     int serverIndex = 0;
                     string strOpenTime = string.Empty;
-                    string[] strs;
+                    string[] openTimeParts;
                     XmlNode child;
                     ServerNode node;
                     for (int i = 0; i < len; i++)
@@ -180,7 +180,7 @@ public class ServerlistAnalyse
                         child = iter.ChildNodes.Item(i);
                         if (child.Name == "server")
                         {
-                            isIpFilter = false;
+                            isAgentListed = false;
                             node = new ServerNode();
                             node.server_name = child.Attributes["server_name"].Value;
                             node.server_ID = System.Convert.ToInt32(child.Attributes["server_ID"].Value);
@@ -207,11 +207,11 @@ public class ServerlistAnalyse
                                 if (!string.IsNullOrEmpty(strOpenTime))
                                 {
 
-                                    strs = strOpenTime.Split('-');
+                                    openTimeParts = strOpenTime.Split('-');
                                     // open_time must be "y-M-d-H-m-s" with six dash-separated
                                     // parts; any other count leaves open_time at 0.
-                                    if (strs.Length == 6)
-                                        node.open_time = TimeUtil.ConvertDateTimeInt(new DateTime(int.Parse(strs[0]), int.Parse(strs[1]), int.Parse(strs[2]), int.Parse(strs[3]), int.Parse(strs[4]), int.Parse(strs[5])));
+                                    if (openTimeParts.Length == 6)
+                                        node.open_time = TimeUtil.ConvertDateTimeInt(new DateTime(int.Parse(openTimeParts[0]), int.Parse(openTimeParts[1]), int.Parse(openTimeParts[2]), int.Parse(openTimeParts[3]), int.Parse(openTimeParts[4]), int.Parse(openTimeParts[5])));
                                 }
                             }
 
@@ -222,14 +222,14 @@ public class ServerlistAnalyse
                                 {
                                     if (node.agentList[j] == agentId)
                                     {
-                                        isIpFilter = true;
+                                        isAgentListed = true;
                                         break;
                                     }
                                 }
                             }
                             // Only servers listing the current agent are kept. Index counts kept
                             // servers from 1, so it skips filtered ones, not XML positions.
-                            if (isIpFilter)
+                            if (isAgentListed)
                             {
                                 serverIndex++;
                                 node.Index = serverIndex;
@@ -252,7 +252,7 @@ public class ServerlistAnalyse
                 if (iter.HasChildNodes)
                 {
                     int len = iter.ChildNodes.Count;
-                    string[] strs = null;
+                    string[] agentIdTexts = null;
                     int value = 0;
                     int agentId = 0;
 
@@ -268,11 +268,11 @@ public class ServerlistAnalyse
                             // The attribute name "agengtList" is read exactly as spelled; each id
                             // in it maps to val in ServerIndexDic, and a later entry overwrites an
                             // earlier one for the same id.
-                            strs = atts["agengtList"].Value.Split(',');
+                            agentIdTexts = atts["agengtList"].Value.Split(',');
                             value = Convert.ToInt32(atts["val"].Value);
-                            if (strs != null)
+                            if (agentIdTexts != null)
                             {
-                                foreach (string temp in strs)
+                                foreach (string temp in agentIdTexts)
                                 {
                                     agentId = Convert.ToInt32(temp);
                                     if (Singleton<LoginManager>.Instance.ServerIndexDic.ContainsKey(agentId))

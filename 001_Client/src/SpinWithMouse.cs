@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 /// </summary>
 public class SpinWithMouse : MonoBehaviour
 {
-    private float originalLocalPointerPosition;
+    private float _lastMouseX;
     private GameObject _rotateGo;
     void Awake()
     {
@@ -25,7 +25,7 @@ public class SpinWithMouse : MonoBehaviour
 
     private void OnStartDrag(GameObject go, PointerEventData evtData)
     {
-        originalLocalPointerPosition = Input.mousePosition.x;
+        _lastMouseX = Input.mousePosition.x;
     }
     private void OnDraging(GameObject go, PointerEventData evtData)
     {
@@ -35,12 +35,12 @@ public class SpinWithMouse : MonoBehaviour
             return;
         }
         float currentValue = Input.mousePosition.x;
-        var dragValue = currentValue - originalLocalPointerPosition;
+        var dragValue = currentValue - _lastMouseX;
         // Dragging right gives a positive delta, which turns the object negatively around its
         // local Y axis at half a degree per pixel; a 40-pixel drag turns it 20 degrees.
         _rotateGo.transform.Rotate(0, -dragValue * 0.5f, 0, Space.Self);
         // Resetting the baseline makes each drag event apply only its own increment.
-        originalLocalPointerPosition = Input.mousePosition.x;
+        _lastMouseX = Input.mousePosition.x;
     }
     
 }

@@ -213,20 +213,20 @@ public class StageCamAnimControl : MonoBehaviour
     /// </summary>
     void AddTweenFromConfig(ConfigStageCamAnim camAnimData, int animType)
     {
-        Transform _tempAnimTran;
+        Transform animTran;
         bool isCamAnim = false;
         if (camAnimData.animObjType <= 0)/////移动相机
         {
-            _tempAnimTran = this._sceneCamTran;
+            animTran = this._sceneCamTran;
             isCamAnim = true;
         }
         else //移动角色
         {
-            _tempAnimTran = this._roleTran;
+            animTran = this._roleTran;
             isCamAnim = false;
         }
 
-        bool isAttackRole = camAnimData.isAttachRole;
+        bool isAttachRole = camAnimData.isAttachRole;
         float fov = camAnimData.FOV;
 
         bool hasPosAnim = false;
@@ -243,7 +243,7 @@ public class StageCamAnimControl : MonoBehaviour
                     this._camAnimTypeToSeq[animType].InsertCallback(camAnimData.startTime, delegate
                     {
                         DOTween.Kill(isCamAnim ? "CamMove" : "RoleMove");
-                        _tempAnimTran.localPosition = camAnimData.EndMovePos + this._CamPosOffsetDis;
+                        animTran.localPosition = camAnimData.EndMovePos + this._CamPosOffsetDis;
                     });
                 }
                 else
@@ -251,8 +251,8 @@ public class StageCamAnimControl : MonoBehaviour
                     this._camAnimTypeToSeq[animType].InsertCallback(camAnimData.startTime, delegate
                     {
                         DOTween.Kill(isCamAnim ? "CamMove" : "RoleMove");
-                        _tempAnimTran.localPosition = camAnimData.StartMovePos + this._CamPosOffsetDis;
-                        _tempAnimTran.DOLocalMove(camAnimData.EndMovePos + this._CamPosOffsetDis, camAnimData.duration).SetEase(Ease.Linear).SetId(isCamAnim ? "CamMove" : "RoleMove");
+                        animTran.localPosition = camAnimData.StartMovePos + this._CamPosOffsetDis;
+                        animTran.DOLocalMove(camAnimData.EndMovePos + this._CamPosOffsetDis, camAnimData.duration).SetEase(Ease.Linear).SetId(isCamAnim ? "CamMove" : "RoleMove");
                     });
                 }
             }
@@ -264,7 +264,7 @@ public class StageCamAnimControl : MonoBehaviour
                 this._camAnimTypeToSeq[animType].InsertCallback(camAnimData.startTime, delegate
                 {
                     DOTween.Kill(isCamAnim ? "CamMove" : "RoleMove");
-                    _tempAnimTran.localPosition = camAnimData.StartMovePos + this._CamPosOffsetDis;
+                    animTran.localPosition = camAnimData.StartMovePos + this._CamPosOffsetDis;
                 });
             }
         }
@@ -277,7 +277,7 @@ public class StageCamAnimControl : MonoBehaviour
                 this._camAnimTypeToSeq[animType].InsertCallback(camAnimData.startTime, delegate
                 {
                     DOTween.Kill(isCamAnim ? "CamRot" : "RoleRot");
-                    _tempAnimTran.localRotation = Quaternion.Euler(camAnimData.EndRot);
+                    animTran.localRotation = Quaternion.Euler(camAnimData.EndRot);
                 });
             }
             else
@@ -285,7 +285,7 @@ public class StageCamAnimControl : MonoBehaviour
                 this._camAnimTypeToSeq[animType].InsertCallback(camAnimData.startTime, delegate
                 {
                     DOTween.Kill(isCamAnim ? "CamRot" : "RoleRot");
-                    _tempAnimTran.localRotation = Quaternion.Euler(camAnimData.StartRot);
+                    animTran.localRotation = Quaternion.Euler(camAnimData.StartRot);
                     Vector3 startRot = camAnimData.StartRot;
                     Vector3 endRot = camAnimData.EndRot;
                     // Adds 360 to the end yaw when that makes the turn shorter. For example, start
@@ -294,7 +294,7 @@ public class StageCamAnimControl : MonoBehaviour
                     {
                         endRot.y = endRot.y + 360;
                     }
-                    _tempAnimTran.DOLocalRotate(endRot, camAnimData.duration).SetEase(Ease.Linear).SetId(isCamAnim ? "CamRot" : "RoleRot");
+                    animTran.DOLocalRotate(endRot, camAnimData.duration).SetEase(Ease.Linear).SetId(isCamAnim ? "CamRot" : "RoleRot");
                 });
             }
         }
@@ -303,13 +303,13 @@ public class StageCamAnimControl : MonoBehaviour
             this._camAnimTypeToSeq[animType].InsertCallback(camAnimData.startTime, delegate
             {
                 DOTween.Kill(isCamAnim ? "CamRot" : "RoleRot");
-                _tempAnimTran.localRotation = Quaternion.Euler(camAnimData.StartRot);
+                animTran.localRotation = Quaternion.Euler(camAnimData.StartRot);
             });
         }
 
         this._camAnimTypeToSeq[animType].InsertCallback(camAnimData.startTime, delegate
         {
-            _isLookAtRole = isAttackRole;
+            _isLookAtRole = isAttachRole;
         });
 
         // A FOV of -1 or lower in a row means the camera goes back to the FOV captured when the

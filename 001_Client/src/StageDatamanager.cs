@@ -244,11 +244,11 @@ public class StageDatamanager : Singleton<StageDatamanager>
         this.StartFinishList = info.finish_list;
         for (int i = 0, length = this.StartFinishList.Length; i < length; i++)
         {
-            int index = this.StartFinishList[i].stage_id;
-            if (!StartStageInfoDic.ContainsKey(index))
-                StartStageInfoDic.Add(index, this.StartFinishList[i]);
+            int stageId = this.StartFinishList[i].stage_id;
+            if (!StartStageInfoDic.ContainsKey(stageId))
+                StartStageInfoDic.Add(stageId, this.StartFinishList[i]);
             else
-                StartStageInfoDic[index] = this.StartFinishList[i];
+                StartStageInfoDic[stageId] = this.StartFinishList[i];
         }
     }
     public void InitOpenConfig()
@@ -262,11 +262,11 @@ public class StageDatamanager : Singleton<StageDatamanager>
         {
             ConfigStarStageOpen temp = datas[i];
             StartNeedStageInfoDic.Add(temp.id, datas[i]);
-            var index = temp.id.ToString();
-            if (_stageDatasDic.ContainsKey(index))
+            var stageId = temp.id.ToString();
+            if (_stageDatasDic.ContainsKey(stageId))
             {
-                _stageDatasDic[index].Index = temp.Index.ToString();
-                _stageDatasDic[index].Star = temp.Star;
+                _stageDatasDic[stageId].Index = temp.Index.ToString();
+                _stageDatasDic[stageId].Star = temp.Star;
             }
         }
 

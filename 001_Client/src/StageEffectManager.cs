@@ -124,33 +124,33 @@ public class StageEffectManager : SingletonMonoBehaviour<StageEffectManager>
 		// the callback.
 		if(effectGo == null){
 			SingletonSpawningMonoBehaviour<ResourceManager>.Instance.LoadAsset(path,o=>{
-				GameObject effectGo2 = o as GameObject;
+				GameObject effectPrefab = o as GameObject;
 				switch(type)
 				{
 				case 1:
 				{
-					OnLandBigRedEffect = Util.AddChild(_container, effectGo2);
+					OnLandBigRedEffect = Util.AddChild(_container, effectPrefab);
 					OnLandBigRedEffect.transform.localPosition = pos;
 					SetBigRedEffectOut();
 					break;
 				}
 				case 2:
 				{
-					OnLandBigYellowEffect = Util.AddChild(_container, effectGo2);
+					OnLandBigYellowEffect = Util.AddChild(_container, effectPrefab);
 					OnLandBigYellowEffect.transform.localPosition = pos;
 					SetBigYellowEffectOut();
 					break;
 				}
 				case 3:
 				{
-					OnLandSmallRedEffect = Util.AddChild(_container, effectGo2);
+					OnLandSmallRedEffect = Util.AddChild(_container, effectPrefab);
 					OnLandSmallRedEffect.transform.localPosition = pos;
 					SetSmallRedEffectOut();
 					break;
 				}
 				case 4:
 				{
-					OnLandSmallYellowEffect = Util.AddChild(_container, effectGo2);
+					OnLandSmallYellowEffect = Util.AddChild(_container, effectPrefab);
 					OnLandSmallYellowEffect.transform.localPosition = pos;
 					SetSmallYellowEffectOut();
 					break;
@@ -376,12 +376,12 @@ public class StageEffectManager : SingletonMonoBehaviour<StageEffectManager>
 	/// </summary>
 	public void ShowGameEffectEvent(object obj)
 	{
-		var result = obj as string;
-		if(result == "ShowStartGameTimeCount")
+		var eventParam = obj as string;
+		if(eventParam == "ShowStartGameTimeCount")
 		{
 			ShowGameStateEffect(true, "Prefab/Effect/fx_daojishi", Vector3.zero, 5f);
 		}
-		else if(result == "ShowEndGameTimeCount")
+		else if(eventParam == "ShowEndGameTimeCount")
 		{
 			// Only touch the panel while it is active, so Instance is not used when the stage UI
 			// is gone.
@@ -391,7 +391,7 @@ public class StageEffectManager : SingletonMonoBehaviour<StageEffectManager>
 			}
 			ShowGameStateEffect(true, "Prefab/Effect/fx_daoshu10", Vector3.zero, 11f);
 		}
-		else if(result == "ShowPlayerRank")
+		else if(eventParam == "ShowPlayerRank")
 		{
 			// Hide the finished or unfinished banner before the rank effect is shown.
 			ShowGameStateEffect(false, StageSceneManager.Instance.IsRoleFinishGame ? "Prefab/Effect/fx_wancheng": "Prefab/Effect/fx_weiwancheng", Vector3.zero, -1);
@@ -421,7 +421,7 @@ public class StageEffectManager : SingletonMonoBehaviour<StageEffectManager>
 			}
 			ShowGameStateEffect(true, path, Vector3.zero, -1);
 		}
-		else if(result == "ShowResult")
+		else if(eventParam == "ShowResult")
 		{
 			var pos = Vector3.zero;
 			var isRoleFinish = StageSceneManager.Instance.IsRoleFinishGame;
@@ -438,13 +438,13 @@ public class StageEffectManager : SingletonMonoBehaviour<StageEffectManager>
 	/// Each node takes its parent's layer, recursively, so the whole subtree ends up on the layer
 	/// of the node it hangs under.
 	/// </summary>
-	void ChangeChildLayer(Transform childTranTran)
+	void ChangeChildLayer(Transform childTran)
 	{
-		childTranTran.gameObject.layer = childTranTran.parent.gameObject.layer;
-		int childCount = childTranTran.childCount;
+		childTran.gameObject.layer = childTran.parent.gameObject.layer;
+		int childCount = childTran.childCount;
 		for (int i = 0; i < childCount; i++)
 		{
-			ChangeChildLayer(childTranTran.GetChild(i));
+			ChangeChildLayer(childTran.GetChild(i));
 		}
 	}
 

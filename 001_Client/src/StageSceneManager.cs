@@ -218,13 +218,13 @@ public class StageSceneManager : SingletonMonoBehaviour<StageSceneManager>
     {
         GC.Collect();
         _players = toc.players;
-        int num = _players.Length;
+        int playerNum = _players.Length;
         StageType = toc.net_type;//0: 練習 1: 正式
         if (StageType == (int)RaceType.NetMatch)
         {
             _inputStatu = 0;
         }
-        LoadGameScene(toc.map_id.ToString(), num);
+        LoadGameScene(toc.map_id.ToString(), playerNum);
     }
     /// <summary>
     /// Always leaves exactly six slots. Missing slots are filled with empty players and extra
@@ -260,7 +260,7 @@ public class StageSceneManager : SingletonMonoBehaviour<StageSceneManager>
             }
         }
     }
-    public bool LoadGameScene(string stageId,int num)
+    public bool LoadGameScene(string stageId,int roleNum)
     {
         // Brings a slowed or paused time scale (for example 0) back to 1. Values above 1 are left
         // unchanged.
@@ -276,7 +276,7 @@ public class StageSceneManager : SingletonMonoBehaviour<StageSceneManager>
         }
         SingletonMonoBehaviour<UILayerManager>.Instance.OpenPanel("Panel_Stage", true);
         SingletonMonoBehaviour<UILayerManager>.Instance.ShowPanelMainUi(false);
-        _roleNum = num;
+        _roleNum = roleNum;
         Singleton<GuideDataManager>.Instance.InitStageGuideIdDic();
         if (Singleton<GuideDataManager>.Instance.StageGuideIdDic.ContainsKey(this.CurConfigStageData.id))
         {
@@ -384,7 +384,7 @@ public class StageSceneManager : SingletonMonoBehaviour<StageSceneManager>
     /// One road copy per runner, stepped along z by ZDistance. Lane 0 keeps the prefab's own
     /// shader. Odd lanes get RoadTransfrom2 and even lanes above 0 get RoadTransfrom.
     /// </summary>
-    private void InitSceneRoad(string path,int num)
+    private void InitSceneRoad(string path,int roleNum)
     {
         Transform tf = transform.Find("SceneRoadContainer");
         GameObject container;
@@ -403,7 +403,7 @@ public class StageSceneManager : SingletonMonoBehaviour<StageSceneManager>
             delegate(UnityEngine.Object o)
             {
                 GameObject item = o as GameObject;
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < roleNum; i++)
                 {
                     GameObject temp = Util.AddChild(container, item);
                     Vector3 p = temp.transform.localPosition;
@@ -477,15 +477,15 @@ public class StageSceneManager : SingletonMonoBehaviour<StageSceneManager>
             });
     }
     /// <summary>
-    /// _players must hold at least num entries. A hero_type of 1 or 10001 uses the Hero10001 model,
+    /// _players must hold at least roleNum entries. A hero_type of 1 or 10001 uses the Hero10001 model,
     /// and every other value uses Hero10002. The local runner is recognised by role_id.
     /// </summary>
-    private void InitHero(int num)
+    private void InitHero(int roleNum)
     {
         CleanRoleList();
         string path= string.Empty;
         GameObject item = null;
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < roleNum; i++)
         {
             if (_players[i].hero_type == 1 || _players[i].hero_type == 10001)
             {
@@ -506,12 +506,12 @@ public class StageSceneManager : SingletonMonoBehaviour<StageSceneManager>
                 Transform trainPos = _myRoleGo.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1/Bip001 R Clavicle/Bip001 R UpperArm/Bip001 R Forearm/Bip001 R Hand/Bip001 R Finger0");
                 if (trainPos != null)
                 {
-                    UnityEngine.Object go = SingletonSpawningMonoBehaviour<ResourceManager>.Instance.GetExistsAsset("Prefab/Effect/trail_red");
-                    UnityEngine.Object go2 = SingletonSpawningMonoBehaviour<ResourceManager>.Instance.GetExistsAsset("Prefab/Effect/trail_yellow");
+                    UnityEngine.Object redTrailPrefab = SingletonSpawningMonoBehaviour<ResourceManager>.Instance.GetExistsAsset("Prefab/Effect/trail_red");
+                    UnityEngine.Object yellowTrailPrefab = SingletonSpawningMonoBehaviour<ResourceManager>.Instance.GetExistsAsset("Prefab/Effect/trail_yellow");
                     
-                    redGo = Util.AddChild(trainPos.gameObject, go as GameObject);
+                    redGo = Util.AddChild(trainPos.gameObject, redTrailPrefab as GameObject);
                     redGo.gameObject.SetActive(false);
-                    yellowGo = Util.AddChild(trainPos.gameObject, go2 as GameObject);
+                    yellowGo = Util.AddChild(trainPos.gameObject, yellowTrailPrefab as GameObject);
                     yellowGo.gameObject.SetActive(false);
                 }
                 _myRoleGo.name = "Hero_" + Singleton<Global>.Instance.role_base.role_name;

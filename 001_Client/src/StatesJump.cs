@@ -9,7 +9,7 @@ public class StatesJump : FSMState<RoleControl, RoleStatusEnum>
     private Vector3 _moveDir;
     private bool _jumpCheck;
     private bool _isGrounded = true;
-    private int _flag = 1;
+    private int _frameCount = 1;
     private float _enterTime;
 
     private RoleStatusEnum _jumpActStatus;
@@ -200,17 +200,17 @@ public class StatesJump : FSMState<RoleControl, RoleStatusEnum>
 
         CheckAction();
 
-        // Rank position is pushed to the panel every 6th frame: _flag cycles 1..6 and is reset at
+        // Rank position is pushed to the panel every 6th frame: _frameCount cycles 1..6 and is reset at
         // 7.
-        if (_flag % 7 == 0)
+        if (_frameCount % 7 == 0)
         {
             if (SingletonMonoBehaviour<PanelStage>.Active)
             {
                 SingletonMonoBehaviour<PanelStage>.Instance.SetRolePos(entity.PlayerInfo.role_id, entity.CachedTransform.localPosition.x);
             }
-            _flag = 1;
+            _frameCount = 1;
         }
-        _flag++;
+        _frameCount++;
     }
 
     private void CheckAction()

@@ -8,10 +8,10 @@ public class StatesRun : FSMState<RoleControl,RoleStatusEnum>
 	private Vector3 _moveDir;
     private int _color;
     private float _enterTime;
-    private int _isStartSpeedUp;
+    private int _speedUpResult;
     private bool _showColorTip;
     private bool _isGrounded = true;
-    private int _flag = 1;
+    private int _frameCount = 1;
 
     public override RoleStatusEnum StateID
     {
@@ -133,15 +133,15 @@ public class StatesRun : FSMState<RoleControl,RoleStatusEnum>
             SingletonMonoBehaviour<PanelStage>.Instance.SetSpeed(_moveDir.x);
         }
 
-        if (_flag % 7 == 0)
+        if (_frameCount % 7 == 0)
         {
             if (SingletonMonoBehaviour<PanelStage>.Active)
             {
                 SingletonMonoBehaviour<PanelStage>.Instance.SetRolePos(entity.PlayerInfo.role_id, entity.CachedTransform.localPosition.x);
             }
-            _flag = 1;
+            _frameCount = 1;
         }
-        _flag++;
+        _frameCount++;
     }
 
     /// <summary>
@@ -197,7 +197,7 @@ public class StatesRun : FSMState<RoleControl,RoleStatusEnum>
 
                 if (_color != (int)ColorEnum.Transparent && _color == entity.CurColor)
                 {
-                    _isStartSpeedUp = entity.CanSpeedUp();
+                    _speedUpResult = entity.CanSpeedUp();
                 }
             }
             entity.DoClimbing();
@@ -205,11 +205,11 @@ public class StatesRun : FSMState<RoleControl,RoleStatusEnum>
             {
                 entity.SetEffectParticle(1);
 
-                if (_isStartSpeedUp == 1)
+                if (_speedUpResult == 1)
                 {
                     _showColorTip = false;
                 }
-                else if(_isStartSpeedUp == 2)
+                else if(_speedUpResult == 2)
                 {
                     if(_showColorTip)
                     {
@@ -218,7 +218,7 @@ public class StatesRun : FSMState<RoleControl,RoleStatusEnum>
                     }
                 }
                 // Reset every grounded frame, so each CanSpeedUp result is handled once.
-                _isStartSpeedUp = 0;
+                _speedUpResult = 0;
             }
         }
         else if(entity.IsSelf)

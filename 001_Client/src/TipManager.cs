@@ -14,7 +14,7 @@ public class TipManager : SingletonMonoBehaviour<TipManager>
 	private GameObject _tipGo;						// 立即创建的tips
 	private Image _tipGoBg;
 	private Text _tipGoTxt;
-	private int _flag = 0;							// 在update中计数
+	private int _frameCount = 0;							// 在update中计数
 	private float _preTime = 0;						// 记录上次tips出现的时间
 	private List<TipData> _tipsDataList = new List<TipData>();				// 需要出现的Tips队列
 	private List<GameObject> _tipGoList = new List<GameObject>();			// tipGo列表
@@ -34,11 +34,11 @@ public class TipManager : SingletonMonoBehaviour<TipManager>
 	{
 		// Queued tips are checked only every 7th frame and at least 0.8 s of real time apart.
 		// realtimeSinceStartup ignores timeScale.
-		++_flag;
-		if(_flag == 7)
+		++_frameCount;
+		if(_frameCount == 7)
 		{
 			CreateTips();
-			_flag = 0;
+			_frameCount = 0;
 		}
 	}
 

@@ -231,8 +231,8 @@ public class Util {
 					continue;
 				}
 
-				int num = strArraytype.LastIndexOf('.');
-				if (num >= 0) strArraytype = strArraytype.Substring(num + 1);
+				int lastDot = strArraytype.LastIndexOf('.');
+				if (lastDot >= 0) strArraytype = strArraytype.Substring(lastDot + 1);
 
 				if (array == null) {
 					strFields += strTab + field.Name + " [" + strArraytype + "]" + " null" + "\r\n";

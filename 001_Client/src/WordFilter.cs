@@ -53,8 +53,8 @@ public class WordFilter
 			{
 				// This variant does not hide the words; it wraps them in red colour markup for
 				// display.
-				string _stars = GenerateStarsRED(_s);
-				source = source.Replace(_s, _stars);
+				string markedWord = GenerateStarsRED(_s);
+				source = source.Replace(_s, markedWord);
 			}
 		}
 		return source;
@@ -91,8 +91,8 @@ public class WordFilter
 			// The config text is split into one word per line and the config is then removed, so
 			// the list can only be built once for the whole session.
 			_filterWords = Singleton<ConfigManager>.Instance.configs["WordFilter"].text.Split('\n');
-			int num = _filterWords.Length;
-			for (int i = 0; i < num; i++) {
+			int wordCount = _filterWords.Length;
+			for (int i = 0; i < wordCount; i++) {
 				// TrimEnd strips the carriage return that Windows line endings leave behind.
 				_filterWords[i] = _filterWords[i].TrimEnd();
 			}
