@@ -213,7 +213,7 @@ public class AudioManager : MonoBehaviour {
 
     public void ClearEffectPlayer() {
         if (_audioPlayerObj != null) {
-            Destroy(_audioPlayerObj.gameObject);
+            Destroy(_audioPlayerObj);
         }
         _audioPlayerObj = null;
         _audioEffectSource = null;

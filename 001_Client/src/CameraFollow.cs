@@ -124,8 +124,8 @@ public class CameraFollow : MonoBehaviour
     public void SetFollowTargetValues()
     {
         Vector3 posTarget = target.position;
-        posCamera.x = posCamera.x = posTarget.x + Xdistance;
-        posCamera.y = posCamera.y = target.position.y + Ydistance;
+        posCamera.x = posTarget.x + Xdistance;
+        posCamera.y = target.position.y + Ydistance;
         posCamera.z = target.position.z + Zdistance;
         transform.position = posCamera;
         angleCam.x = RotCamX;

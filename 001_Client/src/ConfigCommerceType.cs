@@ -43,7 +43,7 @@ public class ConfigCommerceType : ConfigBase
 
         // The lists are created only when entries exist. With none, they keep their earlier
         // values.
-        if (titleItemArr.Length != 0 && titleItemArr != null)
+        if (titleItemArr.Length != 0)
         {          
             _itemTitleList  = new List<string>();
             _itemCategoryList = new List<int>();

@@ -399,7 +399,7 @@ public class ConfigControl : SingletonMonoBehaviour<ConfigControl>
         }
         string line = _configLines[_readIndex];
         _readIndex++;
-        if (string.IsNullOrEmpty(line) || line.Length < 1)
+        if (string.IsNullOrEmpty(line))
         {
             return null;
         }

@@ -308,9 +308,7 @@ public class ConfigTask : ConfigBase
             {
                 return 2;
             }
-            {
-                return 4;
-            }
+            return 4;
         }
     }
 
@@ -370,14 +368,14 @@ public class ConfigTask : ConfigBase
                 {
                     taskAward.awardId = int.Parse(awardSubs[0]);
                     taskAward.awardValue = int.Parse(awardSubs[1]);
-                    taskAward.awardIsBind = int.Parse(awardSubs[2]) == 0 ? false : true;
+                    taskAward.awardIsBind = int.Parse(awardSubs[2]) != 0;
                 }
                 else if (awardSubs.Length == 4)
                 {
                     taskAward.career = int.Parse(awardSubs[0]);
                     taskAward.awardId = int.Parse(awardSubs[1]);
                     taskAward.awardValue = int.Parse(awardSubs[2]);
-                    taskAward.awardIsBind = int.Parse(awardSubs[3]) == 0 ? false : true;
+                    taskAward.awardIsBind = int.Parse(awardSubs[3]) != 0;
                 }
                 taskAwardArray[i] = taskAward;
             }
@@ -392,7 +390,7 @@ public class ConfigTask : ConfigBase
             string[] awardSubs = ((string)value).Split(StringUtil.SplitFixDou);
 
             taskAward.awardValue = (int.Parse(awardSubs[0]));
-            taskAward.awardIsBind = (int.Parse(awardSubs[1]) == 0 ? false : true);
+            taskAward.awardIsBind = int.Parse(awardSubs[1]) != 0;
 
             fi.SetValue(this, taskAward);
         }

@@ -34,8 +34,7 @@ public class GuideDataManager : Singleton<GuideDataManager>
         if (GuideDic != null)
             return;
 
-        if(GuideDic==null)
-            GuideDic=new Dictionary<int, ConfigGuide>();
+        GuideDic=new Dictionary<int, ConfigGuide>();
 
         ConfigGuide[] cfgs= ConfigManager.Instance.GetAllConfig<ConfigGuide>();
         int cc = cfgs.Length;

@@ -125,7 +125,7 @@ public class ItemUtil
         if (arr.Length > 3)
         {
             // Any nonzero number turns the effect on; text that is not a number throws.
-            item.isShowEff = !(int.Parse(arr[3]) == 0);
+            item.isShowEff = int.Parse(arr[3]) != 0;
         }
         return item;
     }

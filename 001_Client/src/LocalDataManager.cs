@@ -80,7 +80,7 @@ public class LocalDataManager : Singleton<LocalDataManager>
 	            if (data.key == key)
 	            {
 	                data.val = val;
-	                isNewKey = false; ;
+	                isNewKey = false;
 	                break;
 	            }
 	        }
@@ -104,7 +104,7 @@ public class LocalDataManager : Singleton<LocalDataManager>
 	            if (data.key == key)
 	            {
 	                data.val = val;
-	                isNewKey = false; ;
+	                isNewKey = false;
 	                break;
 	            }
 	        }

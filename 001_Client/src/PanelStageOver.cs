@@ -197,7 +197,7 @@ public class PanelStageOver : SingletonMonoBehaviour<PanelStageOver>
         _rankListGo.GetComponent<RectTransform>().anchoredPosition = Vector3.zero;
         _rankMapName.text = SingletonMonoBehaviour<StageSceneManager>.Instance.CurConfigStageData.StageNameCn + "-今日排行版";
         SetRankListData(list);
-        _rankViewGo.gameObject.SetActive(true);
+        _rankViewGo.SetActive(true);
     }
 
     private void SetRankListData(p_rank_role_info[] list)
@@ -220,7 +220,7 @@ public class PanelStageOver : SingletonMonoBehaviour<PanelStageOver>
 
     private void CloseRankView(GameObject go)
     {
-        _rankViewGo.gameObject.SetActive(false);
+        _rankViewGo.SetActive(false);
     }
 
     private void OnRestart(GameObject go)

@@ -424,7 +424,7 @@ public class PanelStarStageOver : SingletonMonoBehaviour<PanelStarStageOver>
         _rankMapName.text = SingletonMonoBehaviour<StageSceneManager>.Instance.CurConfigStageData.StageNameCn + "-今日排行版";
 
         SetRankListData(list);
-        _rankViewGo.gameObject.SetActive(true);
+        _rankViewGo.SetActive(true);
     }
 
     /// <summary>
@@ -456,7 +456,7 @@ public class PanelStarStageOver : SingletonMonoBehaviour<PanelStarStageOver>
 
     private void CloseRankView(GameObject go)
     {
-        _rankViewGo.gameObject.SetActive(false);
+        _rankViewGo.SetActive(false);
     }
     #endregion
 

@@ -319,12 +319,8 @@ public class ResourceManager : SingletonSpawningMonoBehaviour<ResourceManager>
         }
         else
         {
-            bool invokeCallBack = true;
             Log.Error("#WWW Download Error:" + fullPath + " Error Msg:" + _www.error);
-            if (invokeCallBack)
-            {
-                InvokeCallBack(path, null);
-            }
+            InvokeCallBack(path, null);
         }
         _www.Dispose();
         _www = null;

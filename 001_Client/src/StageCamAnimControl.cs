@@ -113,8 +113,6 @@ public class StageCamAnimControl : MonoBehaviour
             this._camAnimTypeToSeq[animType].Pause();
         }
 
-        effectCamAnimDis.Clear();
-        reserveCamAnims.Clear();
         if (this._camAnimTypeToConfigs.ContainsKey(animType))
         {
             int lenInTotle = this._camAnimTypeToConfigs[animType].Count;

@@ -354,7 +354,7 @@ public class StageEffectManager : SingletonMonoBehaviour<StageEffectManager>
 	{
 		if (_gameStateEffectDict.ContainsKey (path)) 
 		{
-			GameObject.Destroy (_gameStateEffectDict [path].gameObject);
+			GameObject.Destroy (_gameStateEffectDict [path]);
 			_gameStateEffectDict.Remove (path);
 		}
 	}

@@ -510,9 +510,9 @@ public class StageSceneManager : SingletonMonoBehaviour<StageSceneManager>
                     UnityEngine.Object yellowTrailPrefab = SingletonSpawningMonoBehaviour<ResourceManager>.Instance.GetExistsAsset("Prefab/Effect/trail_yellow");
                     
                     redGo = Util.AddChild(trainPos.gameObject, redTrailPrefab as GameObject);
-                    redGo.gameObject.SetActive(false);
+                    redGo.SetActive(false);
                     yellowGo = Util.AddChild(trainPos.gameObject, yellowTrailPrefab as GameObject);
-                    yellowGo.gameObject.SetActive(false);
+                    yellowGo.SetActive(false);
                 }
                 _myRoleGo.name = "Hero_" + Singleton<Global>.Instance.role_base.role_name;
                 _myRoleGo.transform.localRotation = Quaternion.Euler(0f, 70f, 0f);
@@ -773,7 +773,7 @@ public class StageSceneManager : SingletonMonoBehaviour<StageSceneManager>
     {
         if (_myRoleGo != null)
         {
-            return this._myRoleGo.gameObject.transform.localPosition;
+            return this._myRoleGo.transform.localPosition;
         }
         return Vector3.zero;
     }
