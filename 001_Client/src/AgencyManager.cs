@@ -1,6 +1,4 @@
-using LitJson;
 using System.Text.RegularExpressions;
-using UnityEngine;
 
 public class AgencyManager : Singleton<AgencyManager>
 {

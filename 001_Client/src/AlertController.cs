@@ -1,8 +1,6 @@
-using System;
 using UnityEngine;
 
 using UnityEngine.UI;
-using UnityEngine.EventSystems;
 
 /// <summary>
 /// Modal confirm dialog. Callbacks are replaced on each SetData call and the dialog hides itself

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Client;
 
 /// <summary>
 /// Receives messages from the Android side by method name, with one string argument. Names must

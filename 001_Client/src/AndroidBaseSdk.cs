@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Client;
 
 /// <summary>
 /// 安卓Flynet基类

@@ -1,4 +1,3 @@
-using UnityEngine;
 public class AndroidSdkTaiwan:AndroidBaseSdk
 {
     public override void InitSDK()

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using DG.Tweening; 
 
 /// <summary>
 /// Follows the target on LateUpdate so it reads the target's position after this frame's movement;

@@ -1,7 +1,3 @@
-#region
-using UnityEngine;
-#endregion
-
 /// <summary>
 /// Player careers; values are config ids.
 /// </summary>

@@ -1,4 +1,3 @@
-using UnityEngine;
 using Client;
 
 public class ChatModel : BaseModel<ChatModel> {

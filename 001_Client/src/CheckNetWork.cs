@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Client;
 
 /// <summary>
 /// Polls internet reachability about once a second and runs a one-shot callback when the connection

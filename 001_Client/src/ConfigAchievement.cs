@@ -1,6 +1,3 @@
-using UnityEngine;
-
-
 /// <summary>
 /// Achievement record. Award fields pair a type code with its amount.
 /// </summary>

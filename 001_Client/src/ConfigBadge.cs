@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// 时装
 /// </summary>

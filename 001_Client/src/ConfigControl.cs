@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine;
-using System.Reflection;
 
 /// <summary>
 /// Loads data tables from a folder or from a bundle. loadComplete is set once Lang.Parse and the

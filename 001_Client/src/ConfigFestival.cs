@@ -1,6 +1,5 @@
 using System; 
 using System.Collections.Generic;
-using System.Xml.Serialization;
 
 /// <summary>
 /// 节日表 kaifu|折扣模板1|显示时间:-4

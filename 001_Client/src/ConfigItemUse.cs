@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Extra use button for an item, with a level gate.
 /// </summary>

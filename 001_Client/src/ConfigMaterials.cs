@@ -1,5 +1,4 @@
 using System;
-using System.Xml.Serialization;
 
 /// <summary>
 /// Material item with an added cost in bound copper.

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Camera tuning values. nearDistance is expected to stay below farDistance.
 /// </summary>

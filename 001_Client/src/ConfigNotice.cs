@@ -1,5 +1,3 @@
-using System;
-
 /// <summary>
 /// Scheduled notice given as month, day, hour and minute; IsActive defaults to 0.
 /// </summary>

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
-using UnityEngine;
 
 /// <summary>
 /// Resource to preload for the scenes listed in the cell.

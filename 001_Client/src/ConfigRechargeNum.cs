@@ -1,5 +1,3 @@
-using System;
-
 /// <summary>
 /// Recharge tier. coust is real money and the diamond fields describe what is granted.
 /// </summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Reflection;
 
 /// <summary>
 /// Base for table rows loaded and saved by reflection over public fields and properties, matched by

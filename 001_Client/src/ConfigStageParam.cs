@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// A single named value from the stage parameter table.
 /// </summary>

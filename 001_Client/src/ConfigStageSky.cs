@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Skybox and sky model names, with the model's position and scale.
 /// </summary>

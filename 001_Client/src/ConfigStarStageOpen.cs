@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Star thresholds for a stage; RankTime1 to 3 are the times for one to three stars.
 /// </summary>

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Unload rule selected by type.
 /// </summary>

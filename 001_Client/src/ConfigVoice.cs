@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// 音音效配置表
 /// </summary>

@@ -1,7 +1,3 @@
-#region
-using UnityEngine;
-#endregion
-
 //状态值
 public static class DizzinStatusEnum
 {

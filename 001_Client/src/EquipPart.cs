@@ -1,5 +1,4 @@
 #region
-using UnityEngine;
 
 #endregion
 

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Sends and receives the guide messages to and from the server and forwards the results to
 /// GuideDataManager.

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Implemented by classes that can clear their state so they can be used again.
 /// </summary>

@@ -1,7 +1,3 @@
-#region
-using UnityEngine;
-#endregion
-
 public static class InputKeyCode
 {
 	/// <summary>

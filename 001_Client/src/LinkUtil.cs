@@ -1,5 +1,3 @@
-using Client;
-
 public class LinkUtil
 {
 

@@ -1,5 +1,4 @@
 using System;
-using UnityEngine;
 
 /// <summary>
 /// Handles login, create-role, select-role and enter-game messages, and advances the login state

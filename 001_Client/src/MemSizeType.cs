@@ -1,7 +1,3 @@
-#region
-using UnityEngine;
-#endregion
-
 /// <summary>
 /// Memory size tiers; Hight is a catch-all above the listed sizes.
 /// </summary>

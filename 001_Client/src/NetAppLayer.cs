@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
-using UnityEngine;
 using Client;
 using ServerSocket;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 using System.Text;
 
 public class NoticeManager : Singleton<NoticeManager>

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// One player's synced state in one frame; all values are integers so they pack without float
 /// rounding.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using System;
 using DG.Tweening;
 
 public class PanelRoleCenter : SingletonMonoBehaviour<PanelRoleCenter>

@@ -1,11 +1,8 @@
 using System;
-using System.Diagnostics;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using System.IO;
 using System.Text;
-using Debug = UnityEngine.Debug;
 using System.Security.Authentication;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 #region
-using UnityEngine;
 using ServerSocket;
 using Client;
 #endregion

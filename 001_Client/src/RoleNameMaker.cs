@@ -1,6 +1,4 @@
-using UnityEngine;
 using System.Collections.Generic;
-using System;
 //随机产生角色名称
 public class RoleNameMaker: Singleton<RoleNameMaker>
 {

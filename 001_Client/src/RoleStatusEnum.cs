@@ -1,7 +1,3 @@
-#region
-using UnityEngine;
-#endregion
-
 /// <summary>
 /// NaN is 0xFF, which lies outside both the movement range (0 to 9) and the event range (101 and
 /// up).

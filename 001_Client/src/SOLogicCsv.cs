@@ -1,5 +1,3 @@
-using UnityEngine;
-
 public class SOLogicCsv : SOBase
 {
 	/// <summary>

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 public class SOManager{
 
     public static ConfigSerDataBase[] LoadLogicConf(string confName)

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Shader presets applied to roles and the road.
 /// </summary>

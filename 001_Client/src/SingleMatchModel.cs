@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Routes room and fight messages from the server to the data managers and panels; most handlers
 /// check that the target panel or scene exists first, because messages can arrive after it has

@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using Client;
 using System.Reflection;
-using DG.Tweening;
 using Object = UnityEngine.Object;
 
 public class StageSceneManager : SingletonMonoBehaviour<StageSceneManager>

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Terminal state with no per-frame behaviour; Enter and Exit only log for the local player.
 /// </summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Client;
 using DG.Tweening;
 
 /// <summary>

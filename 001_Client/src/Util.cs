@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.IO;
-using System.Text;
 using System;
 using System.Collections.Generic;
-using Client;
 using DG.Tweening;
 using System.Reflection;
 

@@ -1,5 +1,4 @@
 using System;
-using System.Xml.XPath;
 using UnityEngine;
 
 public class WebBaseSdk : BaseSdk<WebBaseSdk>

@@ -1,4 +1,3 @@
-using System.Xml.XPath;
 using UnityEngine;
 
 public class WinBaseSdk : BaseSdk<WinBaseSdk>

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Banned words, comma-separated.
 /// </summary>

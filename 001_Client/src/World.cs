@@ -1,7 +1,3 @@
-using System;
-
-
-
 	/// <summary>
 	/// 游戏的全局数据及服务
 	/// </summary>

@@ -1,5 +1,3 @@
-using ServerSocket;
-
 namespace Client
 {
 //------------------------------------------------
