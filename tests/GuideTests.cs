@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
-/// Issue 9: the beginner guide stages, the server-pushed guide, the match unlock with its UI walkthrough and the
+/// The beginner guide stages, the server-pushed guide, the match unlock with its UI walkthrough and the
 /// tutorial match, through the player as a process against the server stand-in.
 /// </summary>
 public class GuideTests

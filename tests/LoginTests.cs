@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
-/// The login jobs (issue 6): the player against the server stand-in, as a user drives them.
+/// The login jobs: the player against the server stand-in, as a user drives them.
 /// </summary>
 public class LoginTests
 {

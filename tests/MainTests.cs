@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Issue 10: the main screen and the common UI, through the player as a process against the server stand-in,
+/// The main screen and the common UI, through the player as a process against the server stand-in,
 /// and the panel, alert and tip classes called directly.
 /// </summary>
 public class MainTests

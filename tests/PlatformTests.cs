@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
-/// The platform job (issue 11): with gameDefine's isActiveSDK on (the data folder laid out from
+/// The platform job: with gameDefine's isActiveSDK on (the data folder laid out from
 /// gameDefine.sdk.txt), the sign-in service's stand-in signs in the player's --account and answers
 /// the exit dialog.
 /// </summary>
