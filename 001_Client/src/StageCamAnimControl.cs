@@ -59,38 +59,35 @@ public class StageCamAnimControl : MonoBehaviour
         // Configs are grouped again on each call. With animType 0, rows whose playerNum differs
         // are dropped.
         _camAnimTypeToConfigs.Clear();
-        if (_camAnimTypeToConfigs.Count <= 0)
+        ConfigStageCamAnim[] camAnim = ConfigManager.Instance.GetAllConfig<ConfigStageCamAnim>();
+        for (int i = 0; i < camAnim.Length; i++)
         {
-            ConfigStageCamAnim[] camAnim = ConfigManager.Instance.GetAllConfig<ConfigStageCamAnim>();
-            for (int i = 0; i < camAnim.Length; i++)
+            if (!_camAnimTypeToConfigs.ContainsKey(camAnim[i].animStageType))
             {
-                if (!_camAnimTypeToConfigs.ContainsKey(camAnim[i].animStageType))
-                {
-                    _camAnimTypeToConfigs.Add(camAnim[i].animStageType, new List<ConfigStageCamAnim>());
-                }
-                if (animType == 0)
-                {
-                    if (playerNum != camAnim[i].playerNum)
-                    {
-                        continue;
-                    }
-                    _camAnimTypeToConfigs[camAnim[i].animStageType].Add(camAnim[i]);
-                }
-                else
-                {
-                    _camAnimTypeToConfigs[camAnim[i].animStageType].Add(camAnim[i]);
-                }
+                _camAnimTypeToConfigs.Add(camAnim[i].animStageType, new List<ConfigStageCamAnim>());
             }
+            if (animType == 0)
+            {
+                if (playerNum != camAnim[i].playerNum)
+                {
+                    continue;
+                }
+                _camAnimTypeToConfigs[camAnim[i].animStageType].Add(camAnim[i]);
+            }
+            else
+            {
+                _camAnimTypeToConfigs[camAnim[i].animStageType].Add(camAnim[i]);
+            }
+        }
 
-            // Only the list for this call's animType is sorted by startTime; lists for other types
-            // keep config order.
-            if (_camAnimTypeToConfigs.ContainsKey(animType))
+        // Only the list for this call's animType is sorted by startTime; lists for other types
+        // keep config order.
+        if (_camAnimTypeToConfigs.ContainsKey(animType))
+        {
+            _camAnimTypeToConfigs[animType].Sort((ConfigStageCamAnim s1, ConfigStageCamAnim s2) =>
             {
-                _camAnimTypeToConfigs[animType].Sort((ConfigStageCamAnim s1, ConfigStageCamAnim s2) =>
-                {
-                    return s1.startTime.CompareTo(s2.startTime);
-                });
-            }
+                return s1.startTime.CompareTo(s2.startTime);
+            });
         }
     }
     /// <summary>
